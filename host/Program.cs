@@ -1,0 +1,92 @@
+// The start: does the engine's part in a console. Registers the scenes, loads the first one, then
+// reads commands from standard input, one a line, running frames between them.
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static class Program
+{
+	public const string FirstScene = "Title";
+
+	public static int Main(string[] args)
+	{
+		Scenes.Register();
+		UnityEngine.SceneManagement.SceneManager.LoadScene(FirstScene);
+		Engine.Step(Engine.frameTime);
+
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0)
+				continue;
+			if (words[0] == "quit")
+				break;
+			try
+			{
+				Run(words);
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine("Error: " + (e.InnerException ?? e).Message);
+			}
+			Engine.Step(Engine.frameTime);
+		}
+		return 0;
+	}
+
+	static void Run(string[] words)
+	{
+		string[] args = words.Skip(1).ToArray();
+		switch (words[0])
+		{
+			case "wait":
+				Engine.Run(float.Parse(args[0]));
+				break;
+			case "touch":
+				Input.Touch(float.Parse(args[0]), float.Parse(args[1]));
+				break;
+			case "release":
+				Input.Release();
+				break;
+			case "show":
+				foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
+					Console.WriteLine(label.name + ": " + label.text);
+				break;
+			case "call":
+				Call(args[0], args.Skip(1).ToArray());
+				break;
+			default:
+				Console.WriteLine("Unknown command: " + words[0]);
+				break;
+		}
+	}
+
+	/// <summary>`call Type.Method args`: calls the method on the first active component of that type, as a button would.</summary>
+	static void Call(string target, string[] args)
+	{
+		int dot = target.LastIndexOf('.');
+		string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
+		MonoBehaviour component = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == typeName);
+		if (component == null)
+		{
+			Console.WriteLine("No active " + typeName);
+			return;
+		}
+		MethodInfo method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+			.First(m => m.Name == methodName && m.GetParameters().Length == args.Length);
+		object[] values = method.GetParameters().Select((p, i) => Parse(args[i], p.ParameterType)).ToArray();
+		method.Invoke(method.IsStatic ? null : component, values);
+	}
+
+	/// <summary>A word as a number, true/false, an enum name or text, as the parameter needs.</summary>
+	public static object Parse(string word, Type type)
+	{
+		if (type.IsEnum)
+			return Enum.Parse(type, word);
+		if (type == typeof(string) || type == typeof(object))
+			return word;
+		return Convert.ChangeType(word, type, System.Globalization.CultureInfo.InvariantCulture);
+	}
+}

@@ -1,0 +1,240 @@
+// Stand-in for the engine's assets and rendering components. Art (textures, sprites, materials) is a
+// blank placeholder for any path. A prefab path is listed in src/Resources/prefabs.json with the
+// component types of its root; text data loads from src/Resources/<path>. Nothing is drawn.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		public string text { get; internal set; }
+	}
+
+	public class Texture : Object
+	{
+		public int width = 256, height = 256;
+	}
+
+	public class Texture2D : Texture
+	{
+		public Texture2D() { }
+		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+	}
+
+	public class Material : Object
+	{
+		public Texture mainTexture;
+	}
+
+	public class Mesh : Object { }
+
+	public class Sprite : Object
+	{
+		public Texture2D texture { get; private set; }
+		public Rect rect { get; private set; }
+		public Vector2 pivot { get; private set; }
+		public float pixelsPerUnit { get; private set; }
+
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
+		{
+			return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit };
+		}
+	}
+
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+
+	public class Renderer : Component
+	{
+		public bool enabled = true;
+		public Material material = new Material();
+		public string sortingLayerName = "Default";
+		public int sortingOrder;
+	}
+
+	public class MeshRenderer : Renderer { }
+
+	public class SpriteRenderer : Renderer
+	{
+		public Sprite sprite;
+		public Color color = Color.white;
+
+		/// <summary>The sprite's size in world units, scaled by the transform.</summary>
+		public Bounds bounds
+		{
+			get
+			{
+				if (sprite == null)
+					return new Bounds(transform.position, Vector3.zero);
+				Vector3 s = transform.lossyScale;
+				var size = new Vector3(sprite.rect.width / sprite.pixelsPerUnit * s.x, sprite.rect.height / sprite.pixelsPerUnit * s.y, 0f);
+				return new Bounds(transform.position, size);
+			}
+		}
+	}
+
+	public class Collider : Component { }
+	public class Collider2D : Component { }
+
+	/// <summary>A particle system that only keeps whether it is playing.</summary>
+	public class ParticleSystem : Component
+	{
+		bool m_playing;
+		public void Play() { m_playing = true; }
+		public void Stop() { m_playing = false; }
+		public void Clear() { }
+		public bool IsAlive() { return m_playing; }
+	}
+
+	/// <summary>A legacy animation that only records the clip it was asked to play.</summary>
+	public class Animation : Behaviour
+	{
+		public string playing;
+		public bool Play(string animation) { playing = animation; return true; }
+	}
+
+	/// <summary>An orthographic camera (half height orthographicSize) that maps world and screen points.</summary>
+	public class Camera : Behaviour
+	{
+		public float orthographicSize = 3.2f;
+		public Color backgroundColor;
+
+		float halfWidth { get { return orthographicSize * Screen.width / Screen.height; } }
+
+		public Vector3 WorldToViewportPoint(Vector3 p)
+		{
+			Vector3 c = transform.position;
+			return new Vector3((p.x - c.x) / (2f * halfWidth) + 0.5f, (p.y - c.y) / (2f * orthographicSize) + 0.5f, p.z - c.z);
+		}
+
+		public Vector3 WorldToScreenPoint(Vector3 p)
+		{
+			Vector3 v = WorldToViewportPoint(p);
+			return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
+		}
+
+		public Ray ScreenPointToRay(Vector3 p)
+		{
+			Vector3 c = transform.position;
+			var origin = new Vector3(c.x + (p.x / Screen.width - 0.5f) * 2f * halfWidth, c.y + (p.y / Screen.height - 0.5f) * 2f * orthographicSize, c.z);
+			return new Ray(origin, new Vector3(0, 0, 1));
+		}
+	}
+
+	public static class Resources
+	{
+		static readonly Dictionary<string, GameObject> s_prefabs = new Dictionary<string, GameObject>();
+		static Dictionary<string, string[]> s_prefabList;
+
+		/// <summary>Folder of the game's data (src/Resources, copied beside the program).</summary>
+		public static string root = Path.Combine(AppContext.BaseDirectory, "Resources");
+
+		internal static void ClearCache() { s_prefabs.Clear(); }
+
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+		public static Object Load(string path, Type type)
+		{
+			if (type == typeof(GameObject) || type == typeof(Object))
+			{
+				GameObject prefab = LoadPrefab(path);
+				if (prefab != null || type == typeof(GameObject))
+					return prefab;
+			}
+			if (type == typeof(TextAsset) || type == typeof(Object))
+			{
+				string file = Directory.Exists(Path.GetDirectoryName(Path.Combine(root, path)))
+					? Directory.GetFiles(Path.GetDirectoryName(Path.Combine(root, path)), Path.GetFileName(path) + ".*").FirstOrDefault() : null;
+				if (file != null)
+					return new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file) };
+				if (type == typeof(TextAsset))
+					return null;
+			}
+			if (type == typeof(Object))
+				type = typeof(Texture2D);
+			var art = (Object)Activator.CreateInstance(type);
+			art.name = Path.GetFileName(path);
+			return art;
+		}
+
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
+
+		static GameObject LoadPrefab(string path)
+		{
+			GameObject prefab;
+			if (s_prefabs.TryGetValue(path, out prefab))
+				return prefab;
+			if (s_prefabList == null)
+			{
+				string file = Path.Combine(root, "prefabs.json");
+				s_prefabList = File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(file)) : new Dictionary<string, string[]>();
+			}
+			string[] types;
+			if (!s_prefabList.TryGetValue(path, out types))
+				return null;
+			prefab = new GameObject(Path.GetFileName(path), false) { m_isPrefab = true };
+			foreach (string typeName in types)
+				prefab.AddComponent(FindType(typeName));
+			FillFields(prefab, 0);
+			s_prefabs[path] = prefab;
+			return prefab;
+		}
+
+		/// <summary>Each null public or [SerializeField] field of a component or GameObject type gets a blank child holding that type.</summary>
+		static void FillFields(GameObject go, int depth)
+		{
+			if (depth > 2)
+				return;
+			foreach (Component c in go.m_components.ToList())
+				for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						Type ft = f.FieldType;
+						if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(c) != null || ft.IsAbstract
+							|| !(ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)))
+							continue;
+						var child = new GameObject(f.Name, false);
+						child.transform.SetParent(go.transform, false);
+						if (ft == typeof(GameObject))
+							f.SetValue(c, child);
+						else if (ft == typeof(Transform))
+							f.SetValue(c, child.transform);
+						else
+						{
+							f.SetValue(c, child.AddComponent(ft));
+							FillFields(child, depth + 1);
+						}
+					}
+		}
+
+		static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
+		internal static Type FindType(string name)
+		{
+			Type type;
+			if (!s_types.TryGetValue(name, out type))
+				s_types[name] = type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
+					.First(t => t.FullName == name && typeof(Component).IsAssignableFrom(t));
+			return type;
+		}
+	}
+}
+
+namespace UnityEngine.SceneManagement
+{
+	public static class SceneManager
+	{
+		/// <summary>Loads a scene registered with Engine.RegisterScene at the end of this frame: what is not kept is destroyed, then its builder runs.</summary>
+		public static void LoadScene(string sceneName) { Engine.LoadScene(sceneName); }
+	}
+}
+
+namespace UnityEngine.UI
+{
+	/// <summary>The game's files import this namespace but call nothing in it.</summary>
+	public class Text : Behaviour { }
+}
