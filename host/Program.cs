@@ -11,7 +11,10 @@ public static class Program
 
 	public static int Main(string[] args)
 	{
-		Scenes.Register();
+		// The server: --server URL, else the stand-in on a free port of this machine.
+		int at = System.Array.IndexOf(args, "--server");
+		string serverUrl = at >= 0 && at + 1 < args.Length ? args[at + 1] : GameServerStub.GameServer.Start().Url;
+		Scenes.Register(serverUrl);
 		UnityEngine.SceneManagement.SceneManager.LoadScene(FirstScene);
 		Engine.Step(Engine.frameTime);
 
@@ -42,7 +45,12 @@ public static class Program
 		switch (words[0])
 		{
 			case "wait":
-				Engine.Run(float.Parse(args[0]));
+				// Frames at the pace of real time, so that replies from the server arrive meanwhile.
+				for (float t = 0f; t < float.Parse(args[0]) - 1e-4f; t += Engine.frameTime)
+				{
+					Engine.Step(Engine.frameTime);
+					System.Threading.Thread.Sleep((int)(Engine.frameTime * 1000));
+				}
 				break;
 			case "touch":
 				Input.Touch(float.Parse(args[0]), float.Parse(args[1]));
@@ -53,6 +61,8 @@ public static class Program
 			case "show":
 				foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
 					Console.WriteLine(label.name + ": " + label.text);
+				foreach (MonoBehaviour popup in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(c => c.GetType().Name.Contains("Popup")))
+					Console.WriteLine("popup: " + popup.GetType().Name);
 				break;
 			case "call":
 				Call(args[0], args.Skip(1).ToArray());

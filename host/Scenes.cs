@@ -4,9 +4,16 @@ using UnityEngine;
 
 public static class Scenes
 {
-	public static void Register()
+	/// <summary>Registers the scenes; serverUrl is where the game's requests go.</summary>
+	public static void Register(string serverUrl)
 	{
-		// The game's scenes come in with the classes that fill them; until then the first scene is empty.
-		Engine.RegisterScene(Program.FirstScene, () => { });
+		// The start: the game's managers, kept across scenes. SceneManager signs in and loads the lobby.
+		Engine.RegisterScene(Program.FirstScene, () =>
+		{
+			Manager4Game.Instance.SetServerURL(serverUrl);
+			new GameObject("SceneManager").AddComponent<SceneManager>();
+		});
+		// The lobby's screens come in with the classes that fill them; until then it is empty.
+		Engine.RegisterScene(SceneManager.SceneType.Lobby.ToString(), () => { });
 	}
 }

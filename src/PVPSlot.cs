@@ -693,8 +693,7 @@ public class PVPSlot : Entity
 						}
 
 						strBuilder.Append(',');
-						// The time is written with default float formatting, but LoadData reads it
-						// with int.Parse, so a fractional time throws on the next load.
+						// The time is written with default float formatting, as LoadData reads it.
 						strBuilder.Append(pvpSlotInfo.appearTime);
 
 						hasFirst = true;
@@ -782,7 +781,7 @@ public class PVPSlot : Entity
 							int slotID = int.Parse(slotData[1]);
 
 							// 길이
-							float appearTime = int.Parse(slotData[2]);
+							float appearTime = float.Parse(slotData[2]);
 
 							// 슬롯에 표현될 객체
 							Entity obj = null;

@@ -833,7 +833,7 @@ public class UIMessageManager {
                                 LobbyUIManager.Instance.uiCamera.transform.transform
                             );
                         }
-                        else if(Stage.selectStageData.stageType == Stage.StageType.World && !Stage.ValidStage(Stage.selectStageData.stageID, User.myInfo))
+                        else if(Stage.selectStageData.stageType == StageData.StageType.World && !Stage.ValidStage(Stage.selectStageData.stageID, User.myInfo))
                         {
                             InfoPopup.ShowWarningPopup(LangPack.Get("LockStage"));
                         }

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -23,5 +25,29 @@ public static class Util
 	{
 		if (go != null)
 			go.SetActive(false);
+	}
+
+	/// <summary>
+	/// An entity request: its name, its id (-1 for the player's own) and the fields wanted, where a
+	/// field may itself be a request.
+	/// </summary>
+	public static Dictionary<string, object> CreateEntityReq(string name, int id, object[] fields, object where = null)
+	{
+		Dictionary<string, object> req = new Dictionary<string, object>();
+		req.Add("name", name);
+		req.Add("id", id);
+		req.Add("fields", fields);
+		if (where != null)
+			req.Add("where", where);
+		return req;
+	}
+
+	/// <summary>
+	/// An enum value by its exact name; empty or unknown text gives the default.
+	/// </summary>
+	public static T Parse<T>(string text) where T : struct
+	{
+		T value;
+		return Enum.TryParse<T>(text, out value) && Enum.IsDefined(typeof(T), value) ? value : default(T);
 	}
 }

@@ -16,3 +16,36 @@ public abstract class EngineTest
 		return new GameObject(name).AddComponent<T>();
 	}
 }
+
+/// <summary>
+/// Tests against the game server stand-in: one server for the run, and each test signs in as a new
+/// guest, so each starts from the seed player.
+/// </summary>
+public abstract class ServerTest : EngineTest
+{
+	protected static readonly GameServerStub.GameServer server = GameServerStub.GameServer.Start();
+
+	protected ServerTest()
+	{
+		Config.BASE_URL = server.Url;
+		GameConfig.Instance.Init();
+	}
+
+	protected static void SignIn()
+	{
+		bool? loaded = null;
+		User.Login(new Manager4Game.UserInfo { id = System.Guid.NewGuid().ToString(), token = "", userType = User.UserType.guest }, ok => loaded = ok);
+		Assert.True(Engine.RunUntil(() => loaded != null));
+		Assert.True(loaded.Value);
+	}
+
+	/// <summary>Runs frames until the request's callback has come.</summary>
+	protected static JSONObject Wait(System.Action<JSON.CallbackJSON> request)
+	{
+		JSONObject reply = null;
+		bool done = false;
+		request((status, data) => { reply = data; done = true; });
+		Assert.True(Engine.RunUntil(() => done));
+		return reply;
+	}
+}

@@ -14,6 +14,7 @@ namespace UnityEngine
 		public string text { get; private set; }
 		/// <summary>Null on success; else the status line or the failure.</summary>
 		public string error { get; private set; }
+		public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
 		public bool isDone { get { return m_task.IsCompleted; } }
 		public override bool keepWaiting { get { return !isDone; } }
 
@@ -35,6 +36,8 @@ namespace UnityEngine
 			try
 			{
 				HttpResponseMessage response = await s_client.SendAsync(request).ConfigureAwait(false);
+				foreach (KeyValuePair<string, IEnumerable<string>> h in response.Headers)
+					responseHeaders[h.Key] = string.Join(", ", h.Value);
 				text = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 				if (!response.IsSuccessStatusCode)
 					error = (int)response.StatusCode + " " + response.ReasonPhrase;

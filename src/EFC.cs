@@ -1,0 +1,15 @@
+/// <summary>
+/// The endless round mode's state for this sign-in.
+/// </summary>
+public static class EFC
+{
+	static bool s_inited;
+
+	/// <summary>
+	/// Forgets the mode's state so the next sign-in loads it again.
+	/// </summary>
+	public static void ResetInited()
+	{
+		s_inited = false;
+	}
+}

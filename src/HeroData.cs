@@ -1,0 +1,26 @@
+/// <summary>
+/// One row of the heroes table. The id is also the hero's unit id in the units table (above 5000).
+/// </summary>
+public class HeroData
+{
+	public int id;
+
+	// Indexed by (int)LangPack.LangType
+	string[] m_name = new string[2];
+
+	public string name
+	{
+		get
+		{
+			string text = m_name[(int)LangPack.langType];
+			return string.IsNullOrEmpty(text) ? m_name[(int)LangPack.LangType.KOR] : text;
+		}
+	}
+
+	public HeroData(JSONObject data)
+	{
+		id = data.GetInt("id");
+		m_name[(int)LangPack.LangType.KOR] = data.GetString("name", string.Empty);
+		m_name[(int)LangPack.LangType.ENG] = data.GetString("nameEng", string.Empty);
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// One row of data shown by a list view.
+/// </summary>
+public class ListDataBase : Nullable
+{
+}

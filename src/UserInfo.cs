@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+
+public partial class User
+{
+	/// <summary>
+	/// The signed-in player with everything the server keeps for them. Update changes only the
+	/// fields present; a list present in the data is the whole new list, and entities already held
+	/// are updated in place so other holders keep seeing them.
+	/// </summary>
+	public class UserInfo : FriendInfo
+	{
+		public Wealth wealth = new Wealth();
+		public Dictionary<int, Unit> hasUnits = new Dictionary<int, Unit>();
+		/// <summary>
+		/// Keyed by the item's table id.
+		/// </summary>
+		public Dictionary<int, Item> hasItems = new Dictionary<int, Item>();
+		public Dictionary<int, Rune> hasRunes = new Dictionary<int, Rune>();
+		public Dictionary<int, Hero> hasHeros = new Dictionary<int, Hero>();
+		public Dictionary<int, Mission> missions = new Dictionary<int, Mission>();
+		public Dictionary<int, Message> messages = new Dictionary<int, Message>();
+		public Dictionary<int, EventData> events = new Dictionary<int, EventData>();
+		/// <summary>
+		/// Keyed by product id.
+		/// </summary>
+		public Dictionary<int, PurchaseHistory> purchaseHistory = new Dictionary<int, PurchaseHistory>();
+		public Record userRecord = new Record();
+		public List<FriendInfo> friends = new List<FriendInfo>();
+		public int maximumClearRound;
+
+		public UserInfo(JSONObject data) : base(data)
+		{
+			Update(data);
+		}
+
+		public override void Update(JSONObject data)
+		{
+			base.Update(data);
+
+			JSONObject wealthData = data.GetJSONObject("wealth");
+			if (wealthData != null)
+				wealth.Update(wealthData);
+
+			JSONObject record = data.GetJSONObject("userRecord");
+			if (record != null)
+				userRecord.Update(record);
+
+			if (data.Get("maximumClearRound") != null)
+				maximumClearRound = data.GetInt("maximumClearRound");
+
+			Merge(hasUnits, data.GetJSONList("hasUnits"), d => new Unit(d), d => d.GetInt("id"));
+			Merge(hasItems, data.GetJSONList("hasItems"), d => new Item(d), d => d.GetInt("itemId"));
+			Merge(hasRunes, data.GetJSONList("hasRunes"), d => new Rune(d), d => d.GetInt("id"));
+			Merge(hasHeros, data.GetJSONList("hasHeros"), d => new Hero(d), d => d.GetInt("id"));
+			Merge(missions, data.GetJSONList("hasMissions"), d => new Mission(d), d => d.GetInt("id"));
+			Merge(messages, data.GetJSONList("messages"), d => new Message(d), d => d.GetInt("id"));
+			Merge(events, data.GetJSONList("events"), d => new EventData(d), d => d.GetInt("id"));
+			Merge(purchaseHistory, data.GetJSONList("purchaseHistory"), d => new PurchaseHistory(d), d => d.GetInt("id"));
+
+			List<JSONObject> friendList = data.GetJSONList("friends");
+			if (friendList != null)
+			{
+				friends.Clear();
+				foreach (JSONObject friend in friendList)
+					friends.Add(OtherUserManager.UpdateUserData(friend));
+			}
+		}
+
+		static void Merge<T>(Dictionary<int, T> held, List<JSONObject> list, Func<JSONObject, T> create, Func<JSONObject, int> key) where T : Entity
+		{
+			if (list == null)
+				return;
+
+			Dictionary<int, T> old = new Dictionary<int, T>(held);
+			held.Clear();
+			foreach (JSONObject data in list)
+			{
+				int k = key(data);
+				T entity;
+				if (old.TryGetValue(k, out entity))
+					entity.Update(data);
+				else
+					entity = create(data);
+				held[k] = entity;
+			}
+		}
+
+		/// <summary>
+		/// Marks the unclaimed missions whose record has reached the target as clear, and returns
+		/// those newly cleared.
+		/// </summary>
+		public List<Mission> GetClearMissions()
+		{
+			List<Mission> cleared = new List<Mission>();
+			foreach (Mission mission in missions.Values)
+			{
+				if (!mission.acceptReward && !mission.clear && MissionProgress(mission) >= mission.target)
+				{
+					mission.clear = true;
+					cleared.Add(mission);
+				}
+			}
+			return cleared;
+		}
+
+		int MissionProgress(Mission mission)
+		{
+			if (mission.type == Mission.MissionType.efcRoundClear)
+				return maximumClearRound;
+
+			string key = mission.type == Mission.MissionType.reinfoceCount ? "reinforceCount" : mission.type.ToString();
+			return userRecord.Count(key, mission.term == 0 ? Record.RecordType.total : Record.RecordType.daily);
+		}
+	}
+}
