@@ -13,7 +13,10 @@ public static class Scenes
 			Manager4Game.Instance.SetServerURL(serverUrl);
 			new GameObject("SceneManager").AddComponent<SceneManager>();
 		});
-		// The lobby's screens come in with the classes that fill them; until then it is empty.
-		Engine.RegisterScene(SceneManager.SceneType.Lobby.ToString(), () => { });
+		// The lobby: its screen, with the player's wealth at the top.
+		Engine.RegisterScene(SceneManager.SceneType.Lobby.ToString(), () =>
+		{
+			Object.Instantiate(Resources.Load<GameObject>("UI/Lobby/LobbyUIManager"));
+		});
 	}
 }

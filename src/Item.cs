@@ -11,6 +11,13 @@ public class Item : Entity
 		Init(data);
 	}
 
+	public Item(int id, int itemId, int hasCount) : base()
+	{
+		this.id = id;
+		this.itemId = itemId;
+		this.hasCount = hasCount;
+	}
+
 	public override void Init(JSONObject data)
 	{
 		id = data.GetInt("id");

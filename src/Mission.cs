@@ -154,7 +154,7 @@ public class Mission : Entity
 	public static void AsseptReward(Mission mission, JSON.CallbackJSON callBack = null)
 	{
 		List<Dictionary<string, object>> entities = new List<Dictionary<string, object>>();
-		entities.Add(Util.CreateEntityReq("user", -1, new object[] { "id", "wealth", "hasMissions", "hasUnit", "messages" }, null));
+		entities.Add(Util.CreateEntityReq("user", -1, new object[] { "id", "wealth", "hasMissions", "hasUnits", "messages" }, null));
 
 		string url = Config.URL_MISSION_ACCEPT;
 

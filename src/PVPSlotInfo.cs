@@ -209,9 +209,7 @@ public class PVPSlotInfo : Entity
                         }
                         break;
                     case PVPSlotType.Item:
-                        // Here itemId is read from the outer data, whereas Init reads it from
-                        // slotData.
-                        int itemId = data.GetInt("itemId");
+                        int itemId = slotData.GetInt("itemId");
                         if (user == null)
                         {
                             slot = new Item(slotData);

@@ -6,10 +6,20 @@ public class Unit : Entity
 	public int unitID;
 	public int level;
 	public int exp;
+	public int grade;
 
 	public Unit(JSONObject data) : base()
 	{
 		Init(data);
+	}
+
+	public Unit(int id, int unitID, int level, int exp, int grade) : base()
+	{
+		this.id = id;
+		this.unitID = unitID;
+		this.level = level;
+		this.exp = exp;
+		this.grade = grade;
 	}
 
 	public override void Init(JSONObject data)

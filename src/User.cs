@@ -53,7 +53,7 @@ public partial class User
 
 	/// <summary>
 	/// Merges a reply into the game: the server clock, the player's own fields (under "user" or at
-	/// top level), other users under "friend", and the PVP data.
+	/// top level), other users under "friend", and the PVP data (the season is a field of the user).
 	/// </summary>
 	public static void UpdateEntities(JSONObject reply)
 	{
@@ -82,5 +82,7 @@ public partial class User
 			OtherUserManager.UpdateUserData(friend);
 
 		PVP.UpdateData(entities);
+		if (user != null)
+			PVP.UpdateData(user);
 	}
 }

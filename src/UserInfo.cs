@@ -26,6 +26,8 @@ public partial class User
 		/// </summary>
 		public Dictionary<int, PurchaseHistory> purchaseHistory = new Dictionary<int, PurchaseHistory>();
 		public Record userRecord = new Record();
+		public EquipSlot equipSlot = new EquipSlot();
+		public UserSubscription userSubscription = new UserSubscription();
 		public List<FriendInfo> friends = new List<FriendInfo>();
 		public int maximumClearRound;
 
@@ -51,11 +53,29 @@ public partial class User
 
 			Merge(hasUnits, data.GetJSONList("hasUnits"), d => new Unit(d), d => d.GetInt("id"));
 			Merge(hasItems, data.GetJSONList("hasItems"), d => new Item(d), d => d.GetInt("itemId"));
+			if (data.Get("hasItems") != null)
+			{
+				// The items picked for battle are kept on this device.
+				for (int i = 0; i < equipSlot.itemSlots.Length; i++)
+				{
+					Item item;
+					hasItems.TryGetValue(PlayerPrefsManager.GetEquipItemId(i), out item);
+					equipSlot.EquipItem(i, item);
+				}
+			}
 			Merge(hasRunes, data.GetJSONList("hasRunes"), d => new Rune(d), d => d.GetInt("id"));
 			Merge(hasHeros, data.GetJSONList("hasHeros"), d => new Hero(d), d => d.GetInt("id"));
 			Merge(missions, data.GetJSONList("hasMissions"), d => new Mission(d), d => d.GetInt("id"));
 			Merge(messages, data.GetJSONList("messages"), d => new Message(d), d => d.GetInt("id"));
 			Merge(events, data.GetJSONList("events"), d => new EventData(d), d => d.GetInt("id"));
+			JSONObject unitSlot = data.GetJSONObject("unitSlot");
+			if (unitSlot != null)
+				equipSlot.Update(unitSlot, hasUnits);
+
+			JSONObject subscription = data.GetJSONObject("userSubscription");
+			if (subscription != null)
+				userSubscription.Update(subscription);
+
 			Merge(purchaseHistory, data.GetJSONList("purchaseHistory"), d => new PurchaseHistory(d), d => d.GetInt("id"));
 
 			List<JSONObject> friendList = data.GetJSONList("friends");
@@ -84,6 +104,57 @@ public partial class User
 					entity = create(data);
 				held[k] = entity;
 			}
+		}
+
+		/// <summary>
+		/// Adds a unit the server has just given, or updates it when already held.
+		/// </summary>
+		public Unit TakeUnit(JSONObject data)
+		{
+			Unit unit;
+			if (hasUnits.TryGetValue(data.GetInt("id"), out unit))
+				unit.Update(data);
+			else
+				hasUnits[data.GetInt("id")] = unit = new Unit(data);
+			return unit;
+		}
+
+		public Rune TakeRune(JSONObject data)
+		{
+			Rune rune;
+			if (hasRunes.TryGetValue(data.GetInt("id"), out rune))
+				rune.Update(data);
+			else
+				hasRunes[data.GetInt("id")] = rune = new Rune(data);
+			return rune;
+		}
+
+		public int PurchaseCount(int productId)
+		{
+			PurchaseHistory history;
+			return purchaseHistory.TryGetValue(productId, out history) ? history.buyCount : 0;
+		}
+
+		/// <summary>
+		/// An event package is on sale once, while a packageOpen event lists it.
+		/// </summary>
+		public bool isSoldOutPackage(int productId)
+		{
+			foreach (EventData eventData in events.Values)
+			{
+				if (eventData.type == EventData.EventType.packageOpen && eventData.isOnEvent() && eventData.datas != null && eventData.datas.Contains(productId))
+					return eventData.paid != null && eventData.paid.Contains(productId);
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Achievements are kept by the platform's game service (GPGSIds), which this build does
+		/// not have: none clear here.
+		/// </summary>
+		public List<Achievement> GetClearAchievements()
+		{
+			return new List<Achievement>();
 		}
 
 		/// <summary>

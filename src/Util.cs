@@ -50,4 +50,12 @@ public static class Util
 		T value;
 		return Enum.TryParse<T>(text, out value) && Enum.IsDefined(typeof(T), value) ? value : default(T);
 	}
+
+	/// <summary>
+	/// Server text as the UTF-8 it was sent in.
+	/// </summary>
+	public static string GetUTF8Encoding(string text)
+	{
+		return System.Text.Encoding.UTF8.GetString(System.Text.Encoding.UTF8.GetBytes(text ?? string.Empty));
+	}
 }

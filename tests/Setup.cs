@@ -39,6 +39,19 @@ public abstract class ServerTest : EngineTest
 		Assert.True(loaded.Value);
 	}
 
+	/// <summary>The lobby screen, as its scene has it.</summary>
+	protected static LobbyUIManager OpenLobby()
+	{
+		return ((UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("UI/Lobby/LobbyUIManager"))).GetComponent<LobbyUIManager>();
+	}
+
+	/// <summary>The warning or message on screen, or null.</summary>
+	protected static string ShownMessage()
+	{
+		InfoPopup popup = UnityEngine.Object.FindObjectOfType<InfoPopup>();
+		return popup != null ? popup.descLabel.text : null;
+	}
+
 	/// <summary>Runs frames until the request's callback has come.</summary>
 	protected static JSONObject Wait(System.Action<JSON.CallbackJSON> request)
 	{

@@ -29,9 +29,9 @@ public class StartTests : ServerTest
 		Assert.True(me.hasItems.ContainsKey(6)); // keyed by item id
 		Assert.Equal(2, me.hasRunes.Count);
 		Assert.Single(me.hasHeros);
-		Assert.Equal(4, me.missions.Count);
+		Assert.Equal(5, me.missions.Count);
 		Assert.Equal(5, me.messages.Count);
-		Assert.Equal(2, me.events.Count);
+		Assert.Equal(3, me.events.Count);
 		Assert.Equal(3, me.friends.Count);
 		Assert.Equal(12, me.userRecord.Count("playCount", Record.RecordType.total));
 		Assert.Same(me.friends[0], OtherUserManager.UpdateUserData(JSONObject.Parse("{\"id\": " + me.friends[0].id + "}")));

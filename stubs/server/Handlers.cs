@@ -104,20 +104,27 @@ namespace GameServerStub
 			JsonObject unitSlot = J.Obj(me, "unitSlot");
 			if (productType == "Slot" && J.Int(unitSlot["slotNumber"], 5) >= PlayerStore.MaxUnitSlots)
 				throw new RefuseException("every unit slot is open");
+			// A running event that lists the product unpaid: doubleBonus doubles the goods, packageOpen
+			// puts an event package on sale once.
+			DateTime now = DateTime.UtcNow;
+			Func<string, JsonObject> openEvent = type => J.Arr(me, "events").OfType<JsonObject>().FirstOrDefault(e => J.Str(e["type"]) == type
+				&& J.ParseTime(e["startTime"]) <= now && now < J.ParseTime(e["endTime"])
+				&& J.Arr(e, "datas").Any(d => J.Int(d) == id) && !J.Arr(e, "paid").Any(d => J.Int(d) == id));
+			JsonObject package = openEvent("packageOpen");
+			if (J.Bool(row["eventProduct"]) && package == null)
+				throw new RefuseException("package " + id + " is not on sale");
 			if (!paidInStore)
 				PlayerStore.Pay(me, priceType, J.Int(row["price"]));
 
 			int times = 1;
-			foreach (JsonObject e in J.Arr(me, "events").OfType<JsonObject>())
+			JsonObject bonus = openEvent("doubleBonus");
+			if (bonus != null)
 			{
-				DateTime now = DateTime.UtcNow;
-				if (J.Str(e["type"]) == "doubleBonus" && J.ParseTime(e["startTime"]) <= now && now < J.ParseTime(e["endTime"])
-					&& J.Arr(e, "datas").Any(d => J.Int(d) == id) && !J.Arr(e, "paid").Any(d => J.Int(d) == id))
-				{
-					J.Arr(e, "paid").Add(id);
-					times = 2;
-				}
+				J.Arr(bonus, "paid").Add(id);
+				times = 2;
 			}
+			if (package != null)
+				J.Arr(package, "paid").Add(id);
 			for (int i = 0; i < times; i++)
 				GiveProduct(me, row, productType, paidInStore);
 

@@ -1,0 +1,6 @@
+/// <summary>
+/// An achievement of the platform's game service.
+/// </summary>
+public class Achievement : Entity
+{
+}

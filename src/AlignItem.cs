@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// One entry of an AlignTools row.
+/// </summary>
+public class AlignItem : MonoBehaviour
+{
+}

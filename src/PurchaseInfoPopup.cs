@@ -1,0 +1,6 @@
+/// <summary>
+/// The purchase terms window. Opened with no data: the base SetPopupInfo fills it.
+/// </summary>
+public class PurchaseInfoPopup : EarthKeeperPopupUI
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// The story screens shown between stages; while one is on, equip slots show fixed sample items.
+/// </summary>
+public static class Synopsys
+{
+	public static bool showSynopsys;
+}

@@ -1,0 +1,78 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// B6: the mailbox rows, claiming mail and chips, claiming all, friendship points.
+public class MailTests : ServerTest
+{
+	static MessageObject Row(Message message)
+	{
+		MessageObject row = ((GameObject)Object.Instantiate(Resources.Load<GameObject>("UI/List/MessageObject"))).GetComponent<MessageObject>();
+		row.data = message;
+		row.setLoad();
+		return row;
+	}
+
+	static Message Mail(TakeType type)
+	{
+		return User.myInfo.messages.Values.First(m => m.rewardType == type);
+	}
+
+	[Fact]
+	public void RowShowsTheMailAndClaimingItGrantsAndRefreshes()
+	{
+		SignIn();
+		LobbyUIManager lobby = OpenLobby();
+		Message gold = Mail(TakeType.gold);
+		MessageObject row = Row(gold);
+		Assert.Equal(gold.text, row.messageLabel.text);
+		Assert.Equal("message_icon_gold", row.readIcon.spriteName);
+		Assert.StartsWith(LangPack.Get("NextTime"), row.remainTimeLabel.text);
+
+		int before = User.myInfo.wealth.gold;
+		row.OnClickAcceptButton();
+		Assert.True(Engine.RunUntil(() => !User.myInfo.messages.ContainsKey(gold.id) && lobby.goldLabel.text == (before + 1000).ToString()));
+		Assert.Equal(before + 1000, User.myInfo.wealth.gold);
+	}
+
+	[Fact]
+	public void ChipsDrawUnitsAndRunes()
+	{
+		SignIn();
+		OpenLobby();
+		int units = User.myInfo.hasUnits.Count, runes = User.myInfo.hasRunes.Count;
+		Row(Mail(TakeType.chip)).OnClickAcceptButton();
+		Assert.True(Engine.RunUntil(() => User.myInfo.hasUnits.Count > units));
+		Assert.Equal(LangPack.Get("RecruitResult"), Object.FindObjectOfType<InfoPopup>().titleLabel.text);
+
+		Row(Mail(TakeType.runeChip)).OnClickAcceptButton();
+		Assert.True(Engine.RunUntil(() => User.myInfo.hasRunes.Count > runes));
+		Assert.Equal(3, User.myInfo.messages.Count);
+	}
+
+	[Fact]
+	public void ClaimAllEmptiesTheMailbox()
+	{
+		SignIn();
+		int items = User.myInfo.hasItems.Values.Sum(i => i.hasCount);
+		Assert.True(Wait(cb => Message.AsseptAllMessage(cb)).GetBoolean("success"));
+		Assert.Empty(User.myInfo.messages);
+		Assert.Equal(items + 3, User.myInfo.hasItems.Values.Sum(i => i.hasCount));
+	}
+
+	[Fact]
+	public void FriendshipPointsGoOnceADayToEachFriend()
+	{
+		SignIn();
+		User.FriendInfo[] ready = User.myInfo.friends.Where(f => f.RemainFriendPointTime() <= 0).ToArray();
+		Assert.Equal(2, ready.Length); // one of the three was sent to two hours ago
+
+		Assert.True(Wait(cb => Message.SendFP(ready[0], cb)).GetBoolean("success"));
+		Assert.True(ready[0].RemainFriendPointTime() > 0);
+		Wait(cb => Message.SendFP(User.myInfo.friends, cb)); // only the friend still due gets them
+		Assert.All(User.myInfo.friends, f => Assert.True(f.RemainFriendPointTime() > 0));
+
+		Message.SendFP(ready[1]);
+		Assert.True(Engine.RunUntil(() => ShownMessage() != null)); // refused: already sent today
+	}
+}

@@ -1,0 +1,89 @@
+using System.Xml.Linq;
+using Xunit;
+
+// B3: wealth, purchases, the PVP shop, coupons and store receipts.
+public class WealthTests : ServerTest
+{
+	[Fact]
+	public void BuyWithGoldTakesThePriceGivesTheGoodsAndRefusesWhenShort()
+	{
+		SignIn();
+		User.UserInfo me = User.myInfo;
+		Assert.False(me.isSoldOutPackage(8)); // on sale while its packageOpen event runs
+		int runes = me.hasRunes.Count;
+
+		JSONObject reply = Wait(cb => Wealth.BuyProduct(8, false, null, cb)); // 3000 gold: a rune and 10 stones
+		Assert.True(reply.GetBoolean("success"));
+		Assert.Equal(500, me.wealth.gold);
+		Assert.Equal(60, me.wealth.stone);
+		Assert.Equal(runes + 1, me.hasRunes.Count);
+		Assert.True(me.isSoldOutPackage(8));
+
+		Assert.True(Wait(cb => Wealth.BuyProduct(10, cb)).GetBoolean("success")); // 300 gold
+		reply = Wait(cb => Wealth.BuyProduct(10, cb));
+		Assert.False(reply.GetBoolean("success"));
+		Assert.NotEmpty(JSON.ErrorMessage(reply));
+		Assert.Equal(200, me.wealth.gold);
+	}
+
+	[Fact]
+	public void StaminaRefillsOnePointPerChargeUpToFive()
+	{
+		Wealth wealth = new Wealth(JSONObject.Parse("{\"star\": 3, \"remainTimeStar\": 0, \"chargeTime\": 15}"));
+		Assert.Equal(4, wealth.star); // the charge moment has passed: one point
+		Assert.Equal(4, wealth.star); // the next is 15 minutes away
+		Assert.InRange(wealth.RemainTime(), 14 * 60 * 1000, 15 * 60 * 1000);
+		Assert.Equal(0, new Wealth(JSONObject.Parse("{\"star\": 5, \"remainTimeStar\": 0}")).RemainTime());
+	}
+
+	[Fact]
+	public void PvpShopSellsForShopPoints()
+	{
+		SignIn();
+		User.UserInfo me = User.myInfo;
+		bool? loaded = null;
+		PVP.GetPVPShopProduct(ok => loaded = ok);
+		Assert.True(UnityEngine.Engine.RunUntil(() => loaded != null) && loaded.Value);
+		Assert.Equal(3, PVP.shopProducts.Count);
+
+		Assert.True(Wait(cb => Wealth.BuyPVPProduct(101, cb)).GetBoolean("success"));
+		Assert.Equal(200, me.wealth.pvpShopPoint);
+		Assert.Equal(1, me.PurchaseCount(101));
+	}
+
+	[Fact]
+	public void CouponGivesMailOnce()
+	{
+		SignIn();
+		int mails = User.myInfo.messages.Count;
+		Assert.True(Wait(cb => Wealth.InputCoupon("WELCOME", cb)).GetBoolean("success"));
+		Assert.Equal(mails + 1, User.myInfo.messages.Count);
+		Assert.False(Wait(cb => Wealth.InputCoupon("WELCOME", cb)).GetBoolean("success"));
+		Assert.False(Wait(cb => Wealth.InputCoupon("NOSUCHCODE", cb)).GetBoolean("success"));
+	}
+
+	[Fact]
+	public void StoreReceiptIsDeliveredOnlyAfterAPaidPurchase()
+	{
+		SignIn();
+		User.UserInfo me = User.myInfo;
+		bool paid = true;
+		BillingManager.BuyItem("stone_30", (ok, info) => paid = ok);
+		Assert.False(paid); // the store answers unpaid
+
+		BillingManager.answerPaidForTest = true;
+		try
+		{
+			XElement receipt = null;
+			BillingManager.BuyItem("stone_30", (ok, info) => receipt = info);
+			Assert.True(Wait(cb => Wealth.BuyProduct(4, false, receipt, cb)).GetBoolean("success"));
+			Assert.Equal(80, me.wealth.stone);
+			Assert.Equal(60, me.wealth.paidStone);
+			Assert.False(Wait(cb => Wealth.BuyProduct(4, false, receipt, cb)).GetBoolean("success")); // a receipt counts once
+		}
+		finally
+		{
+			BillingManager.answerPaidForTest = false;
+		}
+	}
+}
