@@ -111,22 +111,22 @@ public partial class User
 		/// </summary>
 		public Unit TakeUnit(JSONObject data)
 		{
-			Unit unit;
-			if (hasUnits.TryGetValue(data.GetInt("id"), out unit))
-				unit.Update(data);
-			else
-				hasUnits[data.GetInt("id")] = unit = new Unit(data);
-			return unit;
+			return Take(hasUnits, data, d => new Unit(d));
 		}
 
 		public Rune TakeRune(JSONObject data)
 		{
-			Rune rune;
-			if (hasRunes.TryGetValue(data.GetInt("id"), out rune))
-				rune.Update(data);
+			return Take(hasRunes, data, d => new Rune(d));
+		}
+
+		static T Take<T>(Dictionary<int, T> held, JSONObject data, Func<JSONObject, T> create) where T : Entity
+		{
+			T entity;
+			if (held.TryGetValue(data.GetInt("id"), out entity))
+				entity.Update(data);
 			else
-				hasRunes[data.GetInt("id")] = rune = new Rune(data);
-			return rune;
+				held[data.GetInt("id")] = entity = create(data);
+			return entity;
 		}
 
 		public int PurchaseCount(int productId)

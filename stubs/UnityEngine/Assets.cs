@@ -135,29 +135,18 @@ namespace UnityEngine
 
 		internal static void ClearCache() { s_prefabs.Clear(); }
 
-		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
-
-		public static Object Load(string path, Type type)
+		/// <summary>A prefab from prefabs.json, text data from its file (null when missing), else blank art.</summary>
+		public static T Load<T>(string path) where T : Object
 		{
-			if (type == typeof(GameObject) || type == typeof(Object))
+			if (typeof(T) == typeof(GameObject))
+				return (T)(Object)LoadPrefab(path);
+			if (typeof(T) == typeof(TextAsset))
 			{
-				GameObject prefab = LoadPrefab(path);
-				if (prefab != null || type == typeof(GameObject))
-					return prefab;
+				string folder = Path.GetDirectoryName(Path.Combine(root, path));
+				string file = Directory.Exists(folder) ? Directory.GetFiles(folder, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
+				return file == null ? null : (T)(Object)new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file) };
 			}
-			if (type == typeof(TextAsset) || type == typeof(Object))
-			{
-				string file = Directory.Exists(Path.GetDirectoryName(Path.Combine(root, path)))
-					? Directory.GetFiles(Path.GetDirectoryName(Path.Combine(root, path)), Path.GetFileName(path) + ".*").FirstOrDefault() : null;
-				if (file != null)
-					return new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file) };
-				if (type == typeof(TextAsset))
-					return null;
-			}
-			if (type == typeof(Object))
-				type = typeof(Texture2D);
-			var art = (Object)Activator.CreateInstance(type);
+			var art = (T)Activator.CreateInstance(typeof(T));
 			art.name = Path.GetFileName(path);
 			return art;
 		}

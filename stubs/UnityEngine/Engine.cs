@@ -55,13 +55,12 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 	}
 
 	public static class Engine
 	{
-		internal class Invocation { public string name; public float due, repeat; }
+		internal class Invocation { public string name; public float due; }
 		class PendingDestroy { public Object obj; public float at; }
 
 		static readonly List<GameObject> s_objects = new List<GameObject>();
@@ -241,10 +240,7 @@ namespace UnityEngine
 				foreach (Invocation i in b.m_invokes.ToList())
 					if (Time.time >= i.due && b.m_invokes.Contains(i))
 					{
-						if (i.repeat < 0)
-							b.m_invokes.Remove(i);
-						else
-							i.due += i.repeat;
+						b.m_invokes.Remove(i);
 						FindMethod(b.GetType(), i.name, 0)?.Invoke(b, null);
 					}
 				foreach (Coroutine c in b.m_coroutines.ToList())
@@ -392,7 +388,7 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
 		{
-			var go = new GameObject(src.name, false) { layer = src.layer, tag = src.tag, m_activeSelf = src.m_activeSelf };
+			var go = new GameObject(src.name, false) { layer = src.layer, m_activeSelf = src.m_activeSelf };
 			map[src] = go;
 			Transform st = src.transform, t = go.transform;
 			map[st] = t;
@@ -419,7 +415,7 @@ namespace UnityEngine
 			for (Type t = src.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					bool serialised = t.Assembly == s_engine || ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsNotSerialized);
+					bool serialised = t.Assembly == s_engine || ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)));
 					object value;
 					if (serialised && TryCopy(f.GetValue(src), map, out value))
 						f.SetValue(dst, value);
