@@ -39,4 +39,5 @@ public class UISprite : UIWidget
 
 public class UITexture : UIWidget
 {
+	public Texture mainTexture;
 }
