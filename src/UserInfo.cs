@@ -19,6 +19,7 @@ public partial class User
 		public Dictionary<int, Rune> hasRunes = new Dictionary<int, Rune>();
 		public Dictionary<int, Hero> hasHeros = new Dictionary<int, Hero>();
 		public Dictionary<int, Mission> missions = new Dictionary<int, Mission>();
+		public Dictionary<int, Achievement> achievements = new Dictionary<int, Achievement>();
 		public Dictionary<int, Message> messages = new Dictionary<int, Message>();
 		public Dictionary<int, EventData> events = new Dictionary<int, EventData>();
 		/// <summary>
@@ -66,6 +67,7 @@ public partial class User
 			Merge(hasRunes, data.GetJSONList("hasRunes"), d => new Rune(d), d => d.GetInt("id"));
 			Merge(hasHeros, data.GetJSONList("hasHeros"), d => new Hero(d), d => d.GetInt("id"));
 			Merge(missions, data.GetJSONList("hasMissions"), d => new Mission(d), d => d.GetInt("id"));
+			Merge(achievements, data.GetJSONList("hasAchievements"), d => new Achievement(d), d => d.GetInt("id"));
 			Merge(messages, data.GetJSONList("messages"), d => new Message(d), d => d.GetInt("id"));
 			Merge(events, data.GetJSONList("events"), d => new EventData(d), d => d.GetInt("id"));
 			JSONObject unitSlot = data.GetJSONObject("unitSlot");
@@ -81,9 +83,17 @@ public partial class User
 			List<JSONObject> friendList = data.GetJSONList("friends");
 			if (friendList != null)
 			{
+				// Each friend holds a reference to the shared profile, given back when the list changes.
+				List<FriendInfo> old = new List<FriendInfo>(friends);
 				friends.Clear();
 				foreach (JSONObject friend in friendList)
-					friends.Add(OtherUserManager.UpdateUserData(friend));
+				{
+					FriendInfo info = OtherUserManager.UpdateUserData(friend);
+					if (info != null)
+						friends.Add(OtherUserManager.GetUserData(info.id));
+				}
+				foreach (FriendInfo friend in old)
+					OtherUserManager.RemoveUserData(friend.id);
 			}
 		}
 
@@ -149,12 +159,21 @@ public partial class User
 		}
 
 		/// <summary>
-		/// Achievements are kept by the platform's game service (GPGSIds), which this build does
-		/// not have: none clear here.
+		/// Marks the achievements whose total record has reached the target as clear, and returns
+		/// those newly cleared.
 		/// </summary>
 		public List<Achievement> GetClearAchievements()
 		{
-			return new List<Achievement>();
+			List<Achievement> cleared = new List<Achievement>();
+			foreach (Achievement achievement in achievements.Values)
+			{
+				if (!achievement.clear && Progress(achievement.type, 0) >= achievement.target)
+				{
+					achievement.clear = true;
+					cleared.Add(achievement);
+				}
+			}
+			return cleared;
 		}
 
 		/// <summary>
@@ -166,7 +185,7 @@ public partial class User
 			List<Mission> cleared = new List<Mission>();
 			foreach (Mission mission in missions.Values)
 			{
-				if (!mission.acceptReward && !mission.clear && MissionProgress(mission) >= mission.target)
+				if (!mission.acceptReward && !mission.clear && Progress(mission.type, mission.term) >= mission.target)
 				{
 					mission.clear = true;
 					cleared.Add(mission);
@@ -175,13 +194,13 @@ public partial class User
 			return cleared;
 		}
 
-		int MissionProgress(Mission mission)
+		int Progress(Mission.MissionType type, int term)
 		{
-			if (mission.type == Mission.MissionType.efcRoundClear)
+			if (type == Mission.MissionType.efcRoundClear)
 				return maximumClearRound;
 
-			string key = mission.type == Mission.MissionType.reinfoceCount ? "reinforceCount" : mission.type.ToString();
-			return userRecord.Count(key, mission.term == 0 ? Record.RecordType.total : Record.RecordType.daily);
+			string key = type == Mission.MissionType.reinfoceCount ? "reinforceCount" : type.ToString();
+			return userRecord.Count(key, term == 0 ? Record.RecordType.total : Record.RecordType.daily);
 		}
 	}
 }

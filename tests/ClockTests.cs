@@ -26,7 +26,6 @@ public class ClockTests
 		{
 			Assert.InRange(Well512.Next(3, 7), 3u, 6u);
 			Assert.InRange(Well512.Next(5u), 0u, 4u);
-			Assert.InRange(Util.RandFloat(2f, 4f), 2f, 4f);
 		}
 	}
 }

@@ -47,7 +47,20 @@ public class MailTests : ServerTest
 
 		Row(Mail(TakeType.runeChip)).OnClickAcceptButton();
 		Assert.True(Engine.RunUntil(() => User.myInfo.hasRunes.Count > runes));
-		Assert.Equal(3, User.myInfo.messages.Count);
+		Assert.Equal(4, User.myInfo.messages.Count);
+	}
+
+	[Fact]
+	public void ChipMailOfAnEventThatIsOverWarns()
+	{
+		SignIn();
+		OpenLobby();
+		int units = User.myInfo.hasUnits.Count;
+		Message late = User.myInfo.messages.Values.Last(m => m.rewardType == TakeType.chip); // its rate-up event has ended
+		Row(late).OnClickAcceptButton();
+		Assert.True(Engine.RunUntil(() => ShownMessage() == LangPack.Get("InvalidDrawEvent")));
+		Assert.Equal(units, User.myInfo.hasUnits.Count);
+		Assert.False(User.myInfo.messages.ContainsKey(late.id));
 	}
 
 	[Fact]

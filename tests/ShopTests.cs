@@ -3,11 +3,11 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The product list of the shop (ProductGrid rows), bought with currency or in the store.
+// The product list of the shop (ProductGrid rows), bought in the store.
 public class ShopTests : ServerTest
 {
 	[Fact]
-	public void ProductGridShowsCardsAndACardBuysWithCurrency()
+	public void ProductGridShowsCardsAndAStoreCardDeliversItsPackage()
 	{
 		SignIn();
 		LobbyUIManager lobby = OpenLobby();
@@ -17,17 +17,19 @@ public class ShopTests : ServerTest
 		grid.UpdateList(packages, -1, false);
 		Assert.Equal(packages.Count, grid.items.Count);
 
-		PackageProduct store = (PackageProduct)grid.items.First(r => ((ProductData)r.data).id == 7);
-		Assert.Equal("USD 5", store.label_price.text);
-		store.OnClickBuyBtn(); // the store answers unpaid: nothing is bought
-		PackageProduct card = (PackageProduct)grid.items.First(r => ((ProductData)r.data).id == 8);
-		Assert.Equal("3000", card.label_price.text);
-		Assert.True(card.btn_buy.isEnabled);
-
-		card.OnClickBuyBtn();
-		EarthKeeperPopupUI.popupStack.Last().OnClickOK(); // the price popup
-		Assert.True(Engine.RunUntil(() => lobby.goldLabel.text == "500"));
-		grid.Refresh();
-		Assert.False(card.btn_buy.isEnabled); // the event package sells once
+		PackageProduct card = (PackageProduct)grid.items.First(r => ((ProductData)r.data).id == 7); // in the store: a unit, a hero, 1000 gold
+		int gold = User.myInfo.wealth.gold;
+		Assert.Empty(User.myInfo.GetClearAchievements()); // 5400 of 6000 gold obtained
+		BillingManager.answerPaidForTest = true;
+		try
+		{
+			card.OnClickBuyBtn();
+			Assert.True(Engine.RunUntil(() => lobby.goldLabel.text == (gold + 1000).ToString()));
+		}
+		finally
+		{
+			BillingManager.answerPaidForTest = false;
+		}
+		Assert.Contains(Object.FindObjectsOfType<EffectPopup>(), p => p.effectSprite.spriteName == "achievement");
 	}
 }

@@ -47,6 +47,19 @@ public class SocialTests : ServerTest
 	}
 
 	[Fact]
+	public void FriendStaysSharedAfterAnotherListLetsGo()
+	{
+		SignIn();
+		User.FriendInfo chen = User.myInfo.friends.First(f => f.id == 9003);
+		Wait(cb => PVP.GetTotalRank(cb)); // the ranking holds every user
+		PVP.UpdateData(JSONObject.Parse("{\"pvpTotalRanking\": []}")); // and lets go of them
+		bool done = false;
+		OtherUserManager.GetSearchUser("Chen", () => done = true);
+		Assert.True(Engine.RunUntil(() => done));
+		Assert.Same(chen, OtherUserManager.findUsers[9003]); // the reply updates the friend's profile
+	}
+
+	[Fact]
 	public void CachedUserStaysWhileAnyListHoldsIt()
 	{
 		User.FriendInfo user = OtherUserManager.UpdateUserData(JSONObject.Parse("{\"id\": 424242, \"name\": \"Old\"}"));

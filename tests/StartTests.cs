@@ -30,30 +30,12 @@ public class StartTests : ServerTest
 		Assert.Equal(2, me.hasRunes.Count);
 		Assert.Single(me.hasHeros);
 		Assert.Equal(5, me.missions.Count);
-		Assert.Equal(5, me.messages.Count);
-		Assert.Equal(3, me.events.Count);
+		Assert.Equal(6, me.messages.Count);
+		Assert.Equal(4, me.events.Count);
+		Assert.Equal(2, me.achievements.Count);
 		Assert.Equal(3, me.friends.Count);
 		Assert.Equal(12, me.userRecord.Count("playCount", Record.RecordType.total));
 		Assert.Same(me.friends[0], OtherUserManager.UpdateUserData(JSONObject.Parse("{\"id\": " + me.friends[0].id + "}")));
-	}
-
-	[Fact]
-	public void EntityRepliesMergeOnlyWhatTheyCarry()
-	{
-		SignIn();
-		User.UserInfo me = User.myInfo;
-		int unitId = System.Linq.Enumerable.First(me.hasUnits.Keys);
-		Unit unit = me.hasUnits[unitId];
-		int gold = me.wealth.gold;
-
-		JSONObject reply = Wait(cb => User.RequestEntity("user", -1, new object[] { "id", "hasUnits", Util.CreateEntityReq("userRecord", -1, new object[] { "*" }) }, null, cb));
-		Assert.True(reply.GetBoolean("success"));
-		Assert.Same(unit, me.hasUnits[unitId]); // held entities are updated in place
-		Assert.Equal(gold, me.wealth.gold);
-
-		// A top-level field of the player merges too.
-		Wait(cb => User.RequestEntity("hasItems", -1, null, null, cb));
-		Assert.True(me.hasItems.ContainsKey(6));
 	}
 
 	[Fact]

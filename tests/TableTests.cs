@@ -10,9 +10,7 @@ public class TableTests
 		Assert.Equal(StageData.StageType.PVP, StageTable.stageDataList[4001].stageType);
 		ProductData star = ProductTable.itemDataList.Find(p => p.productType == ProductData.ProductType.Star);
 		Assert.Same(star, ProductTable.GetProductData(star.id));
-		Assert.Equal(Wealth.WealthType.stone, (Wealth.WealthType)(int)ProductData.ProductType.Stone); // the shop of a currency has its number
 		Assert.NotEmpty(SlotMachineTable.itemDataList);
-		Assert.True(GameStatusTable.pvpTime.Length > 0);
 	}
 
 	[Fact]

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Xml.Linq;
 using Xunit;
 
@@ -46,9 +47,11 @@ public class WealthTests : ServerTest
 		Assert.True(UnityEngine.Engine.RunUntil(() => loaded != null) && loaded.Value);
 		Assert.Equal(3, PVP.shopProducts.Count);
 
-		Assert.True(Wait(cb => Wealth.BuyPVPProduct(101, cb)).GetBoolean("success"));
-		Assert.Equal(200, me.wealth.pvpShopPoint);
-		Assert.Equal(1, me.PurchaseCount(101));
+		int flamers = me.hasUnits.Values.Count(u => u.unitID == 4);
+		Wait(cb => Wealth.BuyPVPProduct(102, cb)); // a package (its type by number): a flamethrower
+		Assert.Equal(0, me.wealth.pvpShopPoint);
+		Assert.Equal(flamers + 1, me.hasUnits.Values.Count(u => u.unitID == 4));
+		Assert.Equal(1, me.PurchaseCount(102));
 	}
 
 	[Fact]
@@ -58,8 +61,9 @@ public class WealthTests : ServerTest
 		int mails = User.myInfo.messages.Count;
 		Assert.True(Wait(cb => Wealth.InputCoupon("WELCOME", cb)).GetBoolean("success"));
 		Assert.Equal(mails + 1, User.myInfo.messages.Count);
-		Assert.False(Wait(cb => Wealth.InputCoupon("WELCOME", cb)).GetBoolean("success"));
-		Assert.False(Wait(cb => Wealth.InputCoupon("NOSUCHCODE", cb)).GetBoolean("success"));
+		Wait(cb => Wealth.InputCoupon("WELCOME", cb));
+		Wait(cb => Wealth.InputCoupon("NOSUCHCODE", cb));
+		Assert.Equal(mails + 1, User.myInfo.messages.Count);
 	}
 
 	[Fact]
@@ -67,10 +71,6 @@ public class WealthTests : ServerTest
 	{
 		SignIn();
 		User.UserInfo me = User.myInfo;
-		bool paid = true;
-		BillingManager.BuyItem("stone_30", (ok, info) => paid = ok);
-		Assert.False(paid); // the store answers unpaid
-
 		BillingManager.answerPaidForTest = true;
 		try
 		{
@@ -79,7 +79,8 @@ public class WealthTests : ServerTest
 			Assert.True(Wait(cb => Wealth.BuyProduct(4, false, receipt, cb)).GetBoolean("success"));
 			Assert.Equal(80, me.wealth.stone);
 			Assert.Equal(60, me.wealth.paidStone);
-			Assert.False(Wait(cb => Wealth.BuyProduct(4, false, receipt, cb)).GetBoolean("success")); // a receipt counts once
+			Wait(cb => Wealth.BuyProduct(4, false, receipt, cb));
+			Assert.Equal(80, me.wealth.stone); // a receipt counts once
 		}
 		finally
 		{

@@ -150,6 +150,9 @@ namespace GameServerStub
 					sub["active"] = true;
 					sub["endTime"] = J.Time(from.AddDays(30));
 					break;
+				case "Helper":
+					// The game holds the helper itself (EquipSlot.helperSlot) for one stage: the price is all.
+					return;
 				case "Package":
 					// "unit/3/rune/8001/gold/500": type and value pairs.
 					string[] parts = data.Split('/', StringSplitOptions.RemoveEmptyEntries);
@@ -313,9 +316,22 @@ namespace GameServerStub
 		static JsonObject Claim(JsonObject me, JsonObject mail)
 		{
 			JsonObject take = PlayerStore.Give(me, Names.Take(mail["takeType"]), J.Int(mail["takeId"]), J.Int(mail["takeNumber"]));
+			Drop(me, mail);
+			return take;
+		}
+
+		/// <summary>Removes a mail; its id is not used again.</summary>
+		static void Drop(JsonObject me, JsonObject mail)
+		{
 			J.Arr(me, "messages").Remove(mail);
 			me["_lastMessageId"] = Math.Max(J.Int(me["_lastMessageId"]), J.Int(mail["id"]));
-			return take;
+		}
+
+		/// <summary>True when the mail was given for an event (its eventId) that is over or gone.</summary>
+		static bool EventOver(JsonObject me, JsonObject mail)
+		{
+			JsonObject e = J.ById(J.Arr(me, "events"), J.Int(mail["eventId"]));
+			return mail["eventId"] != null && (e == null || J.ParseTime(e["endTime"]) <= DateTime.UtcNow);
 		}
 
 		static void MessageAccept(PlayerStore s, JsonObject me, JsonObject body, JsonObject reply)
@@ -333,10 +349,17 @@ namespace GameServerStub
 			JsonObject mail = Mail(me, body);
 			if (Names.Take(mail["takeType"]) != takeType)
 				throw new RefuseException("mail " + J.Int(mail["id"]) + " is not a " + takeType + " mail");
+			// A draw of an event that is over is not given: the mail goes.
+			bool over = EventOver(me, mail);
+			reply["invalidEvent"] = over;
+			if (over)
+			{
+				Drop(me, mail);
+				return;
+			}
 			JsonObject take = Claim(me, mail);
 			string key = takeType == "chip" ? "takeUnits" : "takeRunes";
 			reply[key] = J.Clone(take[key]);
-			reply["invalidEvent"] = false;
 		}
 
 		static void MessageAcceptAll(PlayerStore s, JsonObject me, JsonObject body, JsonObject reply)
@@ -345,7 +368,9 @@ namespace GameServerStub
 			foreach (JsonObject mail in J.Arr(me, "messages").OfType<JsonObject>().ToList())
 			{
 				DateTime end = J.ParseTime(mail["dateEnd"]);
-				if (end == DateTime.MinValue || end >= DateTime.UtcNow)
+				if (EventOver(me, mail))
+					Drop(me, mail);
+				else if (end == DateTime.MinValue || end >= DateTime.UtcNow)
 					takes.Add(Claim(me, mail));
 			}
 			reply["takes"] = takes;

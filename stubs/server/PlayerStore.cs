@@ -96,7 +96,7 @@ namespace GameServerStub
 	{
 		static readonly string[] s_wealth = { "market", "star", "gold", "stone", "friendPoint", "pvpShopPoint", "pvpTicket", "fightTicket" };
 		static readonly string[] s_take = { "gold", "star", "stone", "friendPoint", "pvpShopPoint", "pvpTicket", "item", "unit", "rune", "hero", "chip", "runeChip", "none" };
-		static readonly string[] s_product = { "Star", "GameMoney", "Stone" };
+		static readonly string[] s_product = { "Star", "GameMoney", "Stone", "Slot", "Package", "Subscription", "Helper" };
 
 		static string Of(JsonNode n, string[] names, int first, string def)
 		{
@@ -363,7 +363,7 @@ namespace GameServerStub
 						NewRune(p, takeId);
 					break;
 				case "hero":
-					if (!ServerTables.Knows("heros", takeId) || !ServerTables.Knows("heroes", takeId))
+					if (!ServerTables.Knows("heroes", takeId))
 						throw new RefuseException("unknown hero " + takeId);
 					// A hero is had once.
 					if (J.ById(J.Arr(p, "hasHeros"), takeId, "heroId") == null)
