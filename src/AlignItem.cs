@@ -5,4 +5,11 @@ using UnityEngine;
 /// </summary>
 public class AlignItem : MonoBehaviour
 {
+	public enum ItemType
+	{
+		Transform,
+		SpriteRenderer,
+	}
+
+	public ItemType Type;
 }

@@ -188,7 +188,7 @@ public class CState_Unit_Attack : CState_Unit_Base
                 }
             }
             Vector3 targetPosition = target.cachedTransform.position;
-            if (ownerUnit.GetCurrentWeapon().weaponType == WeaponObject.WeaponType.Attack)
+            if (ownerUnit.GetCurrentWeapon().weaponType == WeaponObject.WeaponType.Effect)
             {
                 if (ownerUnit.currentCamp == TObject.CampType.Player)
                 {

@@ -6,6 +6,11 @@ public static class EFC
 	static bool s_inited;
 
 	/// <summary>
+	/// True while the server is settling the mode's season, when it cannot be entered.
+	/// </summary>
+	public static bool isCalc;
+
+	/// <summary>
 	/// Forgets the mode's state so the next sign-in loads it again.
 	/// </summary>
 	public static void ResetInited()

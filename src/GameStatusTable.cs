@@ -31,6 +31,22 @@ public class GameStatusTable : Lorneren.DataTable
 	/// </summary>
 	public static int maxInventory = 200;
 
+	// A player's base camp: hit points, attacks, highest resource level, gauge a normal attack
+	// adds, resource cap and charge a second, an attack's resource cost and delay in seconds; the
+	// PerLevel values are added for each level of the matching tactic
+	public static int baseCampHP = 1000;
+	public static int baseCampHPPerLevel = 100;
+	public static int baseCampAttack = 40;
+	public static int baseCampSpecialAttack = 200;
+	public static int baseCampLevel = 5;
+	public static int baseCampAttackCharge = 20;
+	public static int baseCampAttackChargePerLevel = 5;
+	public static int baseCampResource = 100;
+	public static float baseCampResourceCharge = 5f;
+	public static float baseCampResourceChargePerLevel = 1f;
+	public static int baseCampAttackCost = 20;
+	public static float baseCampAttackDelay = 3f;
+
 	public override void InsertData(List<JSONObject> datas)
 	{
 		if (datas.Count == 0)
@@ -55,6 +71,19 @@ public class GameStatusTable : Lorneren.DataTable
 			pvpCost = costs.ToArray();
 
 		maxInventory = data.GetInt("maxInventory", maxInventory);
+
+		baseCampHP = data.GetInt("baseCampHP", baseCampHP);
+		baseCampHPPerLevel = data.GetInt("baseCampHPPerLevel", baseCampHPPerLevel);
+		baseCampAttack = data.GetInt("baseCampAttack", baseCampAttack);
+		baseCampSpecialAttack = data.GetInt("baseCampSpecialAttack", baseCampSpecialAttack);
+		baseCampLevel = data.GetInt("baseCampLevel", baseCampLevel);
+		baseCampAttackCharge = data.GetInt("baseCampAttackCharge", baseCampAttackCharge);
+		baseCampAttackChargePerLevel = data.GetInt("baseCampAttackChargePerLevel", baseCampAttackChargePerLevel);
+		baseCampResource = data.GetInt("baseCampResource", baseCampResource);
+		baseCampResourceCharge = data.GetFloat("baseCampResourceCharge", baseCampResourceCharge);
+		baseCampResourceChargePerLevel = data.GetFloat("baseCampResourceChargePerLevel", baseCampResourceChargePerLevel);
+		baseCampAttackCost = data.GetInt("baseCampAttackCost", baseCampAttackCost);
+		baseCampAttackDelay = data.GetFloat("baseCampAttackDelay", baseCampAttackDelay);
 	}
 
 	public static void LoadTable()

@@ -6,6 +6,15 @@ public class Item : Entity
 	public int itemId;
 	public int hasCount;
 
+	public ItemData itemData
+	{
+		get
+		{
+			ItemData data;
+			return ItemTable.itemDataList.TryGetValue(itemId, out data) ? data : null;
+		}
+	}
+
 	public Item(JSONObject data) : base()
 	{
 		Init(data);

@@ -479,7 +479,7 @@ public class ObjectManager : MonoBehaviour
         {
             foreach(KeyValuePair<Entity, PVPSlotInfo> pair in User.myInfo.pvpSlot.Slots)
             {
-                if (pair.Value.slotType == PVPSlotInfo.PVPSlotType.Character || pair.Value.slotType == PVPSlotInfo.PVPSlotType.Summon)
+                if (pair.Value.slotType == PVPSlotInfo.PVPSlotType.Unit || pair.Value.slotType == PVPSlotInfo.PVPSlotType.Summon)
                 {
                     Unit unit = (Unit)pair.Value.slot;
                     _CreateUnitObject(unit.objectID, unit, 1);
@@ -515,7 +515,7 @@ public class ObjectManager : MonoBehaviour
         {
             foreach (KeyValuePair<Entity, PVPSlotInfo> pair in enemy.pvpSlot.Slots)
             {
-                if (pair.Value.slotType == PVPSlotInfo.PVPSlotType.Character || pair.Value.slotType == PVPSlotInfo.PVPSlotType.Summon)
+                if (pair.Value.slotType == PVPSlotInfo.PVPSlotType.Unit || pair.Value.slotType == PVPSlotInfo.PVPSlotType.Summon)
                 {
                     Unit unit = (Unit)pair.Value.slot;
                     _CreateUnitObject(unit.objectID, unit, 1);
@@ -1319,7 +1319,7 @@ public class ObjectManager : MonoBehaviour
                     {
                         // A reachable boss wins outright. Otherwise the first reachable unit is
                         // kept as the fallback.
-                        if (searchUnitList[i].objType == TObject.TObjectType.Unit && searchUnitList[i].isBoss)
+                        if (searchUnitList[i].objType == TObject.ObjectType.Unit && searchUnitList[i].isBoss)
                         {
                             target = searchUnitList[i];
                             break;

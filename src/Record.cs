@@ -29,4 +29,15 @@ public class Record : Entity
 		int[] count;
 		return m_counts.TryGetValue(key, out count) ? count[(int)type] : 0;
 	}
+	public int playCount(RecordType type) { return Count("playCount", type); }
+	public int winCount(RecordType type) { return Count("winCount", type); }
+	public int loseCount(RecordType type) { return Count("loseCount", type); }
+	public int efcPlayCount(RecordType type) { return Count("efcPlayCount", type); }
+	public int efcWinCount(RecordType type) { return Count("efcWinCount", type); }
+	public int efcLoseCount(RecordType type) { return Count("efcLoseCount", type); }
+	public int captureCount(RecordType type) { return Count("captureCount", type); }
+	public int buyItemCount(RecordType type) { return Count("buyItemCount", type); }
+	public int reinforceCount(RecordType type) { return Count("reinforceCount", type); }
+	public int obtainGold(RecordType type) { return Count("obtainGold", type); }
+	public int drawCount(RecordType type) { return Count("drawCount", type); }
 }

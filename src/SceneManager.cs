@@ -1,4 +1,6 @@
 using UnityEngine;
+using System;
+using System.Collections;
 
 /// <summary>
 /// Runs the start (sign in, load the player, go to the lobby) and loads the game's scenes.
@@ -8,6 +10,8 @@ public class SceneManager : MonoBehaviour
 	public enum SceneType
 	{
 		Lobby,
+		Ingame,
+		PVP,
 	}
 
 	public static SceneManager Instance { get; private set; }
@@ -17,9 +21,13 @@ public class SceneManager : MonoBehaviour
 	/// </summary>
 	public static bool isProcess;
 
+	public LoadingScreen loadingScreen;
+
 	void Awake()
 	{
 		Instance = this;
+		if (loadingScreen == null)
+			loadingScreen = gameObject.AddComponent<LoadingScreen>();
 		DontDestroyOnLoad(gameObject);
 	}
 
@@ -64,5 +72,58 @@ public class SceneManager : MonoBehaviour
 	public static void LoadLobbySceneToTitle()
 	{
 		Instance.SignIn();
+	}
+
+	public static void LoadIngameScene()
+	{
+		UnityEngine.SceneManagement.SceneManager.LoadScene(SceneType.Ingame.ToString());
+	}
+
+	public static void LoadPVPScene()
+	{
+		UnityEngine.SceneManagement.SceneManager.LoadScene(SceneType.PVP.ToString());
+	}
+
+	/// <summary>
+	/// Changes what the screen shows: the background work first, then the screen's refresh.
+	/// </summary>
+	public static void ScreenChange(Action backgroundAction, Action uiAction)
+	{
+		if (backgroundAction != null)
+			backgroundAction();
+		if (uiAction != null)
+			uiAction();
+	}
+
+	public static void LoadLobbySceneToMainScreen(Action backgroundAction = null, Action uiAction = null)
+	{
+		Instance.StartCoroutine(Instance.LoadLobby(LobbyUIManager.LobbyState.Main, backgroundAction, uiAction));
+	}
+
+	public static void LoadLobbySceneToGameReady(Action backgroundAction = null, Action uiAction = null)
+	{
+		Instance.StartCoroutine(Instance.LoadLobby(LobbyUIManager.LobbyState.Ready, backgroundAction, uiAction));
+	}
+
+	public static void LoadLobbySceneToWorldMap()
+	{
+		Instance.StartCoroutine(Instance.LoadLobby(LobbyUIManager.LobbyState.Map, null, null));
+	}
+
+	/// <summary>Loads the lobby scene, then opens the screen on it once the lobby is up.</summary>
+	IEnumerator LoadLobby(LobbyUIManager.LobbyState state, Action backgroundAction, Action uiAction)
+	{
+		UnityEngine.SceneManagement.SceneManager.LoadScene(SceneType.Lobby.ToString());
+		yield return null;
+		yield return null;
+		if (state != LobbyUIManager.LobbyState.Main)
+			LobbyUIManager.SetLobbyState(state);
+		ScreenChange(backgroundAction, uiAction);
+	}
+
+	/// <summary>Loads the texture atlases of a scene in the language set.</summary>
+	public static void LoadAtlasTexture(SceneType sceneType)
+	{
+		Resources.Load<Texture2D>(string.Format("Atlas/{0}_{1}", sceneType, LangPack.langType));
 	}
 }

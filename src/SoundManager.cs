@@ -76,6 +76,27 @@ public class SoundManager : MonoBehaviour
 		lastSound[(int)soundType] = soundName;
 	}
 
+	/// <summary>
+	/// The volume of music and of the other sounds, from the saved settings: 1 when on, 0 when off.
+	/// </summary>
+	public float[] volume = new float[] { 1f, 1f };
+
+	public void PlayBgm(SoundType soundType, string soundName)
+	{
+		PlaySound(soundType, soundName, true);
+	}
+
+	public void StopBgm()
+	{
+		lastSound[(int)SoundType.bgm] = null;
+	}
+
+	public void ChangeVolum()
+	{
+		volume[0] = PlayerPrefsManager.IsOnMusic() ? 1f : 0f;
+		volume[1] = PlayerPrefsManager.IsOnSFX() ? 1f : 0f;
+	}
+
 	public void PlayUISound(SoundType soundType, string soundName, bool isLoop = false)
 	{
 		PlaySound(soundType, soundName, isLoop);

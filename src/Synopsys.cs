@@ -4,4 +4,13 @@
 public static class Synopsys
 {
 	public static bool showSynopsys;
+
+	/// <summary>
+	/// Ends the story screen and goes on to the lobby.
+	/// </summary>
+	public static void NextSynopsys()
+	{
+		showSynopsys = false;
+		SceneManager.LoadLobbySceneToMainScreen();
+	}
 }

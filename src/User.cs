@@ -42,6 +42,14 @@ public partial class User
 	}
 
 	/// <summary>
+	/// Keeps the player's birthday (yyyymmdd) on the server.
+	/// </summary>
+	public static void SetBirthday(int birthday, JSON.CallbackJSON callBack)
+	{
+		JSON.post(Config.URL_USER_BIRTHDAY, new Dictionary<string, object>() { { "birthday", birthday } }, callBack, handleServerErrorLocally : true);
+	}
+
+	/// <summary>
 	/// Asks the server for one entity's fields; the reply is merged into myInfo before callBack.
 	/// </summary>
 	public static void RequestEntity(string name, int id, object[] fields, object where, JSON.CallbackJSON callBack)
@@ -49,6 +57,58 @@ public partial class User
 		List<Dictionary<string, object>> entities = new List<Dictionary<string, object>>();
 		entities.Add(Util.CreateEntityReq(name, id, fields, where));
 		JSON.post(Config.URL_ENTITY, new Dictionary<string, object>() { { "entities", entities } }, callBack);
+	}
+
+	/// <summary>
+	/// Asks the server to start the selected stage (it takes the stage's cost).
+	/// </summary>
+	public static void GameStart(JSON.CallbackJSON callBack)
+	{
+		JSON.post(Config.URL_GAME_START, new Dictionary<string, object>() { { "stageId", Stage.selectStageData.stageID } }, callBack);
+	}
+
+	/// <summary>
+	/// Sends the stage's result: the server gives its rewards and keeps the records.
+	/// </summary>
+	public static void GameEnd(bool isWin, int captureCount, int[] useItemIds, bool isNpcLive, long playTime, JSON.CallbackJSON callBack)
+	{
+		Dictionary<string, object> packet = new Dictionary<string, object>();
+		packet.Add("stageId", Stage.selectStageData.stageID);
+		packet.Add("isWin", isWin);
+		packet.Add("captureCount", captureCount);
+		packet.Add("useItems", useItemIds);
+		packet.Add("isNpcLive", isNpcLive);
+		packet.Add("playTime", playTime);
+		JSON.post(Config.URL_GAME_END, packet, callBack);
+	}
+
+	public static void PVPStart(int enemyId, JSON.CallbackJSON callBack)
+	{
+		JSON.post(Config.URL_PVP_START, new Dictionary<string, object>() { { "enemyId", enemyId } }, callBack);
+	}
+
+	public static void PVPEnd(StageManager.StageResult result, int enemyId, int captureCount, JSON.CallbackJSON callBack)
+	{
+		Dictionary<string, object> packet = new Dictionary<string, object>();
+		packet.Add("result", result.ToString());
+		packet.Add("enemyId", enemyId);
+		packet.Add("captureCount", captureCount);
+		JSON.post(Config.URL_PVP_END, packet, callBack);
+	}
+
+	/// <summary>
+	/// The player's unit slots as the base camp's respawn slots; an empty slot stays null.
+	/// </summary>
+	public static RespawnInfo[] GetRespawnInfos()
+	{
+		Unit[] units = myInfo.equipSlot.unitSlots;
+		RespawnInfo[] respawnInfos = new RespawnInfo[units.Length];
+		for (int i = 0; i < units.Length; i++)
+		{
+			if (units[i] != null)
+				respawnInfos[i] = new RespawnInfo(units[i]);
+		}
+		return respawnInfos;
 	}
 
 	/// <summary>

@@ -17,6 +17,9 @@ public partial class User
 		/// </summary>
 		public Dictionary<int, Item> hasItems = new Dictionary<int, Item>();
 		public Dictionary<int, Rune> hasRunes = new Dictionary<int, Rune>();
+		public Dictionary<int, Unit> hasSummons = new Dictionary<int, Unit>();
+		public List<int> unitCollects = new List<int>();
+		public SlotMachineSales slotMachineSales = new SlotMachineSales();
 		public Dictionary<int, Hero> hasHeros = new Dictionary<int, Hero>();
 		public Dictionary<int, Mission> missions = new Dictionary<int, Mission>();
 		public Dictionary<int, Achievement> achievements = new Dictionary<int, Achievement>();
@@ -27,8 +30,8 @@ public partial class User
 		/// </summary>
 		public Dictionary<int, PurchaseHistory> purchaseHistory = new Dictionary<int, PurchaseHistory>();
 		public Record userRecord = new Record();
-		public EquipSlot equipSlot = new EquipSlot();
 		public UserSubscription userSubscription = new UserSubscription();
+		public UserStage stage = new UserStage();
 		public List<FriendInfo> friends = new List<FriendInfo>();
 		public int maximumClearRound;
 
@@ -65,14 +68,29 @@ public partial class User
 				}
 			}
 			Merge(hasRunes, data.GetJSONList("hasRunes"), d => new Rune(d), d => d.GetInt("id"));
+			Merge(hasSummons, data.GetJSONList("hasSummons"), d => new Unit(d), d => d.GetInt("id"));
+			if (data.Get("unitCollects") != null)
+				unitCollects = data.GetIntList("unitCollects");
+			if (data.Get("slotMachineSales") != null)
+				slotMachineSales.Update(data.GetJSONList("slotMachineSales"));
 			Merge(hasHeros, data.GetJSONList("hasHeros"), d => new Hero(d), d => d.GetInt("id"));
 			Merge(missions, data.GetJSONList("hasMissions"), d => new Mission(d), d => d.GetInt("id"));
 			Merge(achievements, data.GetJSONList("hasAchievements"), d => new Achievement(d), d => d.GetInt("id"));
 			Merge(messages, data.GetJSONList("messages"), d => new Message(d), d => d.GetInt("id"));
 			Merge(events, data.GetJSONList("events"), d => new EventData(d), d => d.GetInt("id"));
+			if (data.GetJSONObject("pvpSlot") != null)
+			{
+				if (pvpSlot == null)
+					pvpSlot = new PVPSlot();
+				pvpSlot.Update(data.GetJSONObject("pvpSlot"), this);
+			}
 			JSONObject unitSlot = data.GetJSONObject("unitSlot");
 			if (unitSlot != null)
 				equipSlot.Update(unitSlot, hasUnits);
+
+			JSONObject stageData = data.GetJSONObject("stage");
+			if (stageData != null)
+				stage.Update(stageData);
 
 			JSONObject subscription = data.GetJSONObject("userSubscription");
 			if (subscription != null)
@@ -124,6 +142,24 @@ public partial class User
 			return Take(hasUnits, data, d => new Unit(d));
 		}
 
+		/// <summary>
+		/// The held hero of that row of the heroes table, or null.
+		/// </summary>
+		public Hero GetHero(HeroData heroData)
+		{
+			foreach (Hero hero in hasHeros.Values)
+			{
+				if (heroData != null && hero.heroId == heroData.id)
+					return hero;
+			}
+			return null;
+		}
+
+		public Hero TakeHero(JSONObject data)
+		{
+			return Take(hasHeros, data, d => new Hero(d));
+		}
+
 		public Rune TakeRune(JSONObject data)
 		{
 			return Take(hasRunes, data, d => new Rune(d));
@@ -137,6 +173,62 @@ public partial class User
 			else
 				held[data.GetInt("id")] = entity = create(data);
 			return entity;
+		}
+
+		/// <summary>
+		/// The gold left once the items picked for battle that are not held, and a hired helper,
+		/// are paid for.
+		/// </summary>
+		public int GetCalcGold()
+		{
+			int gold = wealth.gold;
+			foreach (Item item in equipSlot.itemSlots)
+			{
+				if (item != null && item.hasCount <= 0 && item.itemData != null)
+					gold -= item.itemData.price;
+			}
+			if (equipSlot.helperSlot is ProductData)
+				gold -= ((ProductData)equipSlot.helperSlot).price;
+			return gold;
+		}
+
+		/// <summary>The events of the type that are on now.</summary>
+		public List<EventData> GetEventData(EventData.EventType type)
+		{
+			List<EventData> list = new List<EventData>();
+			foreach (EventData eventData in events.Values)
+			{
+				if (eventData.type == type && eventData.isOnEvent())
+					list.Add(eventData);
+			}
+			return list;
+		}
+
+		public int inventoryRuneCount()
+		{
+			return hasRunes.Count;
+		}
+
+		/// <summary>True when every unit that can be drawn has been collected.</summary>
+		public bool isCompleteCollect()
+		{
+			foreach (UnitData unitData in UnitTable.playerUnitDataList.Values)
+			{
+				if (unitData.isDrawUnit && !unitCollects.Contains(unitData.id))
+					return false;
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Loads the player's whole data again; the lobby state says what screen asks for it.
+		/// </summary>
+		public void UpdateDetailInfo(LobbyUIManager.LobbyState state, Action<bool> callBack)
+		{
+			User.RequestEntity("user", -1, new object[] { "*" }, null, (httpStatus, data) =>
+			{
+				callBack(httpStatus == HttpManager.HttpStatus.Ok && data.GetBoolean("success"));
+			});
 		}
 
 		public int PurchaseCount(int productId)

@@ -15,6 +15,38 @@ public static class Util
 		return min + (max - min) * (Well512.Next() / 4294967296f);
 	}
 
+	/// <summary>
+	/// An int in [min, max], both ends included, from the game's Well512 sequence.
+	/// </summary>
+	public static int Rand(int min, int max)
+	{
+		return min + (int)(Well512.Next() % (uint)(max - min + 1));
+	}
+
+	/// <summary>
+	/// The array's items in a random order (a new array).
+	/// </summary>
+	public static T[] Shuffle<T>(T[] array)
+	{
+		T[] shuffled = (T[])array.Clone();
+		for (int i = shuffled.Length - 1; i > 0; i--)
+		{
+			int j = Rand(0, i);
+			T item = shuffled[i];
+			shuffled[i] = shuffled[j];
+			shuffled[j] = item;
+		}
+		return shuffled;
+	}
+
+	public static T[] ArrayConcat<T>(T[] first, T[] second)
+	{
+		T[] array = new T[first.Length + second.Length];
+		first.CopyTo(array, 0);
+		second.CopyTo(array, first.Length);
+		return array;
+	}
+
 	public static void Active(GameObject go)
 	{
 		if (go != null)

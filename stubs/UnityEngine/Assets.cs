@@ -174,7 +174,7 @@ namespace UnityEngine
 			return prefab;
 		}
 
-		/// <summary>Each null public or [SerializeField] field of a component or GameObject type gets a blank child holding that type.</summary>
+		/// <summary>Each null public or [SerializeField] field of a component or GameObject type gets a blank child holding that type; a null array field an empty array.</summary>
 		static void FillFields(GameObject go, int depth)
 		{
 			if (depth > 2)
@@ -184,6 +184,9 @@ namespace UnityEngine
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
 						Type ft = f.FieldType;
+						// A serialized array is empty, not null, as the engine loads it.
+						if (ft.IsArray && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(c) == null)
+							f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 						if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(c) != null || ft.IsAbstract
 							|| !(ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)))
 							continue;
