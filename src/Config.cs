@@ -7,6 +7,7 @@ public static class Config
 
 	public const string URL_LOGIN = "/user/login";
 	public const string URL_ENTITY = "/entity";
+	public const string URL_USER_BIRTHDAY = "/user/birthday";
 
 	public const string URL_SLOT_CHANGE = "/slot/change";
 	public const string URL_PVP_SLOT_CHANGE = "/pvp/slot/change";
@@ -29,4 +30,7 @@ public static class Config
 	public const string URL_FRIEND_FIND = "/friend/find";
 
 	public const string URL_PVP_ENEMY = "/pvp/enemy";
+
+	public const string URL_RUNE_DRAW = "/rune/draw";
+	public const string URL_TACTIC_LEVELUP = "/tactic/levelup";
 }

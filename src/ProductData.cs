@@ -2,7 +2,7 @@
 /// One row of the products table (and of the PVP shop list the server sends, which has the same
 /// shape).
 /// </summary>
-public class ProductData : ListDataBase
+public class ProductData : Entity
 {
 	/// <summary>
 	/// The first three match Wealth.WealthType star, gold and stone: a currency shortage opens the
@@ -20,7 +20,6 @@ public class ProductData : ListDataBase
 		Helper,
 	}
 
-	public int id;
 	public ProductType productType;
 	public Wealth.WealthType priceType;
 	public int price;

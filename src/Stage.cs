@@ -10,4 +10,17 @@ public static class Stage
 	{
 		s_selectStageData = stageData;
 	}
+
+	/// <summary>
+	/// A world stage opens once the one before it is cleared; user null is the player.
+	/// </summary>
+	public static bool isLock(int stageId, User.UserInfo user)
+	{
+		return stageId > (user ?? User.myInfo).stage.clearStageId + 1;
+	}
+
+	public static bool ValidStage(int stageId, User.UserInfo user)
+	{
+		return StageTable.stageDataList.ContainsKey(stageId) && !isLock(stageId, user);
+	}
 }

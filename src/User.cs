@@ -42,6 +42,14 @@ public partial class User
 	}
 
 	/// <summary>
+	/// Keeps the player's birthday (yyyymmdd) on the server.
+	/// </summary>
+	public static void SetBirthday(int birthday, JSON.CallbackJSON callBack)
+	{
+		JSON.post(Config.URL_USER_BIRTHDAY, new Dictionary<string, object>() { { "birthday", birthday } }, callBack, handleServerErrorLocally : true);
+	}
+
+	/// <summary>
 	/// Asks the server for one entity's fields; the reply is merged into myInfo before callBack.
 	/// </summary>
 	public static void RequestEntity(string name, int id, object[] fields, object where, JSON.CallbackJSON callBack)

@@ -28,6 +28,7 @@ public partial class User
 		public Record userRecord = new Record();
 		public EquipSlot equipSlot = new EquipSlot();
 		public UserSubscription userSubscription = new UserSubscription();
+		public UserStage stage = new UserStage();
 		public List<FriendInfo> friends = new List<FriendInfo>();
 		public int maximumClearRound;
 
@@ -71,6 +72,10 @@ public partial class User
 			JSONObject unitSlot = data.GetJSONObject("unitSlot");
 			if (unitSlot != null)
 				equipSlot.Update(unitSlot, hasUnits);
+
+			JSONObject stageData = data.GetJSONObject("stage");
+			if (stageData != null)
+				stage.Update(stageData);
 
 			JSONObject subscription = data.GetJSONObject("userSubscription");
 			if (subscription != null)

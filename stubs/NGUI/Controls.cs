@@ -1,4 +1,5 @@
 // Stand-in for NGUI's controls: UIButton, UIInput and UISlider, holding the values the game sets.
+using System.Collections.Generic;
 using UnityEngine;
 
 public class UIButton : MonoBehaviour
@@ -7,6 +8,8 @@ public class UIButton : MonoBehaviour
 	public bool isEnabled = true;
 	/// <summary>The sprite name shown in the normal state.</summary>
 	public string normalSprite = "";
+	/// <summary>Run when the button is clicked.</summary>
+	public List<EventDelegate> onClick = new List<EventDelegate>();
 }
 
 public class UIInput : MonoBehaviour

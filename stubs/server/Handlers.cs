@@ -2,6 +2,7 @@
 // checks, then changes the player and fills in its reply fields; a RefuseException undoes the change.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -31,6 +32,9 @@ namespace GameServerStub
 			{ "/friend/suggest", FriendSuggest },
 			{ "/friend/social", FriendSocial },
 			{ "/friend/find", FriendFind },
+			{ "/user/birthday", UserBirthday },
+			{ "/rune/draw", RuneDraw },
+			{ "/tactic/levelup", TacticLevelUp },
 		};
 
 		static JsonNode Need(JsonObject body, string key)
@@ -434,6 +438,47 @@ namespace GameServerStub
 				throw new RefuseException("no name to find");
 			reply["users"] = new JsonArray(s.Everyone().Where(u => u != me && J.Str(u["name"], "").IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0)
 				.OrderBy(u => J.Int(u["id"])).Select(u => (JsonNode)s.ListView(me, u)).ToArray());
+		}
+
+		// ---------------------------------------------------------------- player
+
+		/// <summary>Keeps the birthday, a real date as yyyymmdd.</summary>
+		static void UserBirthday(PlayerStore s, JsonObject me, JsonObject body, JsonObject reply)
+		{
+			string birthday = J.Int(Need(body, "birthday")).ToString();
+			DateTime date;
+			if (!DateTime.TryParseExact(birthday, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
+				throw new RefuseException("birthday " + birthday + " is not a date");
+			me["birthday"] = birthday;
+		}
+
+		/// <summary>Draws from the rune slot machine chipId for its price. An event draw (isEvent) while no
+		/// SlotMachineRateUP or specialSlotMachine event for the chip runs answers invalidEvent, unpaid.</summary>
+		static void RuneDraw(PlayerStore s, JsonObject me, JsonObject body, JsonObject reply)
+		{
+			int chip = J.Int(Need(body, "chipId"));
+			JsonObject row = ServerTables.Row("runeSlotMachines", chip) ?? throw new RefuseException("unknown rune chip " + chip);
+			DateTime now = DateTime.UtcNow;
+			bool onEvent = J.Arr(me, "events").OfType<JsonObject>().Any(e => (J.Str(e["type"]) == "SlotMachineRateUP" || J.Str(e["type"]) == "specialSlotMachine")
+				&& J.Int(e["value"]) == chip && J.ParseTime(e["startTime"]) <= now && now < J.ParseTime(e["endTime"]));
+			reply["invalidEvent"] = J.Bool(body["isEvent"]) && !onEvent;
+			if (J.Bool(reply["invalidEvent"]))
+				return;
+			PlayerStore.Pay(me, Names.Wealth(row["priceType"]), J.Int(row["priceValue"]));
+			reply["takeRunes"] = PlayerStore.Give(me, "runeChip", chip, 1)["takeRunes"].DeepClone();
+		}
+
+		/// <summary>Raises a tactic a level for the gold gameStatus "tacticsPrice" lists for its level.</summary>
+		static void TacticLevelUp(PlayerStore s, JsonObject me, JsonObject body, JsonObject reply)
+		{
+			string type = J.Str(Need(body, "tacticsType"));
+			JsonArray prices = (ServerTables.Get("gameStatus").FirstOrDefault() as JsonObject)?["tacticsPrice"] as JsonArray ?? new JsonArray();
+			JsonObject tactics = J.Obj(me, "tactics");
+			int level = J.Int(tactics[type]);
+			if (level >= prices.Count)
+				throw new RefuseException("tactic " + type + " is at its top level");
+			PlayerStore.Pay(me, "gold", J.Int(prices[level]));
+			tactics[type] = level + 1;
 		}
 	}
 }
