@@ -52,22 +52,4 @@ public class Rune : Entity
 
 		JSON.post(Config.URL_RUNE_DRAW, packet, callBack, handleServerErrorLocally : true);
 	}
-
-	/// <summary>
-	/// Draws from the rune slot machine chip for its price; the reply's takeRunes are the new runes,
-	/// or invalidEvent when an event draw is asked while its event is not running.
-	/// </summary>
-	public static void DrawRune(int chip, bool isEvent, JSON.CallbackJSON callBack)
-	{
-		List<Dictionary<string, object>> entities = new List<Dictionary<string, object>>();
-		entities.Add(Util.CreateEntityReq("user", -1, new object[] {
-			"id", "wealth", "hasRunes", "runeCollects", "events", Util.CreateEntityReq("userRecord", -1, new object[] { "drawCount" }, null) }, null));
-
-		Dictionary<string, object> packet = new Dictionary<string, object>();
-		packet.Add("chipId", chip);
-		packet.Add("isEvent", isEvent);
-		packet.Add("entities", entities);
-
-		JSON.post(Config.URL_RUNE_DRAW, packet, callBack, handleServerErrorLocally : true);
-	}
 }
