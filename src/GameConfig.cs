@@ -27,6 +27,7 @@ public class GameConfig
 		EKRuneTable.LoadTable();
 		SlotMachineTable.LoadTable();
 		RuneSlotMachineTable.LoadTable();
-		// UnitTable.LoadTable() and UnitGrowthTable.LoadTable() join here when UnitData.cs enters the build.
+		UnitTable.LoadTable();
+		UnitGrowthTable.LoadTable();
 	}
 }
