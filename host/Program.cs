@@ -32,7 +32,7 @@ public static class Program
 			}
 			catch (Exception e)
 			{
-				Console.WriteLine("Error: " + (e.InnerException ?? e).Message);
+				Console.WriteLine("Error: " + (e.InnerException ?? e));
 			}
 			Engine.Step(Engine.frameTime);
 		}
@@ -68,7 +68,11 @@ public static class Program
 				Call(args[0], args.Skip(1).ToArray());
 				break;
 			default:
-				Console.WriteLine("Unknown command: " + words[0]);
+				UIMessageID id;
+				if (Enum.TryParse(words[0], out id))
+					UIMessageManager.SendUIMessage(id, args.Select(Arg).ToArray());
+				else
+					Console.WriteLine("Unknown command: " + words[0]);
 				break;
 		}
 	}
@@ -88,6 +92,36 @@ public static class Program
 			.First(m => m.Name == methodName && m.GetParameters().Length == args.Length);
 		object[] values = method.GetParameters().Select((p, i) => Parse(args[i], p.ParameterType)).ToArray();
 		method.Invoke(method.IsStatic ? null : component, values);
+	}
+
+	/// <summary>
+	/// A UI message's argument: the player's own unit:ID, item:ID or friend:ID as picked on screen, a
+	/// number, true/false, a member of the game's enums, else text.
+	/// </summary>
+	static object Arg(string word)
+	{
+		string[] pick = word.Split(':');
+		if (pick.Length == 2)
+		{
+			int key = int.Parse(pick[1]);
+			switch (pick[0])
+			{
+				case "unit": return User.myInfo.hasUnits[key];
+				case "item": return User.myInfo.hasItems[key];
+				case "friend": return User.myInfo.friends.First(f => f.id == key);
+			}
+		}
+		int number;
+		if (int.TryParse(word, out number))
+			return number;
+		float real;
+		if (float.TryParse(word, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out real))
+			return real;
+		bool flag;
+		if (bool.TryParse(word, out flag))
+			return flag;
+		Type enumType = typeof(UIMessageID).Assembly.GetTypes().FirstOrDefault(t => t.IsEnum && Enum.IsDefined(t, word));
+		return enumType != null ? Enum.Parse(enumType, word) : word;
 	}
 
 	/// <summary>A word as a number, true/false, an enum name or text, as the parameter needs.</summary>

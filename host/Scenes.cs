@@ -13,6 +13,18 @@ public static class Scenes
 			Manager4Game.Instance.SetServerURL(serverUrl);
 			new GameObject("SceneManager").AddComponent<SceneManager>();
 		});
+		// A stage and a PVP match: the battle's managers, the camera, the effect pool and the HUD.
+		System.Action battle = () =>
+		{
+			new GameObject("StageManager").AddComponent<StageManager>();
+			new GameObject("ObjectManager").AddComponent<ObjectManager>();
+			new GameObject("MapManager").AddComponent<MapManager>();
+			new GameObject("EffectObjectPool").AddComponent<EffectObjectPool>();
+			Object.Instantiate(Resources.Load<GameObject>("Stage/CameraManObject"));
+			Object.Instantiate(Resources.Load<GameObject>("UI/Ingame/IngameUIManager"));
+		};
+		Engine.RegisterScene(SceneManager.SceneType.Ingame.ToString(), battle);
+		Engine.RegisterScene(SceneManager.SceneType.PVP.ToString(), battle);
 		// The lobby: its screen, with the player's wealth at the top.
 		Engine.RegisterScene(SceneManager.SceneType.Lobby.ToString(), () =>
 		{

@@ -20,6 +20,7 @@ public class IngameUIManager : MonoBehaviour
 	public UITexture blackScreen;
 	public ResultScreen resultScreen;
 	public PVPResultScreen pvpResultScreen;
+	public TimeScaleButton timeScaleButton;
 
 	BaseCampObject m_playerBaseCamp;
 	HeroObject m_hero;

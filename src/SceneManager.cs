@@ -27,7 +27,11 @@ public class SceneManager : MonoBehaviour
 	{
 		Instance = this;
 		if (loadingScreen == null)
-			loadingScreen = gameObject.AddComponent<LoadingScreen>();
+		{
+			loadingScreen = new GameObject("LoadingScreen").AddComponent<LoadingScreen>();
+			loadingScreen.transform.parent = transform;
+			loadingScreen.gameObject.SetActive(false);
+		}
 		DontDestroyOnLoad(gameObject);
 	}
 
@@ -76,12 +80,28 @@ public class SceneManager : MonoBehaviour
 
 	public static void LoadIngameScene()
 	{
-		UnityEngine.SceneManagement.SceneManager.LoadScene(SceneType.Ingame.ToString());
+		Instance.StartCoroutine(Instance.LoadStage(SceneType.Ingame));
 	}
 
 	public static void LoadPVPScene()
 	{
-		UnityEngine.SceneManagement.SceneManager.LoadScene(SceneType.PVP.ToString());
+		Instance.StartCoroutine(Instance.LoadStage(SceneType.PVP));
+	}
+
+	/// <summary>
+	/// Loads the battle scene and, under the loading screen, the selected stage (or PVP match) into
+	/// it; then the stage runs.
+	/// </summary>
+	IEnumerator LoadStage(SceneType sceneType)
+	{
+		loadingScreen.gameObject.SetActive(true);
+		UnityEngine.SceneManagement.SceneManager.LoadScene(sceneType.ToString());
+		yield return null;
+		yield return null;
+		StageManager stage = StageManager.Instance;
+		yield return stage.StartCoroutine(sceneType == SceneType.PVP ? stage.LoadPvPStageData() : stage.LoadStageData());
+		stage.StartStageManager();
+		loadingScreen.gameObject.SetActive(false);
 	}
 
 	/// <summary>

@@ -64,7 +64,7 @@ public partial class User
 	/// </summary>
 	public static void GameStart(JSON.CallbackJSON callBack)
 	{
-		JSON.post(Config.URL_GAME_START, new Dictionary<string, object>() { { "stageId", Stage.selectStageData.stageID } }, callBack);
+		JSON.post(Config.URL_GAME_START, new Dictionary<string, object>() { { "stageId", Stage.selectStageData.stageID }, { "entities", PlayEntities() } }, callBack);
 	}
 
 	/// <summary>
@@ -79,12 +79,19 @@ public partial class User
 		packet.Add("useItems", useItemIds);
 		packet.Add("isNpcLive", isNpcLive);
 		packet.Add("playTime", playTime);
+		packet.Add("entities", PlayEntities());
 		JSON.post(Config.URL_GAME_END, packet, callBack);
+	}
+
+	/// <summary>What a play changes of the player: wealth, units, items, stage, records and PVP data.</summary>
+	static List<Dictionary<string, object>> PlayEntities()
+	{
+		return new List<Dictionary<string, object>>() { Util.CreateEntityReq("user", -1, new object[] { "id", "wealth", "hasUnits", "hasHeros", "hasRunes", "hasItems", "stage", "userRecord", "pvp" }) };
 	}
 
 	public static void PVPStart(int enemyId, JSON.CallbackJSON callBack)
 	{
-		JSON.post(Config.URL_PVP_START, new Dictionary<string, object>() { { "enemyId", enemyId } }, callBack);
+		JSON.post(Config.URL_PVP_START, new Dictionary<string, object>() { { "enemyId", enemyId }, { "entities", PlayEntities() } }, callBack);
 	}
 
 	public static void PVPEnd(StageManager.StageResult result, int enemyId, int captureCount, JSON.CallbackJSON callBack)
@@ -93,6 +100,7 @@ public partial class User
 		packet.Add("result", result.ToString());
 		packet.Add("enemyId", enemyId);
 		packet.Add("captureCount", captureCount);
+		packet.Add("entities", PlayEntities());
 		JSON.post(Config.URL_PVP_END, packet, callBack);
 	}
 

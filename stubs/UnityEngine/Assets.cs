@@ -169,37 +169,43 @@ namespace UnityEngine
 			prefab = new GameObject(Path.GetFileName(path), false) { m_isPrefab = true };
 			foreach (string typeName in types)
 				prefab.AddComponent(FindType(typeName));
-			FillFields(prefab, 0);
+			FillFields(prefab, 0, path);
 			s_prefabs[path] = prefab;
 			return prefab;
 		}
 
-		/// <summary>Each null public or [SerializeField] field of a component or GameObject type gets a blank child holding that type; a null array field an empty array.</summary>
-		static void FillFields(GameObject go, int depth)
+		/// <summary>
+		/// Each null public or [SerializeField] field of a component or GameObject type gets a blank child
+		/// holding that type, and the components listed for its path ("prefab/field/field"); a null array
+		/// or curve field an empty one.
+		/// </summary>
+		static void FillFields(GameObject go, int depth, string path)
 		{
-			if (depth > 2)
-				return;
 			foreach (Component c in go.m_components.ToList())
 				for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
 						Type ft = f.FieldType;
-						// A serialized array is empty, not null, as the engine loads it.
-						if (ft.IsArray && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(c) == null)
-							f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
-						if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(c) != null || ft.IsAbstract
+						// A serialized array is empty and a curve flat, not null, as the engine loads them.
+						if ((ft.IsArray || ft == typeof(AnimationCurve)) && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(c) == null)
+							f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : new AnimationCurve());
+						if (depth > 2 || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(c) != null || ft.IsAbstract
 							|| !(ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)))
 							continue;
 						var child = new GameObject(f.Name, false);
 						child.transform.SetParent(go.transform, false);
+						string[] types;
+						if (s_prefabList.TryGetValue(path + "/" + f.Name, out types))
+							foreach (string typeName in types)
+								child.AddComponent(FindType(typeName));
 						if (ft == typeof(GameObject))
 							f.SetValue(c, child);
 						else if (ft == typeof(Transform))
 							f.SetValue(c, child.transform);
 						else
 						{
-							f.SetValue(c, child.AddComponent(ft));
-							FillFields(child, depth + 1);
+							f.SetValue(c, child.GetComponent(ft) ?? child.AddComponent(ft));
+							FillFields(child, depth + 1, path + "/" + f.Name);
 						}
 					}
 		}

@@ -33,7 +33,15 @@ namespace GameServerStub
 			{ "/friend/social", FriendSocial },
 			{ "/friend/find", FriendFind },
 			{ "/user/birthday", UserBirthday },
-			{ "/rune/draw", RuneDraw },
+			{ "/rune/draw", (s, me, body, reply) => SlotDraw(me, body, reply, "chipId", "runeSlotMachines", "runeChip", "takeRunes") },
+			{ "/unit/draw", (s, me, body, reply) => SlotDraw(me, body, reply, "chip", "slotMachines", "chip", "takeUnits") },
+			{ "/unit/sell", UnitSell },
+			{ "/unit/levelup", UnitLevelUp },
+			{ "/unit/combine", UnitCombine },
+			{ "/game/start", GameStart },
+			{ "/game/end", GameEnd },
+			{ "/pvp/start", PvpStart },
+			{ "/pvp/end", PvpEnd },
 			{ "/tactic/levelup", TacticLevelUp },
 		};
 
@@ -465,6 +473,172 @@ namespace GameServerStub
 				.OrderBy(u => J.Int(u["id"])).Select(u => (JsonNode)s.ListView(me, u)).ToArray());
 		}
 
+		// ---------------------------------------------------------------- units
+
+		static JsonObject OwnedUnit(JsonObject me, JsonObject body, string key)
+		{
+			int id = J.Int(Need(body, key));
+			return J.ById(J.Arr(me, "hasUnits"), id) ?? throw new RefuseException("unknown unit " + id);
+		}
+
+		static int Grade(JsonObject unit) { return J.Int(ServerTables.Row("units", J.Int(unit["unitId"]))?["grade"], 1); }
+
+		/// <summary>Removes a unit that is spent; one in a unit slot or the PVP deck is refused.</summary>
+		static void Spend(JsonObject me, JsonObject unit)
+		{
+			int id = J.Int(unit["id"]);
+			JsonArray slots = (me["unitSlot"] as JsonObject)?["slots"] as JsonArray ?? new JsonArray();
+			JsonArray deck = (me["pvpSlot"] as JsonObject)?["slotInfos"] as JsonArray ?? new JsonArray();
+			if (slots.OfType<JsonObject>().Any(e => J.Int((e["hasUnit"] as JsonObject)?["id"], -1) == id)
+				|| deck.OfType<JsonObject>().Any(e => J.Int(e["slotType"]) != 1 && J.Int((e["slot"] as JsonObject)?["id"], -1) == id))
+				throw new RefuseException("unit " + id + " is in a slot");
+			J.Arr(me, "hasUnits").Remove(unit);
+		}
+
+		/// <summary>Sells a unit for SellGold a grade and level.</summary>
+		static void UnitSell(PlayerStore s, JsonObject me, JsonObject body, JsonObject reply)
+		{
+			JsonObject unit = OwnedUnit(me, body, "hasUnitId");
+			Spend(me, unit);
+			PlayerStore.Give(me, "gold", 0, PlayerStore.SellGold * Grade(unit) * J.Int(unit["level"], 1));
+		}
+
+		/// <summary>Feeds the material unit to the unit: MaterialExp a grade and level of the material;
+		/// each level takes LevelExp times the level, up to ten levels a grade (Unit.maxLevel).</summary>
+		static void UnitLevelUp(PlayerStore s, JsonObject me, JsonObject body, JsonObject reply)
+		{
+			JsonObject unit = OwnedUnit(me, body, "hasUnitId");
+			JsonObject material = OwnedUnit(me, body, "materialUnitId");
+			int level = J.Int(unit["level"], 1), max = Grade(unit) * 10;
+			if (material == unit)
+				throw new RefuseException("a unit can't feed itself");
+			if (level >= max)
+				throw new RefuseException("unit " + J.Int(unit["id"]) + " is at its top level");
+			Spend(me, material);
+			int exp = J.Int(unit["exp"]) + PlayerStore.MaterialExp * Grade(material) * J.Int(material["level"], 1);
+			for (; level < max && exp >= level * PlayerStore.LevelExp; level++)
+				exp -= level * PlayerStore.LevelExp;
+			unit["level"] = level;
+			unit["exp"] = level < max ? exp : 0;
+			PlayerStore.AddRecord(me, "reinforceCount", 1);
+		}
+
+		/// <summary>Fuses two units into a player unit (units.json) of the next grade, answered as takeUnit.</summary>
+		static void UnitCombine(PlayerStore s, JsonObject me, JsonObject body, JsonObject reply)
+		{
+			JsonObject unit = OwnedUnit(me, body, "hasUnitId");
+			JsonObject material = OwnedUnit(me, body, "materialUnitId");
+			if (material == unit)
+				throw new RefuseException("a unit can't fuse with itself");
+			int grade = Grade(unit) + 1;
+			// Player units are the ids up to 1000 (Unit.unitGroup).
+			List<int> next = ServerTables.Get("units").OfType<JsonObject>().Where(r => J.Int(r["grade"]) == grade && J.Int(r["id"]) <= 1000)
+				.Select(r => J.Int(r["id"])).ToList();
+			if (next.Count == 0)
+				throw new RefuseException("no unit of grade " + grade);
+			Spend(me, unit);
+			Spend(me, material);
+			reply["takeUnit"] = PlayerStore.GiveOne(me, "unit", next[Random.Shared.Next(next.Count)]);
+		}
+
+		// ---------------------------------------------------------------- stages and PVP
+
+		/// <summary>Starts a stage for a star: a world stage opens once the one before it is cleared
+		/// (Stage.isLock).</summary>
+		static void GameStart(PlayerStore s, JsonObject me, JsonObject body, JsonObject reply)
+		{
+			int id = J.Int(Need(body, "stageId"));
+			JsonObject row = ServerTables.Row("stages", id) ?? throw new RefuseException("unknown stage " + id);
+			string type = J.Str(row["stageType"], "World");
+			if (type == "PVP")
+				throw new RefuseException("a PVP stage starts through /pvp/start");
+			if (type == "World" && id > J.Int(J.Obj(me, "stage")["clearStageId"]) + 1)
+				throw new RefuseException("stage " + id + " is locked");
+			PlayerStore.Pay(me, "star", 1);
+			me["_stageId"] = id;
+		}
+
+		/// <summary>Ends the started stage: the items used (one held each, else bought for its gold price)
+		/// and the records; a win gives rewardMoney, the rewardUnit ids and an npc that lived (once a
+		/// stage), answered as takeUnit / takeHero / takeRune, and clears the next world stage.</summary>
+		static void GameEnd(PlayerStore s, JsonObject me, JsonObject body, JsonObject reply)
+		{
+			int id = J.Int(Need(body, "stageId"));
+			JsonObject row = ServerTables.Row("stages", id);
+			if (row == null || J.Int(me["_stageId"], -1) != id)
+				throw new RefuseException("no game of stage " + id + " was started");
+			me.Remove("_stageId");
+			foreach (int itemId in (body["useItems"] as JsonArray ?? new JsonArray()).Select(n => J.Int(n)))
+			{
+				JsonObject item = J.ById(J.Arr(me, "hasItems"), itemId, "itemId");
+				if (item != null && J.Int(item["count"]) > 0)
+					item["count"] = J.Int(item["count"]) - 1;
+				else
+				{
+					PlayerStore.Pay(me, "gold", J.Int((ServerTables.Row("items", itemId) ?? throw new RefuseException("unknown item " + itemId))["price"]));
+					PlayerStore.AddRecord(me, "buyItemCount", 1);
+				}
+			}
+			bool win = J.Bool(body["isWin"]);
+			PlayerStore.AddRecord(me, "playCount", 1);
+			PlayerStore.AddRecord(me, win ? "winCount" : "loseCount", 1);
+			PlayerStore.AddRecord(me, "captureCount", Math.Max(0, J.Int(body["captureCount"])));
+			if (!win)
+				return;
+			PlayerStore.Give(me, "gold", 0, J.Int(row["rewardMoney"]));
+			List<int> rewards = (row["rewardUnit"] as JsonArray ?? new JsonArray()).Select(n => J.Int(n)).ToList();
+			JsonObject stage = J.Obj(me, "stage");
+			int npc = J.Int(row["appearNpcUnit"]);
+			if (J.Bool(body["isNpcLive"]) && npc > 0 && !J.Arr(stage, "gmSuccessStageIds").Any(n => J.Int(n) == id))
+			{
+				rewards.Add(npc);
+				J.Arr(stage, "gmSuccessStageIds").Add(id);
+			}
+			foreach (int reward in rewards)
+			{
+				// The game's ranges: units below 5001, heroes below 8001, then runes.
+				string kind = reward < 5001 ? "unit" : reward < 8001 ? "hero" : "rune";
+				JsonObject got = PlayerStore.GiveOne(me, kind, reward);
+				if (got != null)
+					J.Arr(reply, kind == "unit" ? "takeUnit" : kind == "hero" ? "takeHero" : "takeRune").Add(got);
+			}
+			if (J.Str(row["stageType"], "World") == "World" && id == J.Int(stage["clearStageId"]) + 1)
+			{
+				stage["clearStageId"] = id;
+				stage["currentStageId"] = id + 1;
+			}
+		}
+
+		/// <summary>Starts a match against another user for a PVP ticket.</summary>
+		static void PvpStart(PlayerStore s, JsonObject me, JsonObject body, JsonObject reply)
+		{
+			int id = J.Int(Need(body, "enemyId"));
+			if (id == J.Int(me["id"]) || s.FindUser(id) == null)
+				throw new RefuseException("unknown enemy " + id);
+			PlayerStore.Pay(me, "pvpTicket", 1);
+			me["_enemyId"] = id;
+		}
+
+		/// <summary>Ends the started match: while the season ("pvp") runs, a win or a loss moves pvpScore;
+		/// a win gives PVP shop points.</summary>
+		static void PvpEnd(PlayerStore s, JsonObject me, JsonObject body, JsonObject reply)
+		{
+			string result = J.Str(Need(body, "result"));
+			int id = J.Int(Need(body, "enemyId"));
+			int score = result == "Win" ? PlayerStore.PvpWinScore : result == "Lose" ? -PlayerStore.PvpLoseScore
+				: result == "Draw" ? 0 : throw new RefuseException("unknown result " + result);
+			if (J.Int(me["_enemyId"], -1) != id)
+				throw new RefuseException("no match against " + id + " was started");
+			me.Remove("_enemyId");
+			JsonObject season = me["pvp"] as JsonObject;
+			DateTime now = DateTime.UtcNow;
+			if (season != null && J.ParseTime(season["startTime"]) <= now && now < J.ParseTime(season["endTime"]))
+				me["pvpScore"] = Math.Max(0, J.Int(me["pvpScore"]) + score);
+			PlayerStore.AddRecord(me, "captureCount", Math.Max(0, J.Int(body["captureCount"])));
+			if (result == "Win")
+				PlayerStore.Give(me, "pvpShopPoint", 0, PlayerStore.PvpWinShopPoint);
+		}
+
 		// ---------------------------------------------------------------- player
 
 		/// <summary>Keeps the birthday, a real date as yyyymmdd.</summary>
@@ -477,12 +651,13 @@ namespace GameServerStub
 			me["birthday"] = birthday;
 		}
 
-		/// <summary>Draws from the rune slot machine chipId for its price. An event draw (isEvent) while no
-		/// SlotMachineRateUP or specialSlotMachine event for the chip runs answers invalidEvent, unpaid.</summary>
-		static void RuneDraw(PlayerStore s, JsonObject me, JsonObject body, JsonObject reply)
+		/// <summary>Draws from the slot machine (of the table) that body[chipKey] names, for its price. An event
+		/// draw (isEvent) while no SlotMachineRateUP or specialSlotMachine event for the chip runs answers
+		/// invalidEvent, unpaid.</summary>
+		static void SlotDraw(JsonObject me, JsonObject body, JsonObject reply, string chipKey, string table, string takeType, string takeKey)
 		{
-			int chip = J.Int(Need(body, "chipId"));
-			JsonObject row = ServerTables.Row("runeSlotMachines", chip) ?? throw new RefuseException("unknown rune chip " + chip);
+			int chip = J.Int(Need(body, chipKey));
+			JsonObject row = ServerTables.Row(table, chip) ?? throw new RefuseException("unknown " + takeType + " " + chip);
 			DateTime now = DateTime.UtcNow;
 			bool onEvent = J.Arr(me, "events").OfType<JsonObject>().Any(e => (J.Str(e["type"]) == "SlotMachineRateUP" || J.Str(e["type"]) == "specialSlotMachine")
 				&& J.Int(e["value"]) == chip && J.ParseTime(e["startTime"]) <= now && now < J.ParseTime(e["endTime"]));
@@ -490,7 +665,7 @@ namespace GameServerStub
 			if (J.Bool(reply["invalidEvent"]))
 				return;
 			PlayerStore.Pay(me, Names.Wealth(row["priceType"]), J.Int(row["priceValue"]));
-			reply["takeRunes"] = PlayerStore.Give(me, "runeChip", chip, 1)["takeRunes"].DeepClone();
+			reply[takeKey] = PlayerStore.Give(me, takeType, chip, 1)[takeKey].DeepClone();
 		}
 
 		/// <summary>Raises a tactic a level for the gold gameStatus "tacticsPrice" lists for its level.</summary>

@@ -165,6 +165,14 @@ namespace GameServerStub
 		public const int FriendPointGift = 10;
 		public const int MaxUnitSlots = 6;
 		public static readonly TimeSpan FriendPointCooldown = TimeSpan.FromHours(24);
+		/// <summary>Gold a sold unit gives, and exp a spent unit gives, for each grade times level; exp to
+		/// the next level is LevelExp times the level.</summary>
+		public const int SellGold = 100;
+		public const int MaterialExp = 100;
+		public const int LevelExp = 50;
+		public const int PvpWinScore = 20;
+		public const int PvpLoseScore = 10;
+		public const int PvpWinShopPoint = 10;
 
 		readonly JsonObject m_seedPlayer;
 		readonly Dictionary<string, int> m_accounts = new Dictionary<string, int>();
@@ -265,11 +273,14 @@ namespace GameServerStub
 
 		// ---------------------------------------------------------------- a player's goods
 
-		/// <summary>The next id for an owned unit, item, rune or hero of this player.</summary>
+		/// <summary>The next id for an owned unit, item, rune or hero of this player; spent ones' ids are not
+		/// used again.</summary>
 		public static int NextOwnedId(JsonObject p)
 		{
-			return new[] { "hasUnits", "hasItems", "hasRunes", "hasHeros" }
-				.SelectMany(k => J.Arr(p, k).OfType<JsonObject>()).Select(e => J.Int(e["id"])).DefaultIfEmpty(0).Max() + 1;
+			int id = Math.Max(J.Int(p["_lastOwnedId"]), new[] { "hasUnits", "hasItems", "hasRunes", "hasHeros" }
+				.SelectMany(k => J.Arr(p, k).OfType<JsonObject>()).Select(e => J.Int(e["id"])).DefaultIfEmpty(0).Max()) + 1;
+			p["_lastOwnedId"] = id;
+			return id;
 		}
 
 		public static void AddRecord(JsonObject p, string key, int n)
@@ -404,6 +415,16 @@ namespace GameServerStub
 				case "chip": case "runeChip": return Give(p, takeType, value, value, paid);
 			}
 			return Give(p, takeType, 0, value, paid);
+		}
+
+		/// <summary>Gives one unit, rune or hero of that table id; answers the new owned object (null for a
+		/// hero already had).</summary>
+		public static JsonObject GiveOne(JsonObject p, string takeType, int id)
+		{
+			JsonArray list = J.Arr(p, takeType == "unit" ? "hasUnits" : takeType == "rune" ? "hasRunes" : "hasHeros");
+			int had = list.Count;
+			Give(p, takeType, id, 1);
+			return list.Count > had ? (JsonObject)J.Clone(list[list.Count - 1]) : null;
 		}
 
 		static JsonObject NewUnit(JsonObject p, int unitId)

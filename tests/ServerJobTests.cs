@@ -1,0 +1,103 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using Xunit;
+
+// D2, D5, E2, E3, E4: stages, PVP matches and units on the server stand-in.
+public class ServerJobTests : ServerTest
+{
+	/// <summary>Signs in with no world stage cleared (the seed player has cleared more than the table holds).</summary>
+	static void SignInNew()
+	{
+		SignIn();
+		server.store.players[User.myInfo.id]["stage"] = new JsonObject { ["clearStageId"] = 0, ["currentStageId"] = 1 };
+	}
+
+	static bool Ok(System.Action<JSON.CallbackJSON> request) { return Wait(request).GetBoolean("success"); }
+
+	static JSONObject Reload() { return Wait(cb => User.RequestEntity("user", -1, new object[] { "*" }, null, cb)); }
+
+	[Fact]
+	public void GameStartTakesAStarForAnOpenStageOnly()
+	{
+		SignInNew();
+		Stage.SelectStage(StageTable.stageDataList[2]);
+		Assert.False(Ok(User.GameStart)); // stage 1 is not cleared
+		Stage.SelectStage(StageTable.stageDataList[1]);
+		for (int i = 0; i < 5; i++)
+			Assert.True(Ok(User.GameStart));
+		Assert.False(Ok(User.GameStart)); // no star left
+		Reload();
+		Assert.Equal(0, User.myInfo.wealth.star);
+	}
+
+	[Fact]
+	public void WonGameGivesTheRewardsAndClearsTheStage()
+	{
+		SignInNew();
+		User.UserInfo me = User.myInfo;
+		Stage.SelectStage(StageTable.stageDataList[1]);
+		Assert.True(Ok(User.GameStart));
+		JSONObject reply = Wait(cb => User.GameEnd(true, 2, new[] { 1 }, false, 60000, cb));
+		int unitId = reply.GetJSONList("takeUnit")[0].GetInt("id");
+		Reload();
+		Assert.Equal(3600, me.wealth.gold); // 100 reward money
+		Assert.Equal(1, me.hasUnits[unitId].unitID);
+		Assert.Equal(2, me.hasItems[1].hasCount);
+		Assert.Equal(new[] { 1, 2 }, new[] { me.stage.clearStageId, me.stage.currentStageId });
+		Assert.Equal(new[] { 13, 9, 22, 5500 }, new[] { "playCount", "winCount", "captureCount", "obtainGold" }.Select(k => me.userRecord.Count(k, Record.RecordType.total)));
+	}
+
+	[Fact]
+	public void PvpMatchTakesATicketAndAWinScores()
+	{
+		SignIn();
+		Assert.False(Ok(cb => User.PVPStart(12345, cb))); // no such user
+		Assert.True(Ok(cb => User.PVPStart(9001, cb)));
+		Assert.True(Ok(cb => User.PVPEnd(StageManager.StageResult.Win, 9001, 1, cb)));
+		Assert.Equal(1220, Reload().GetJSONObject("entities").GetJSONObject("user").GetInt("pvpScore"));
+		Assert.Equal(310, User.myInfo.wealth.pvpShopPoint);
+		for (int i = 0; i < 4; i++)
+			Assert.True(Ok(cb => User.PVPStart(9002, cb)));
+		Assert.False(Ok(cb => User.PVPStart(9002, cb))); // no ticket left
+		Reload();
+		Assert.Equal(0, User.myInfo.wealth.pvpTicket);
+	}
+
+	[Fact]
+	public void SoldUnitGivesGoldUnlessItIsInASlot()
+	{
+		SignIn();
+		User.UserInfo me = User.myInfo;
+		Assert.False(Ok(cb => Unit.SellUnit(me.hasUnits[101], cb))); // in the team
+		Assert.True(Ok(cb => Unit.SellUnit(me.hasUnits[104], cb))); // grade 2, level 2
+		Assert.Equal(3900, me.wealth.gold);
+		Assert.False(me.hasUnits.ContainsKey(104));
+	}
+
+	[Fact]
+	public void LevelUpSpendsTheMaterialForExp()
+	{
+		SignIn();
+		User.UserInfo me = User.myInfo;
+		Unit unit = me.hasUnits[101]; // grade 1, level 5, exp 40
+		Assert.True(Ok(cb => Unit.EarnExp(unit, me.hasUnits[104], cb))); // 400 exp, 250 of it to level 6
+		Assert.Equal(new[] { 6, 190 }, new[] { unit.level, unit.exp });
+		Assert.False(me.hasUnits.ContainsKey(104));
+	}
+
+	[Fact]
+	public void DrawnUnitsFuseIntoOneOfTheNextGrade()
+	{
+		SignIn();
+		User.UserInfo me = User.myInfo;
+		Assert.True(Wait(cb => Unit.DrawUnit(2, true, cb)).GetBoolean("invalidEvent")); // its rate-up event is over
+		Unit[] drawn = new Unit[2];
+		for (int i = 0; i < 2; i++)
+			drawn[i] = me.TakeUnit(Wait(cb => Unit.DrawUnit(3, false, cb)).GetJSONList("takeUnits")[0]); // 100 friend points
+		Assert.Equal(0, me.wealth.friendPoint);
+		Assert.All(drawn, u => Assert.Contains(u.unitID, new[] { 1, 2 }));
+		Unit fused = me.TakeUnit(Wait(cb => Unit.CombineUnit(drawn[0], drawn[1], cb)).GetJSONObject("takeUnit"));
+		Assert.Equal(2, fused.GetGrade());
+		Assert.DoesNotContain(drawn[0].id, me.hasUnits.Keys);
+	}
+}
