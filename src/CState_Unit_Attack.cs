@@ -84,9 +84,9 @@ public class CState_Unit_Attack : CState_Unit_Base
             attackEffect = null;
         });
 
-        if(ownerUnit.unitItem.unitData.attackSound != SoundManager.characterSoundName.outofindex)
+        if(ownerUnit.unitItem.unitData.attackSound != SoundManager.characterSoundName.none)
                 SoundManager.instance.PlaySound(SoundManager.SoundType.character, ownerUnit.unitItem.unitData.attackSound.ToString());
-        if(ownerUnit.unitItem.unitData.attackVoice != SoundManager.characterSoundName.outofindex)
+        if(ownerUnit.unitItem.unitData.attackVoice != SoundManager.characterSoundName.none)
                 SoundManager.instance.PlaySound(SoundManager.SoundType.character, ownerUnit.unitItem.unitData.attackVoice.ToString());
                 
         if (ownerUnit.unitItem.GetUnitType() == Lorneren.UnitType.Summon)
@@ -102,7 +102,7 @@ public class CState_Unit_Attack : CState_Unit_Base
         {
             if (eventName == StringList.THROW)
             {
-                if(ownerUnit.unitItem.unitData.throwSound != SoundManager.characterSoundName.outofindex)
+                if(ownerUnit.unitItem.unitData.throwSound != SoundManager.characterSoundName.none)
                     SoundManager.instance.PlaySound(SoundManager.SoundType.character, ownerUnit.unitItem.unitData.throwSound.ToString());
                 if (ownerUnit.unitItem.GetAttackType() != Lorneren.AttackType.Heal)
                 {

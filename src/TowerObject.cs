@@ -218,6 +218,9 @@ public class TowerObject : TObject
 		SetCampType(CampType.None);
 		m_targetArea.ResetData();
 		shadowTransform.localScale = Vector3.one * 0.62f;
+		modelSkeleton.skeleton.SetSkin(StringList.PLAYERGUN);
+		if(missilePort)
+			missilePort.HideMissilePort();
 
 		m_rider = null;
 		mAttribute = null;
@@ -312,11 +315,8 @@ public class TowerObject : TObject
 			
 			yield return new WaitForSeconds (time);
 			
-			// After the first loop i is at least min(count, 4), so the modulo brings it back to
-			// the start only when there are at most four targets (e.g. 3 targets: i 3 becomes 0);
-			// with more it stays at 4 and later waves hit nothing. A target list with zero units
-			// makes the modulo throw.
-			i %= targetUnit.Length;
+			// Each wave hits the same (up to four) targets again.
+			i = 0;
 			
 			for( ; i < targetUnit.Length && i < 4; ++i)
 			{
@@ -333,7 +333,7 @@ public class TowerObject : TObject
 			
 			yield return new WaitForSeconds (time);
 			
-			i %= targetUnit.Length;
+			i = 0;
 
 			for( ; i < targetUnit.Length && i < 4; ++i)
 			{

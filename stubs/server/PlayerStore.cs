@@ -570,6 +570,8 @@ namespace GameServerStub
 					return Project(UnitSlotView(me), fields);
 				case "pvpSlot":
 					return Project(PvpSlotView(me), fields);
+				case "hasSummons": // the game keeps summon units apart (its PVP deck finds them there)
+					return Project(new JsonArray(J.Arr(me, "hasUnits").OfType<JsonObject>().Where(u => IsSummon(J.Int(u["unitId"]))).Select(J.Clone).ToArray()), fields);
 			}
 			return name == null || name.StartsWith("_") || !me.ContainsKey(name) ? null : Project(me[name], fields);
 		}
@@ -577,7 +579,7 @@ namespace GameServerStub
 		public JsonObject UserView(JsonObject me, JsonArray fields)
 		{
 			JsonObject r = new JsonObject();
-			foreach (Tuple<string, JsonArray> f in Fields(fields, me.Select(kv => kv.Key).Where(k => !k.StartsWith("_")).ToList()))
+			foreach (Tuple<string, JsonArray> f in Fields(fields, me.Select(kv => kv.Key).Where(k => !k.StartsWith("_")).Append("hasSummons").ToList()))
 			{
 				JsonNode v = UserField(me, f.Item1, f.Item2);
 				if (v != null)

@@ -1,0 +1,64 @@
+using Xunit;
+
+// B8: the PVP deck, its cost and validity checks, its three teams, and ChangeSlots on the server.
+public class DeckTests : ServerTest
+{
+	static void Send(PVPSlot deck)
+	{
+		Assert.True(Wait(cb => deck.ChangeSlots(deck.currentEquipSlot, cb)).GetBoolean("success"));
+	}
+
+	[Fact]
+	public void ChangeSlotsSavesTheTeamAndTheReplyUpdatesTheDeck()
+	{
+		SignIn();
+		PVPSlot deck = User.myInfo.pvpSlot;
+		Unit sniper = User.myInfo.hasUnits[103], shield = User.myInfo.hasUnits[102];
+		deck.UpdateSlot(sniper, 15);
+		deck.RemoveSlot(shield);
+		Assert.True(deck.isEquip(shield)); // only the local team has changed
+
+		Send(deck);
+		Assert.Same(deck, User.myInfo.pvpSlot);
+		Assert.Equal(15f, deck.Slots[sniper].appearTime);
+		Assert.False(deck.isEquip(shield));
+		Assert.True(deck.isEquip(User.myInfo.hasSummons[105])); // the summon stays
+	}
+
+	[Fact]
+	public void TeamOverItsCostOrWithoutAUnitIsRefused()
+	{
+		SignIn();
+		PVPSlot deck = User.myInfo.pvpSlot; // 8 of the first window's 10 before 30 s
+		Unit medic = User.myInfo.hasUnits[104];
+		deck.UpdateSlot(medic, 25);
+		Assert.False(deck.LocalDataCostCheck());
+		deck.UpdateSlot(medic, 35); // the next window
+		Assert.True(deck.LocalDataCostCheck());
+		Assert.True(deck.LocalDataValidCheck());
+
+		foreach (int id in new[] { 101, 102, 104 })
+			deck.RemoveSlot(User.myInfo.hasUnits[id]);
+		Assert.False(deck.LocalDataValidCheck()); // an item and a summon only
+	}
+
+	[Fact]
+	public void ThreeTeamsAreKeptOnThisDevice()
+	{
+		SignIn();
+		PVPSlot deck = User.myInfo.pvpSlot;
+		Unit medic = User.myInfo.hasUnits[104];
+		deck.SelectTeam(2);
+		Assert.Empty(deck.currentEquipSlot);
+		deck.UpdateSlot(medic, 0);
+		Send(deck);
+		deck.SaveData();
+
+		deck.SelectTeam(0);
+		Send(deck); // the first team back on the server
+		deck.LoadData(); // as on the next start
+		Assert.Equal(4, deck.currentEquipSlot.Count);
+		Assert.Empty(deck.GetEquipSlot(1));
+		Assert.Equal(3, deck.CheckEquip(medic)); // only in the third team
+	}
+}
