@@ -32,7 +32,7 @@ public static class Program
 			}
 			catch (Exception e)
 			{
-				Console.WriteLine("Error: " + (e.InnerException ?? e));
+				Console.WriteLine("Error: " + (e.InnerException ?? e).Message);
 			}
 			Engine.Step(Engine.frameTime);
 		}
