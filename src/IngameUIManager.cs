@@ -183,7 +183,12 @@ public class IngameUIManager : MonoBehaviour
 		}
 
 		if (m_hero != null)
+		{
 			heroHPGauge.value = m_hero.objectData.remainHPPercent;
+			// The auto button sets the hero on auto or back to the player's hand.
+			if (m_hero.isAuto != PlayerPrefsManager.IsAuto)
+				m_hero.SetAuto(PlayerPrefsManager.IsAuto);
+		}
 
 		if (m_missionTime > 0f && m_playerBaseCamp != null)
 		{

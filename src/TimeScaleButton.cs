@@ -12,6 +12,13 @@ public class TimeScaleButton : MonoBehaviour
 		Instance = this;
 	}
 
+	// The speed button beside changes the speed in play
+	void Update()
+	{
+		if (StageManager.Instance != null && StageManager.Instance.currentState == StageManager.StageState.Play && Time.timeScale != PlayerPrefsManager.GameSpeed)
+			ApplySpeed();
+	}
+
 	public void ApplySpeed()
 	{
 		Time.timeScale = PlayerPrefsManager.GameSpeed;

@@ -313,7 +313,8 @@ public class UIMessageManager {
                         }
                         if (existEquip_pvp)
                         {
-                            LobbyUIManager.SetLobbyState(LobbyUIManager.LobbyState.PVP);
+                            // The PVP screen opens with the server's enemy list (/pvp/enemy) in PVP.enemyUsers
+                            PVP.GetEnemyUser(ok => LobbyUIManager.SetLobbyState(LobbyUIManager.LobbyState.PVP));
                         }
                         else
                         {
@@ -1707,7 +1708,7 @@ public class UIMessageManager {
                 case UIMessageID.OnClickGoNextStage:
                     SoundManager.instance.PlayUISound(SoundManager.SoundType.effect, SoundManager.effectSoundName.btn_main.ToString(), false);
                         SceneManager.LoadLobbySceneToGameReady(
-                            null,
+                            () => Stage.SelectStage(User.myInfo.stage.currentWorldMapStageData),
                             () => {
                                 if( LobbyUIManager.Instance != null )
                                     LobbyUIManager.Instance.topMenuUI.Refresh();

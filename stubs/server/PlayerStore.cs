@@ -591,6 +591,12 @@ namespace GameServerStub
 					return Project(UnitSlotView(me), fields);
 				case "pvpSlot":
 					return Project(PvpSlotView(me), fields);
+				case "heroSlot": // the owned hero, carrying its owned runes
+					JsonObject slot = me["heroSlot"] as JsonObject;
+					JsonObject hero = slot == null ? null : (JsonObject)J.Clone(J.ById(J.Arr(me, "hasHeros"), J.Int(slot["id"])));
+					if (hero != null)
+						hero["equipRune"] = new JsonArray(J.Arr(slot, "equipRune").Select(r => J.Clone(J.ById(J.Arr(me, "hasRunes"), J.Int(r?["id"])))).Where(r => r != null).ToArray());
+					return Project(hero, fields);
 				case "hasSummons": // the game keeps summon units apart (its PVP deck finds them there)
 					return Project(new JsonArray(J.Arr(me, "hasUnits").OfType<JsonObject>().Where(u => IsSummon(J.Int(u["unitId"]))).Select(J.Clone).ToArray()), fields);
 			}
