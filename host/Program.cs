@@ -120,8 +120,11 @@ public static class Program
 		bool flag;
 		if (bool.TryParse(word, out flag))
 			return flag;
-		Type enumType = typeof(UIMessageID).Assembly.GetTypes().FirstOrDefault(t => t.IsEnum && Enum.IsDefined(t, word));
-		return enumType != null ? Enum.Parse(enumType, word) : word;
+		// An enum member by its name, or as Type.Member where two enums share the name.
+		int dot = word.LastIndexOf('.');
+		string member = word.Substring(dot + 1);
+		Type enumType = typeof(UIMessageID).Assembly.GetTypes().FirstOrDefault(t => t.IsEnum && Enum.IsDefined(t, member) && (dot < 0 || t.Name == word.Substring(0, dot)));
+		return enumType != null ? Enum.Parse(enumType, member) : word;
 	}
 
 	/// <summary>A word as a number, true/false, an enum name or text, as the parameter needs.</summary>
