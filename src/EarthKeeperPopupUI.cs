@@ -220,7 +220,7 @@ public class EarthKeeperPopupUI : MonoBehaviour
         AttendancePopup popupData = (AttendancePopup)CreateUI(PopupType.AttendancePopup, parent, Vector3.zero);
         if (popupData != null)
         {
-            popupData.SetPopupInfo(PopupType.YesNoPopup, attendanceCount, okAction, cancelAction);
+            popupData.SetPopupInfo(PopupType.AttendancePopup, attendanceCount, okAction, cancelAction);
             if (!s_popupStack.Contains(popupData))
             {
                 s_popupStack.Add(popupData);

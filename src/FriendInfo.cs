@@ -26,6 +26,8 @@ public partial class User
 		public Hero heroSlot;
 		/// <summary>Levels of the base camp's tactics, indexed by TacticsObjectData.TacticsType.</summary>
 		public int[] tactics = new int[3];
+		/// <summary>How far this player has come over the world map.</summary>
+		public UserStage userStage = new UserStage();
 
 		public string fullname
 		{
@@ -83,6 +85,8 @@ public partial class User
 				pvpSlot = new PVPSlot(data.GetJSONObject("pvpSlot"));
 			if (data.GetJSONObject("heroSlot") != null)
 				heroSlot = new Hero(data.GetJSONObject("heroSlot"));
+			if (data.GetJSONObject("userStage") != null)
+				userStage.Update(data.GetJSONObject("userStage"));
 			JSONObject tacticsData = data.GetJSONObject("tactics");
 			for (int i = 0; tacticsData != null && i < tactics.Length; i++)
 				tactics[i] = tacticsData.GetInt(((TacticsObjectData.TacticsType)i).ToString(), tactics[i]);

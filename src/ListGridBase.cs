@@ -27,7 +27,7 @@ public class ListGridBase : MonoBehaviour
 	/// </summary>
 	public void setData(List<ListDataBase> datas, int index)
 	{
-		UpdateData(datas, -1);
+		SetRows(datas);
 		SetSelectedIndex(index, 0, 13f);
 	}
 
@@ -35,6 +35,16 @@ public class ListGridBase : MonoBehaviour
 	/// Replaces the rows' data and redraws them; the scroll stays unless index is given.
 	/// </summary>
 	public virtual void UpdateData(List<ListDataBase> datas, int index = -1)
+	{
+		SetRows(datas);
+		if (index != -1)
+			SetSelectedIndex(index, 0, 13f);
+	}
+
+	/// <summary>
+	/// One row a data entry; setData's datas are already rows, whatever a subclass's UpdateData takes.
+	/// </summary>
+	void SetRows(List<ListDataBase> datas)
 	{
 		while (m_items.Count < datas.Count)
 		{
@@ -49,9 +59,6 @@ public class ListGridBase : MonoBehaviour
 		}
 		for (int i = 0; i < datas.Count; i++)
 			m_items[i].data = datas[i];
-
-		if (index != -1)
-			SetSelectedIndex(index, 0, 13f);
 		setAllItemImgLoad();
 	}
 

@@ -2,7 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// The lobby screen: the player's wealth at the top, and the results the lobby's jobs show.
+/// The lobby: the player's wealth at the top, one screen a state under it, and the results the
+/// lobby's jobs show.
 /// </summary>
 public class LobbyUIManager : MonoBehaviour
 {
@@ -26,7 +27,22 @@ public class LobbyUIManager : MonoBehaviour
 
 	public static LobbyUIManager Instance { get; private set; }
 
+	// The screens, one a state (the state's index in ShowScreen).
+	public UIPanel mainUI;
+	public WorldMapScript worldMap;
 	public GameReadyUI gameReadyUI;
+	public MyTeam myTeamUI;
+	public MyHeroUI myHeroUI;
+	public UIPanel taticUI;
+	public FriendUI friendsUI;
+	public CollectUI collectUI;
+	public UIPanel collectGroupUI;
+	public UIPanel achievementUI;
+	public UIPanel efcUI;
+	public UIPanel pvpUI;
+	public UIPanel recruitUI;
+	/// <summary>On the main screen.</summary>
+	public EFCButton efcButton;
 	Stack<LobbyState> m_prevStates = new Stack<LobbyState>();
 
 	public LobbyState currentState { get; private set; }
@@ -45,15 +61,17 @@ public class LobbyUIManager : MonoBehaviour
 	void Awake()
 	{
 		Instance = this;
+		efcButton.transform.SetParent(mainUI.transform, false);
 	}
 
 	void Start()
 	{
+		ShowScreen();
 		Refresh();
 	}
 
 	/// <summary>
-	/// Shows the player's data again after a change.
+	/// Shows the player's data again after a change, on the top bar and the screen shown.
 	/// </summary>
 	public void Refresh()
 	{
@@ -61,6 +79,37 @@ public class LobbyUIManager : MonoBehaviour
 		starLabel.text = wealth.star.ToString();
 		goldLabel.text = wealth.gold.ToString();
 		stoneLabel.text = wealth.stone.ToString();
+		if (currentState == LobbyState.Main)
+			efcButton.RefreshUI();
+		else if (currentState == LobbyState.Map)
+			worldMap.Refresh(User.myInfo.stage.currentStageId);
+		else if (currentState == LobbyState.Collect)
+			collectUI.Refresh();
+		else if (currentState == LobbyState.Friends)
+			friendsUI.Refresh();
+	}
+
+	/// <summary>
+	/// Only the current state's screen is active; the screens are all awake from the start.
+	/// </summary>
+	void ShowScreen()
+	{
+		Component[] screens = { mainUI, worldMap, gameReadyUI, null, myTeamUI, myHeroUI, taticUI, friendsUI, collectUI, collectGroupUI, achievementUI, efcUI, pvpUI, recruitUI };
+		for (int i = 0; i < screens.Length; i++)
+		{
+			bool show = i == (int)currentState;
+			if (screens[i] == null || show == screens[i].gameObject.activeSelf)
+				continue;
+			if (screens[i] == collectUI)
+			{
+				if (show)
+					collectUI.ShowUI();
+				else
+					collectUI.HideUI();
+			}
+			else
+				screens[i].gameObject.SetActive(show);
+		}
 	}
 
 	/// <summary>
@@ -72,6 +121,7 @@ public class LobbyUIManager : MonoBehaviour
 			return;
 		Instance.m_prevStates.Push(Instance.currentState);
 		Instance.currentState = state;
+		Instance.ShowScreen();
 		Instance.Refresh();
 	}
 
@@ -81,6 +131,7 @@ public class LobbyUIManager : MonoBehaviour
 	public void GoBackState()
 	{
 		currentState = m_prevStates.Count > 0 ? m_prevStates.Pop() : LobbyState.Main;
+		ShowScreen();
 		Refresh();
 	}
 
@@ -90,6 +141,10 @@ public class LobbyUIManager : MonoBehaviour
 	/// </summary>
 	public void ShowPopup(int index, params object[] param)
 	{
+		Unit held;
+		// A level-up gives the unit as it was: shown as it is now.
+		if (index == 1 && param.Length == 1 && param[0] is Unit && User.myInfo.hasUnits.TryGetValue(((Unit)param[0]).id, out held))
+			param[0] = held;
 		if (index == 1 && param.Length > 0 && param[param.Length - 1] is Entity)
 			EarthKeeperPopupUI.ShowStatusPopup((Entity)param[param.Length - 1], null, uiCamera.transform, Vector3.zero);
 		else

@@ -139,7 +139,7 @@ public class Manager4Game : Singleton<Manager4Game>
                     break;
             }
             
-            user = null;
+            onLogout(string.Empty);
         }
     }
 

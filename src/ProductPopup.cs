@@ -1,26 +1,24 @@
-using System.Text;
+using System;
 
 /// <summary>
-/// The shop window for one product type: lists the table's products of that type, one line each
-/// with name and price.
+/// The shop window for one product type: a card for each of the table's products of that type.
 /// </summary>
 public class ProductPopup : EarthKeeperPopupUI
 {
+	public ProductGrid productGrid;
+
 	public void SetPopupInfo(PopupType popupType, ProductData.ProductType productType)
 	{
-		StringBuilder builder = new StringBuilder();
-		foreach (ProductData product in ProductTable.itemDataList)
-		{
-			if (product.productType != productType)
-			{
-				continue;
-			}
-			if (builder.Length > 0)
-			{
-				builder.Append('\n');
-			}
-			builder.Append(string.Format("{0}: {1} {2}", product.name, product.price, product.priceType));
-		}
-		base.SetPopupInfo(popupType, string.Empty, builder.ToString());
+		ShowProducts(p => p.productType == productType);
+		base.SetPopupInfo(popupType);
+	}
+
+	/// <summary>
+	/// Fills the grid with the products that match, one card each, from the top.
+	/// </summary>
+	protected void ShowProducts(Predicate<ProductData> match)
+	{
+		productGrid.itemPrefab = ResourcesManager.LoadAsset<UnityEngine.GameObject>(AssetManager.AssetBundleType.Prefab, "UI/List/PackageProduct");
+		productGrid.UpdateList(ProductTable.itemDataList.FindAll(match).ConvertAll(p => (ListDataBase)p), -1, false);
 	}
 }

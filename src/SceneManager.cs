@@ -38,13 +38,17 @@ public class SceneManager : MonoBehaviour
 	void Start()
 	{
 		PlayerPrefsManager.GetPlayerPrefsData();
+		PushManager.init(null);
 		SignIn();
 	}
 
+	/// <summary>
+	/// Signs in with the account of the last sign-in; after a logout (or the first time) as a guest.
+	/// </summary>
 	void SignIn()
 	{
 		isProcess = true;
-		Manager4Game.Instance.SignIn(PlayerPrefsManager.GetUserType(), (success, error) =>
+		Manager4Game.Instance.SignIn(PlayerPrefsManager.IsAlreadyLogin() ? PlayerPrefsManager.GetUserType() : User.UserType.guest, (success, error) =>
 		{
 			if (!success)
 			{

@@ -235,7 +235,7 @@ public class UIMessageManager {
                     case UIMessageID.ShowMyTeamUI:
                         SoundManager.instance.PlaySound(SoundManager.SoundType.effect, SoundManager.effectSoundName.btn_main.ToString(), false);
                         Unit mainUnitItemData = null;
-                        if(param != null && param[0] is Unit)
+                        if(param != null && param.Length > 0 && param[0] is Unit)
                             mainUnitItemData = (Unit)param[0];
                         // Opening My Team with a unit starts in Mix state with that unit as main.
                         // Without one it opens in Select state. The sub selection is always
@@ -249,7 +249,7 @@ public class UIMessageManager {
                         SoundManager.instance.PlaySound(SoundManager.SoundType.effect, SoundManager.effectSoundName.btn_main.ToString(), false);
                         MyHeroUI.UIType myHeroUIType = MyHeroUI.UIType.None;
                         // Without a UIType param the hero screen opens with UIType.None.
-                        if(param != null && param[0] is MyHeroUI.UIType)
+                        if(param != null && param.Length > 0 && param[0] is MyHeroUI.UIType)
                             myHeroUIType = (MyHeroUI.UIType)param[0];
                         MyHeroUI.showUIType = myHeroUIType;
                         LobbyUIManager.SetLobbyState(LobbyUIManager.LobbyState.MyHero);

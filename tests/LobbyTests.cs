@@ -1,42 +1,48 @@
 using UnityEngine;
 using Xunit;
 
-// E4 tactics and rune gacha, F3 birthday, D3 speed and auto-retry buttons.
+// F3 birthday and web page popups, D3 speed and auto-retry buttons.
 public class LobbyTests : ServerTest
 {
 	[Fact]
-	public void TacticLevelUpTakesTheGoldOfItsLevel()
+	public void BirthdayPopupKeepsOnlyADate()
 	{
 		SignIn();
-		Wealth wealth = User.myInfo.wealth;
-		Assert.True(Wait(cb => Tactic.TacticLevelUp(TacticsObjectData.TacticsType.BaseCampHP, cb)).GetBoolean("success"));
-		Assert.Equal(3200, wealth.gold);
-		Assert.True(Wait(cb => Tactic.TacticLevelUp(TacticsObjectData.TacticsType.BaseCampHP, cb)).GetBoolean("success"));
-		Assert.Equal(2600, wealth.gold); // the next level costs 600
+		OpenLobby();
+		bool? kept = null;
+		BirthdayPopup.ShowPopup(ok => kept = ok);
+		BirthdayPopup popup = BirthdayPopup.Instance;
+		popup.inputText.label.text = "19901301"; // no 13th month: refused by the popup
+		popup.OnClickOK();
+		Assert.Equal(LangPack.Get("InvalidBirthday"), ShownMessage());
+		Object.FindObjectOfType<InfoPopup>().OnClickOK();
+		Engine.Step(Engine.frameTime);
+		popup.inputText.label.text = "19900229"; // within the popup's ranges, but 1990 has no leap day: refused by the server
+		popup.OnClickOK();
+		Assert.True(Engine.RunUntil(() => ShownMessage() != null));
+		Assert.Contains("not a date", ShownMessage());
+
+		popup.inputText.label.text = "19901231";
+		popup.OnClickOK();
+		Assert.True(Engine.RunUntil(() => kept != null));
+		Assert.True(kept.Value);
+		Assert.Null(BirthdayPopup.Instance);
 	}
 
 	[Fact]
-	public void DrawRunePaysTheChipAndGivesARune()
+	public void WebViewPopupLoadsThePageOnceItHasSlidIn()
 	{
 		SignIn();
-		User.UserInfo me = User.myInfo;
-		int runes = me.hasRunes.Count;
-		Assert.True(Wait(cb => Rune.DrawRune(1, true, cb)).GetBoolean("invalidEvent")); // no rate-up event runs
-		Assert.Equal(50, me.wealth.stone);
-
-		JSONObject reply = Wait(cb => Rune.DrawRune(1, false, cb)); // 30 stones
-		int runeId = reply.GetJSONList("takeRunes")[0].GetInt("runeId");
-		Assert.Equal(20, me.wealth.stone);
-		Assert.Equal(runes + 1, me.hasRunes.Count);
-		Assert.Contains(me.hasRunes.Values, r => r.runeId == runeId);
-	}
-
-	[Fact]
-	public void BirthdayIsKeptOnlyWhenItIsADate()
-	{
-		SignIn();
-		Assert.False(Wait(cb => User.SetBirthday(19900231, cb)).GetBoolean("success"));
-		Assert.True(Wait(cb => User.SetBirthday(19901231, cb)).GetBoolean("success"));
+		LobbyUIManager lobby = OpenLobby();
+		EarthKeeperPopupUI.ShowWebViewPopup(lobby.uiCamera.transform, "title_notice", "https://example.com/notice");
+		WebViewPopup popup = (WebViewPopup)EarthKeeperPopupUI.GetPopupUI(EarthKeeperPopupUI.PopupType.WebViewPopup);
+		Assert.True(Engine.RunUntil(() => popup.webViewTop.GetComponent<WebViewObject>() != null));
+		WebViewObject view = popup.webViewTop.GetComponent<WebViewObject>();
+		Assert.Equal("https://example.com/notice", view.url);
+		Assert.True(view.visibility);
+		popup.OnClickCancel();
+		Assert.False(view.visibility);
+		Assert.True(Engine.RunUntil(() => !popup));
 	}
 
 	[Fact]

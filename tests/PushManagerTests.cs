@@ -1,23 +1,25 @@
+using UnityEngine;
 using Xunit;
 
-// F3 (push registration, brought in with the foundation): PushManager.init against the OneSignal stand-in.
-public class PushManagerTests : EngineTest
+// F3: the start registers for push (PushManager.init on the OneSignal stand-in); init sets up once.
+public class PushManagerTests : ServerTest
 {
 	[Fact]
-	public void InitRegistersOnceAndAlwaysCallsBack()
+	public void StartRegistersForPushAndInitAlwaysCallsBack()
 	{
-		int calls = 0;
-		PushManager.init(ok => { Assert.True(ok); calls++; });
+		Scenes.Register(server.Url);
+		UnityEngine.SceneManagement.SceneManager.LoadScene(Program.FirstScene);
+		Assert.True(Engine.RunUntil(() => Engine.activeScene == SceneManager.SceneType.Lobby.ToString()));
 		Assert.True(OneSignal.initialized);
 		Assert.Equal(OneSignal.OSInFocusDisplayOption.Notification, OneSignal.inFocusDisplayType);
-		string token = PushManager.deviceToken;
-		Assert.False(string.IsNullOrEmpty(token));
-		Assert.Equal(OneSignal.GetPermissionSubscriptionState().subscriptionStatus.userId, token);
+		Assert.False(string.IsNullOrEmpty(PushManager.deviceToken));
+		Assert.Equal(OneSignal.GetPermissionSubscriptionState().subscriptionStatus.userId, PushManager.deviceToken);
 
+		int calls = 0;
 		OneSignal.initialized = false;
-		PushManager.init(ok => calls++);
-		Assert.False(OneSignal.initialized); // the second call skips the setup
-		Assert.Equal(2, calls);
+		PushManager.init(ok => { Assert.True(ok); calls++; });
+		Assert.False(OneSignal.initialized); // a second call skips the setup
+		Assert.Equal(1, calls);
 		PushManager.init(null);
 	}
 }

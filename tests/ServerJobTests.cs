@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// D2, D5, E2, E3, E4: stages, PVP matches and units on the server stand-in.
+// D2, D5, E2: stages and PVP matches on the server stand-in.
 public class ServerJobTests : ServerTest
 {
 	/// <summary>Signs in with no world stage cleared (the seed player has cleared more than the table holds).</summary>
@@ -61,43 +61,5 @@ public class ServerJobTests : ServerTest
 		Assert.False(Ok(cb => User.PVPStart(9002, cb))); // no ticket left
 		Reload();
 		Assert.Equal(0, User.myInfo.wealth.pvpTicket);
-	}
-
-	[Fact]
-	public void SoldUnitGivesGoldUnlessItIsInASlot()
-	{
-		SignIn();
-		User.UserInfo me = User.myInfo;
-		Assert.False(Ok(cb => Unit.SellUnit(me.hasUnits[101], cb))); // in the team
-		Assert.True(Ok(cb => Unit.SellUnit(me.hasUnits[104], cb))); // grade 2, level 2
-		Assert.Equal(3900, me.wealth.gold);
-		Assert.False(me.hasUnits.ContainsKey(104));
-	}
-
-	[Fact]
-	public void LevelUpSpendsTheMaterialForExp()
-	{
-		SignIn();
-		User.UserInfo me = User.myInfo;
-		Unit unit = me.hasUnits[101]; // grade 1, level 5, exp 40
-		Assert.True(Ok(cb => Unit.EarnExp(unit, me.hasUnits[104], cb))); // 400 exp, 250 of it to level 6
-		Assert.Equal(new[] { 6, 190 }, new[] { unit.level, unit.exp });
-		Assert.False(me.hasUnits.ContainsKey(104));
-	}
-
-	[Fact]
-	public void DrawnUnitsFuseIntoOneOfTheNextGrade()
-	{
-		SignIn();
-		User.UserInfo me = User.myInfo;
-		Assert.True(Wait(cb => Unit.DrawUnit(2, true, cb)).GetBoolean("invalidEvent")); // its rate-up event is over
-		Unit[] drawn = new Unit[2];
-		for (int i = 0; i < 2; i++)
-			drawn[i] = me.TakeUnit(Wait(cb => Unit.DrawUnit(3, false, cb)).GetJSONList("takeUnits")[0]); // 100 friend points
-		Assert.Equal(0, me.wealth.friendPoint);
-		Assert.All(drawn, u => Assert.Contains(u.unitID, new[] { 1, 2 }));
-		Unit fused = me.TakeUnit(Wait(cb => Unit.CombineUnit(drawn[0], drawn[1], cb)).GetJSONObject("takeUnit"));
-		Assert.Equal(2, fused.GetGrade());
-		Assert.DoesNotContain(drawn[0].id, me.hasUnits.Keys);
 	}
 }

@@ -31,5 +31,38 @@ public class ShopTests : ServerTest
 			BillingManager.answerPaidForTest = false;
 		}
 		Assert.Contains(Object.FindObjectsOfType<EffectPopup>(), p => p.effectSprite.spriteName == "achievement");
+		Assert.Equal("1/1", card.label_buyCount.text);
+
+		card = ShopCard(7); // the shop again: bought up to its limit, sold out
+		Assert.Equal("0/1", card.label_buyCount.text);
+		Assert.True(card.soldOut.activeSelf);
+		Assert.False(card.btn_buy.isEnabled);
+	}
+
+	/// <summary>The product's card in the package shop, opened anew.</summary>
+	static PackageProduct ShopCard(int productId)
+	{
+		EarthKeeperPopupUI.PopupType type = EarthKeeperPopupUI.PopupType.PackageShopPopup;
+		EarthKeeperPopupUI old = EarthKeeperPopupUI.GetPopupUI(type);
+		UIMessageManager.SendUIMessage(UIMessageID.ShowPackageShop, new object[0]);
+		Assert.True(Engine.RunUntil(() => EarthKeeperPopupUI.GetPopupUI(type) != old));
+		return (PackageProduct)((PackageShopPopup)EarthKeeperPopupUI.GetPopupUI(type)).productGrid.items.Single(r => ((ProductData)r.data).id == productId);
+	}
+
+	[Fact]
+	public void PackageShopCardBuysTheEventPackWithGoldOnce()
+	{
+		SignIn();
+		OpenLobby();
+		PackageProduct card = ShopCard(8);
+		Assert.False(card.soldOut.activeSelf); // the packageOpen event offers it
+		int runes = User.myInfo.hasRunes.Count;
+		card.OnClickBuyBtn();
+		EarthKeeperPopupUI.popupStack.Last().OnClickOK(); // the price popup
+		Assert.True(Engine.RunUntil(() => User.myInfo.wealth.gold == 500));
+		Assert.Equal(runes + 1, User.myInfo.hasRunes.Count);
+
+		card = ShopCard(8); // the event's one sale is gone
+		Assert.True(card.soldOut.activeSelf);
 	}
 }

@@ -664,7 +664,10 @@ namespace GameServerStub
 			reply["invalidEvent"] = J.Bool(body["isEvent"]) && !onEvent;
 			if (J.Bool(reply["invalidEvent"]))
 				return;
-			PlayerStore.Pay(me, Names.Wealth(row["priceType"]), J.Int(row["priceValue"]));
+			// A sale of the chip that has not ended (slotMachineSales, endTime in ms) sets the price.
+			JsonObject sale = J.Arr(me, "slotMachineSales").OfType<JsonObject>().FirstOrDefault(x => J.Int(x["slotMachineId"]) == chip
+				&& J.Num(x["endTime"]) > DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+			PlayerStore.Pay(me, Names.Wealth(row["priceType"]), sale != null ? J.Int(sale["price"]) : J.Int(row["priceValue"]));
 			reply[takeKey] = PlayerStore.Give(me, takeType, chip, 1)[takeKey].DeepClone();
 		}
 

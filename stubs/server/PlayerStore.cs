@@ -582,7 +582,7 @@ namespace GameServerStub
 					{
 						JsonObject other = FindUser(J.Int(f["id"]));
 						if (other != null)
-							list.Add(OtherView(me, other, fields));
+							list.Add(OtherView(me, other, fields ?? Fixed("*", "userStage"))); // with the stage each has reached
 					}
 					return list;
 				case "userStage":

@@ -1,0 +1,105 @@
+using System.Linq;
+using Facebook.Unity;
+using UnityEngine;
+using Xunit;
+
+// F2: Facebook sign-in (the stand-in's local account), logout back to the start; friends on their
+// screen and the world map, a friend's profile, friendship points.
+public class SignInTests : ServerTest
+{
+	static void Start()
+	{
+		User.myInfo = null;
+		Scenes.Register(server.Url);
+		UnityEngine.SceneManagement.SceneManager.LoadScene(Program.FirstScene);
+	}
+
+	[Fact]
+	public void FacebookAccountSignsInAndLogoutStartsAgainAsGuest()
+	{
+		FB.localAccount = "fb-2001";
+		PlayerPrefsManager.LoginSuccess(User.UserType.facebook); // signed in with Facebook last time
+		try
+		{
+			Start();
+			Assert.True(Engine.RunUntil(() => LobbyUIManager.Instance != null));
+			Assert.Equal("fb-2001", Manager4Game.Instance.id);
+			User.UserInfo fbPlayer = User.myInfo;
+
+			LobbyUIManager lobby = LobbyUIManager.Instance;
+			Manager4Game.Instance.Logout();
+			Assert.False(FB.IsLoggedIn);
+			Assert.True(Engine.RunUntil(() => LobbyUIManager.Instance != lobby && LobbyUIManager.Instance != null));
+			Assert.NotEqual(fbPlayer.id, User.myInfo.id);
+			Assert.False(Manager4Game.Instance.isMember);
+			Assert.Equal(User.UserType.guest, PlayerPrefsManager.GetUserType());
+		}
+		finally
+		{
+			FB.LogOut();
+			FB.localAccount = null;
+		}
+	}
+
+	[Fact]
+	public void CancelledFacebookLoginStaysAtTheStart()
+	{
+		PlayerPrefsManager.LoginSuccess(User.UserType.facebook); // no local account: the login is cancelled
+		try
+		{
+			Start();
+			Assert.True(Engine.RunUntil(() => ShownMessage() != null));
+			Assert.Equal("Login cancelled by Player", ShownMessage());
+			Assert.Null(User.myInfo);
+		}
+		finally
+		{
+			PlayerPrefsManager.ResetAlreadyLogin();
+		}
+	}
+
+	[Fact]
+	public void FriendsStandOnTheMapAtTheirStageAndShowTheirProfile()
+	{
+		SignIn();
+		OpenLobby();
+		UIMessageManager.SendUIMessage(UIMessageID.ShowStageMapUI, new object[0]);
+		WorldMapFriendsTable[] tables = Object.FindObjectsOfType<WorldMapFriendsTable>();
+		Assert.Equal(new[] { 10, 18, 30 }, tables.Select(t => t.currentStageId).OrderBy(id => id));
+		tables.First(t => t.currentStageId == 18).TouchEnd();
+		Assert.Equal("Aria Lv.9", Object.FindObjectOfType<FriendListPopup>().descCenterLabel.text);
+
+		User.FriendInfo chen = User.myInfo.friends.First(f => f.id == 9003);
+		Assert.Null(chen.pvpSlot);
+		UIMessageManager.SendUIMessage(UIMessageID.ShowFriendInfoPopup, new object[] { chen });
+		Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<FriendInfoPopup>() != null));
+		Assert.Equal("Chen", Object.FindObjectOfType<FriendInfoPopup>().titleLabel.text);
+		Assert.NotNull(chen.pvpSlot); // the profile loaded the PVP deck
+	}
+
+	[Fact]
+	public void FriendshipPointsGoOncePerDayAndTheScreenShowsTheWait()
+	{
+		SignIn();
+		LobbyUIManager lobby = OpenLobby();
+		UIMessageManager.SendUIMessage(UIMessageID.ShowFriendUI, new object[0]);
+		string wait = LangPack.Get("NextTime");
+		string[] lines = lobby.friendsUI.friendsLabel.text.Split('\n');
+		Assert.Equal("Aria Lv.9", lines[0]);
+		Assert.Contains(wait, lines[1]); // Boris got them 2 hours ago
+
+		int points = User.myInfo.wealth.friendPoint;
+		User.FriendInfo aria = User.myInfo.friends[0];
+		UIMessageManager.SendUIMessage(UIMessageID.SendFriendShip, new object[] { aria });
+		Assert.True(Engine.RunUntil(() => ShownMessage() != null));
+		Assert.Equal(string.Format(LangPack.Get("PopupDesc_FriendHelp"), "Aria"), ShownMessage());
+		Assert.True(User.myInfo.wealth.friendPoint > points);
+		Assert.StartsWith("Aria Lv.9 " + wait, lobby.friendsUI.friendsLabel.text);
+
+		Object.FindObjectOfType<InfoPopup>().OnClickOK();
+		Engine.Step(Engine.frameTime);
+		UIMessageManager.SendUIMessage(UIMessageID.SendFriendShip, new object[] { aria });
+		Assert.True(Engine.RunUntil(() => ShownMessage() != null));
+		Assert.Contains("hours ago", ShownMessage()); // refused: the server's reason
+	}
+}
