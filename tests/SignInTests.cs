@@ -66,6 +66,7 @@ public class SignInTests : ServerTest
 		UIMessageManager.SendUIMessage(UIMessageID.ShowStageMapUI, new object[0]);
 		WorldMapFriendsTable[] tables = Object.FindObjectsOfType<WorldMapFriendsTable>();
 		Assert.Equal(new[] { 10, 18, 30 }, tables.Select(t => t.currentStageId).OrderBy(id => id));
+		Assert.Equal("Aria", tables.First(t => t.currentStageId == 18).fbPhotos[0].nameLabel.text);
 		tables.First(t => t.currentStageId == 18).TouchEnd();
 		Assert.Equal("Aria Lv.9", Object.FindObjectOfType<FriendListPopup>().descCenterLabel.text);
 

@@ -177,7 +177,7 @@ namespace UnityEngine
 		/// <summary>
 		/// Each null public or [SerializeField] field of a component or GameObject type gets a blank child
 		/// holding that type, and the components listed for its path ("prefab/field/field"); a null array
-		/// or curve field an empty one.
+		/// or curve field an empty one, or for an array or list of components a child for each type listed.
 		/// </summary>
 		static void FillFields(GameObject go, int depth, string path)
 		{
@@ -186,9 +186,24 @@ namespace UnityEngine
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
 						Type ft = f.FieldType;
-						// A serialized array is empty and a curve flat, not null, as the engine loads them.
+						// A serialized array is empty and a curve flat, not null, as the engine loads them; an array
+						// or list of components listed for its path holds a child for each listed type.
 						if ((ft.IsArray || ft == typeof(AnimationCurve)) && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(c) == null)
 							f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : new AnimationCurve());
+						string[] items;
+						if (f.GetValue(c) is System.Collections.IList list && list.Count == 0 && s_prefabList.TryGetValue(path + "/" + f.Name, out items))
+						{
+							System.Collections.IList filled = ft.IsArray ? Array.CreateInstance(ft.GetElementType(), items.Length) : list;
+							for (int i = 0; i < items.Length; i++)
+							{
+								var item = new GameObject(f.Name + i, false);
+								item.transform.SetParent(go.transform, false);
+								Component added = item.AddComponent(FindType(items[i]));
+								FillFields(item, depth + 1, path + "/" + f.Name);
+								if (ft.IsArray) filled[i] = added; else filled.Add(added);
+							}
+							f.SetValue(c, filled);
+						}
 						if (depth > 2 || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(c) != null || ft.IsAbstract
 							|| !(ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)))
 							continue;
