@@ -59,11 +59,14 @@ public partial class User
 			Merge(hasItems, data.GetJSONList("hasItems"), d => new Item(d), d => d.GetInt("itemId"));
 			if (data.Get("hasItems") != null)
 			{
-				// The items picked for battle are kept on this device.
+				// The items picked for battle are kept on this device; one not held is bought with gold
+				// when the stage ends.
 				for (int i = 0; i < equipSlot.itemSlots.Length; i++)
 				{
 					Item item;
-					hasItems.TryGetValue(PlayerPrefsManager.GetEquipItemId(i), out item);
+					int itemId = PlayerPrefsManager.GetEquipItemId(i);
+					if (!hasItems.TryGetValue(itemId, out item) && ItemTable.itemDataList.ContainsKey(itemId))
+						item = new Item(-1, itemId, 0);
 					equipSlot.EquipItem(i, item);
 				}
 			}
