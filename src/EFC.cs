@@ -6,7 +6,8 @@ public static class EFC
 	static bool s_inited;
 
 	/// <summary>
-	/// True while the server is settling the mode's season, when it cannot be entered.
+	/// True while the server is settling the mode's season, when it cannot be entered (the player's
+	/// stage data says so).
 	/// </summary>
 	public static bool isCalc;
 

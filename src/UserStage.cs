@@ -49,6 +49,7 @@ public class UserStage : Entity
 		if (data.Get("clearStageId") != null) clearStageId = data.GetInt("clearStageId");
 		if (data.Get("currentStageId") != null) currentStageId = data.GetInt("currentStageId");
 		if (data.Get("efcRound") != null) efcRound = data.GetInt("efcRound");
+		if (data.Get("efcCalc") != null) EFC.isCalc = data.GetBoolean("efcCalc");
 		if (data.Get("gmSuccessStageIds") != null) gmSuccessStageIds = data.GetIntList("gmSuccessStageIds");
 		List<JSONObject> scores = data.GetJSONList("scores");
 		if (scores != null)
