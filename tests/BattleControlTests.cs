@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -26,7 +25,7 @@ public class BattleControlTests : ServerTest
 		foreach (Item item in User.myInfo.equipSlot.itemSlots.Where(i => i != null).ToArray())
 			UIMessageManager.SendUIMessage(UIMessageID.ClearItem, item);
 		foreach (object pick in picks != null ? picks() : new object[0])
-			UIMessageManager.SendUIMessage(pick is ProductData ? UIMessageID.SelectFriendItem : UIMessageID.EquipItem, pick);
+			UIMessageManager.SendUIMessage(pick is ProductData || pick is User.FriendInfo ? UIMessageID.SelectFriendItem : UIMessageID.EquipItem, pick);
 		UIMessageManager.SendUIMessage(UIMessageID.StartGame);
 		Assert.True(Engine.RunUntil(() => StageManager.Instance != null && StageManager.Instance.currentState == StageManager.StageState.Play));
 	}
@@ -157,6 +156,14 @@ public class BattleControlTests : ServerTest
 	}
 
 	[Fact]
+	public void FriendSummonSendsTheFriendsTeam()
+	{
+		OpenStage(() => new object[] { User.myInfo.friends.First(f => f.id == 9001) });
+		Send(UIMessageID.OnClickFriendSummon);
+		Assert.Equal(new[] { 2, 3 }, om.activePlayerUnitList.Where(u => u != om.playerHero).Select(u => u.unitItem.unitID).OrderBy(i => i));
+	}
+
+	[Fact]
 	public void SpeedAndAutoButtonsChangeTheBattleInPlay()
 	{
 		OpenStage();
@@ -178,12 +185,8 @@ public class BattleControlTests : ServerTest
 	[Fact]
 	public void FireballNukeAndWindStormHitTheEnemyAndAreRecorded()
 	{
-		// A held wind storm on the server: a pick not held is dropped when the start's reply is merged.
-		OpenStage(() =>
-		{
-			((JsonArray)server.store.players[User.myInfo.id]["hasItems"]).Add(new JsonObject { ["id"] = 204, ["itemId"] = 3, ["count"] = 1 });
-			return new object[] { User.myInfo.hasItems[1], User.myInfo.hasItems[2], new Item(-1, 3, 0) };
-		});
+		// The wind storm is not held: it is picked to be bought with gold.
+		OpenStage(() => new object[] { User.myInfo.hasItems[1], User.myInfo.hasItems[2], new Item(-1, 3, 0) });
 		UnitObject enemy = WaitEnemy();
 		int hp = enemy.objectData.currentHitPoint;
 		Send(UIMessageID.OnClickItemUse, User.myInfo.hasItems[1]);
