@@ -7,7 +7,6 @@ public class AlignItem : MonoBehaviour
 {
 	public enum ItemType
 	{
-		Transform,
 		SpriteRenderer,
 	}
 

@@ -8,7 +8,6 @@ public class EKSkillData
 	public class Attribute
 	{
 		public string name;
-		public int rate;
 		public int power;
 		public int applyPower;
 		public EKApplyType applyType;
@@ -17,7 +16,6 @@ public class EKSkillData
 		public float range;
 		public float area;
 		public EffectType effect;
-		public SoundManager.characterSoundName sound;
 		public EKActionType actionType;
 		// Units a Summon action calls, in turn
 		public List<int> summonId = new List<int>();
@@ -25,7 +23,6 @@ public class EKSkillData
 		public Attribute(string name, int rate, int power, int applyPower, EKApplyType applyType, EKTargetGroup targetGroup, EKTargetType targetType, float range, float area, EffectType effect, SoundManager.characterSoundName sound)
 		{
 			this.name = name;
-			this.rate = rate;
 			this.power = power;
 			this.applyPower = applyPower;
 			this.applyType = applyType;
@@ -34,7 +31,6 @@ public class EKSkillData
 			this.range = range;
 			this.area = area;
 			this.effect = effect;
-			this.sound = sound;
 		}
 
 		/// <summary>
