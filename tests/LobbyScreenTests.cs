@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -54,6 +55,9 @@ public class LobbyScreenTests : ServerTest
 		Assert.Equal(5, User.myInfo.stage.currentStageId);
 		Assert.Equal(6f, lobby.worldMap.mapCamera.position.x, 3); // on the fifth marker
 		Assert.True(lobby.worldMap.mapIcon.gameObject.activeSelf); // past stage 30
+		// Stage 2's marker lights the two stars the player won there.
+		StageScore score = Object.FindObjectsOfType<StageObject>().First(o => o.stageId == 2).GetComponentInChildren<StageScore>();
+		Assert.Equal(2, score.stars.Count(star => star.gameObject.activeSelf));
 
 		Send(UIMessageID.ShowGameReadyUI);
 		Assert.True(lobby.gameReadyUI.gameObject.activeSelf && !lobby.worldMap.gameObject.activeSelf);
