@@ -71,7 +71,7 @@ public class LobbyUIManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows the player's data again after a change, on the top bar and the screen shown.
+	/// Shows the player's data again after a change, on the top bar, the screen shown and the open popups.
 	/// </summary>
 	public void Refresh()
 	{
@@ -87,6 +87,7 @@ public class LobbyUIManager : MonoBehaviour
 			collectUI.Refresh();
 		else if (currentState == LobbyState.Friends)
 			friendsUI.Refresh();
+		EarthKeeperPopupUI.RefreshAll();
 	}
 
 	/// <summary>
