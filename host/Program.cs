@@ -77,21 +77,63 @@ public static class Program
 		}
 	}
 
-	/// <summary>`call Type.Method args`: calls the method on the first active component of that type, as a button would.</summary>
+	/// <summary>
+	/// `call Type[#N].member.Method args`: the Nth (else the first) active component of that type, or the type's static
+	/// members; then the members named, then the method. Prints what it returns; a callback parameter prints what it gets.
+	/// </summary>
 	static void Call(string target, string[] args)
 	{
-		int dot = target.LastIndexOf('.');
-		string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
-		MonoBehaviour component = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == typeName);
-		if (component == null)
+		string[] path = target.Split('.');
+		string[] head = path[0].Split('#');
+		int nth = head.Length > 1 ? int.Parse(head[1]) : 1;
+		object obj = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(c => c.GetType().Name == head[0]).Skip(nth - 1).FirstOrDefault();
+		Type type = obj != null ? obj.GetType() : typeof(UIMessageID).Assembly.GetTypes().FirstOrDefault(t => t.Name == head[0]);
+		if (type == null || (obj == null && head.Length > 1))
 		{
-			Console.WriteLine("No active " + typeName);
+			Console.WriteLine("No active " + path[0]);
 			return;
 		}
-		MethodInfo method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
-			.First(m => m.Name == methodName && m.GetParameters().Length == args.Length);
-		object[] values = method.GetParameters().Select((p, i) => Parse(args[i], p.ParameterType)).ToArray();
-		method.Invoke(method.IsStatic ? null : component, values);
+		const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+		for (int i = 1; i < path.Length - 1; i++)
+		{
+			MemberInfo member = type.GetMember(path[i], all).First();
+			obj = member is FieldInfo ? ((FieldInfo)member).GetValue(obj) : ((PropertyInfo)member).GetValue(obj);
+			type = obj.GetType();
+		}
+		// Parameters left out take their defaults.
+		MethodInfo method = type.GetMethods(all).First(m => m.Name == path[path.Length - 1]
+			&& m.GetParameters().Count(p => !IsCallback(p.ParameterType) && !p.IsOptional) <= args.Length && m.GetParameters().Count(p => !IsCallback(p.ParameterType)) >= args.Length);
+		int next = 0;
+		object[] values = method.GetParameters().Select(p => IsCallback(p.ParameterType) ? Callback(p.ParameterType)
+			: next < args.Length ? Fit(args[next++], p.ParameterType) : p.DefaultValue).ToArray();
+		object result = method.Invoke(method.IsStatic ? null : obj, values);
+		if (method.ReturnType != typeof(void))
+			Console.WriteLine("Returned: " + (result is System.Collections.IEnumerable && !(result is string)
+				? string.Join(", ", ((System.Collections.IEnumerable)result).Cast<object>()) : result));
+	}
+
+	static bool IsCallback(Type type) { return typeof(Delegate).IsAssignableFrom(type); }
+
+	/// <summary>A delegate of that type that prints what it is given: a server reply as success or its error's message.</summary>
+	static Delegate Callback(Type type)
+	{
+		var parameters = type.GetMethod("Invoke").GetParameters().Select(p => System.Linq.Expressions.Expression.Parameter(p.ParameterType)).ToArray();
+		var values = System.Linq.Expressions.Expression.NewArrayInit(typeof(object), parameters.Select(p => System.Linq.Expressions.Expression.Convert(p, typeof(object))));
+		var body = System.Linq.Expressions.Expression.Call(typeof(Program).GetMethod(nameof(Report), BindingFlags.Static | BindingFlags.NonPublic), values);
+		return System.Linq.Expressions.Expression.Lambda(type, body, parameters).Compile();
+	}
+
+	static void Report(object[] values)
+	{
+		Console.WriteLine("Callback: " + string.Join(", ", values.Select(v => v is JSONObject
+			? (((JSONObject)v).GetBoolean("success") ? "success" : "error: " + JSON.ErrorMessage((JSONObject)v)) : v)));
+	}
+
+	/// <summary>A call's argument: as a UI message's where that fits the parameter, else parsed for it.</summary>
+	static object Fit(string word, Type type)
+	{
+		object value = Arg(word);
+		return type.IsInstanceOfType(value) ? value : Parse(word, type);
 	}
 
 	/// <summary>
