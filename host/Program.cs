@@ -14,6 +14,13 @@ public static class Program
 		// The server: --server URL, else the stand-in on a free port of this machine.
 		int at = System.Array.IndexOf(args, "--server");
 		string serverUrl = at >= 0 && at + 1 < args.Length ? args[at + 1] : GameServerStub.GameServer.Start().Url;
+		// --facebook ACCOUNT: the Facebook stand-in's local account; the start signs in with it, as after a Facebook sign-in.
+		at = System.Array.IndexOf(args, "--facebook");
+		if (at >= 0 && at + 1 < args.Length)
+		{
+			Facebook.Unity.FB.localAccount = args[at + 1];
+			PlayerPrefsManager.LoginSuccess(User.UserType.facebook);
+		}
 		Scenes.Register(serverUrl);
 		UnityEngine.SceneManagement.SceneManager.LoadScene(FirstScene);
 		Engine.Step(Engine.frameTime);
@@ -84,32 +91,82 @@ public static class Program
 	static void Call(string target, string[] args)
 	{
 		string[] path = target.Split('.');
-		string[] head = path[0].Split('#');
-		int nth = head.Length > 1 ? int.Parse(head[1]) : 1;
-		object obj = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(c => c.GetType().Name == head[0]).Skip(nth - 1).FirstOrDefault();
-		Type type = obj != null ? obj.GetType() : typeof(UIMessageID).Assembly.GetTypes().FirstOrDefault(t => t.Name == head[0]);
-		if (type == null || (obj == null && head.Length > 1))
+		Type type;
+		object obj = Reach(path.Take(path.Length - 1).ToArray(), out type);
+		if (type == null)
 		{
 			Console.WriteLine("No active " + path[0]);
 			return;
 		}
-		const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-		for (int i = 1; i < path.Length - 1; i++)
+		// A field or property: its value. A method: the first overload whose parameters take the args (left-out optional
+		// ones take their defaults).
+		string name = path[path.Length - 1];
+		if (args.Length == 0 && type.GetMember(name, Any).Any(m => !(m is MethodInfo)))
 		{
-			MemberInfo member = type.GetMember(path[i], all).First();
-			obj = member is FieldInfo ? ((FieldInfo)member).GetValue(obj) : ((PropertyInfo)member).GetValue(obj);
-			type = obj.GetType();
+			Console.WriteLine("Value: " + Text(Reach(path, out type)));
+			return;
 		}
-		// Parameters left out take their defaults.
-		MethodInfo method = type.GetMethods(all).First(m => m.Name == path[path.Length - 1]
-			&& m.GetParameters().Count(p => !IsCallback(p.ParameterType) && !p.IsOptional) <= args.Length && m.GetParameters().Count(p => !IsCallback(p.ParameterType)) >= args.Length);
-		int next = 0;
-		object[] values = method.GetParameters().Select(p => IsCallback(p.ParameterType) ? Callback(p.ParameterType)
-			: next < args.Length ? Fit(args[next++], p.ParameterType) : p.DefaultValue).ToArray();
-		object result = method.Invoke(method.IsStatic ? null : obj, values);
-		if (method.ReturnType != typeof(void))
-			Console.WriteLine("Returned: " + (result is System.Collections.IEnumerable && !(result is string)
-				? string.Join(", ", ((System.Collections.IEnumerable)result).Cast<object>()) : result));
+		foreach (MethodInfo method in type.GetMethods(Any).Where(m => m.Name == name
+			&& m.GetParameters().Count(p => !IsCallback(p.ParameterType) && !p.IsOptional) <= args.Length && m.GetParameters().Count(p => !IsCallback(p.ParameterType)) >= args.Length))
+		{
+			int next = 0;
+			object[] values;
+			try
+			{
+				values = method.GetParameters().Select(p => IsCallback(p.ParameterType) ? Callback(p.ParameterType)
+					: next < args.Length ? Fit(args[next++], p.ParameterType) : p.DefaultValue).ToArray();
+			}
+			catch (Exception)
+			{
+				continue;
+			}
+			object result = method.Invoke(method.IsStatic ? null : obj, values);
+			if (method.ReturnType != typeof(void))
+				Console.WriteLine("Returned: " + Text(result));
+			return;
+		}
+		Console.WriteLine("No " + name + " taking " + string.Join(" ", args));
+	}
+
+	const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+	/// <summary>A value as text: a list's items, an object of the game as its plain fields and properties.</summary>
+	static string Text(object value)
+	{
+		if (value == null || value is string || value.GetType().IsPrimitive || value is Enum || value is DateTime
+			|| value.GetType().GetMethod("ToString", Type.EmptyTypes).DeclaringType != typeof(object))
+			return value == null ? "null" : value.ToString();
+		if (value is System.Collections.IDictionary)
+			value = ((System.Collections.IDictionary)value).Values;
+		if (value is System.Collections.IEnumerable)
+			return "[" + string.Join(", ", ((System.Collections.IEnumerable)value).Cast<object>().Select(Text)) + "]";
+		return "{" + string.Join(", ", value.GetType().GetMembers(BindingFlags.Instance | BindingFlags.Public)
+			.Where(m => m is FieldInfo || (m is PropertyInfo && ((PropertyInfo)m).GetIndexParameters().Length == 0))
+			.Select(m => new { m.Name, v = m is FieldInfo ? ((FieldInfo)m).GetValue(value) : ((PropertyInfo)m).GetValue(value) })
+			.Where(m => m.v is string || m.v is Enum || m.v is DateTime || (m.v != null && m.v.GetType().IsPrimitive))
+			.Select(m => m.Name + "=" + m.v)) + "}";
+	}
+
+	/// <summary>
+	/// What a path names: Type[#N] is the Nth (else the first) active component of that type, else the type's static
+	/// side (null, with the type); then each member's value. The type is null where a name is not found.
+	/// </summary>
+	static object Reach(string[] path, out Type type)
+	{
+		string[] head = path[0].Split('#');
+		object obj = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(c => c.GetType().Name == head[0]).Skip(head.Length > 1 ? int.Parse(head[1]) - 1 : 0).FirstOrDefault();
+		type = obj != null ? obj.GetType() : head.Length > 1 ? null
+			: typeof(UIMessageID).Assembly.GetTypes().Concat(typeof(MonoBehaviour).Assembly.GetTypes()).FirstOrDefault(t => t.Name == head[0]);
+		for (int i = 1; i < path.Length && type != null; i++)
+		{
+			MemberInfo member = type.GetMember(path[i], Any).FirstOrDefault();
+			// A number picks an entry of a dictionary (by key) or a list (by index).
+			int key;
+			obj = member is FieldInfo ? ((FieldInfo)member).GetValue(obj) : member is PropertyInfo ? ((PropertyInfo)member).GetValue(obj)
+				: !int.TryParse(path[i], out key) ? null : obj is System.Collections.IDictionary ? ((System.Collections.IDictionary)obj)[key] : ((System.Collections.IList)obj)[key];
+			type = obj != null ? obj.GetType() : null;
+		}
+		return obj;
 	}
 
 	static bool IsCallback(Type type) { return typeof(Delegate).IsAssignableFrom(type); }
@@ -132,6 +189,16 @@ public static class Program
 	/// <summary>A call's argument: as a UI message's where that fits the parameter, else parsed for it.</summary>
 	static object Fit(string word, Type type)
 	{
+		// An array or list: its items split by commas.
+		Type item = type.IsArray ? type.GetElementType()
+			: type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>) ? type.GetGenericArguments()[0] : null;
+		if (item != null)
+		{
+			object[] items = word.Split(',').Select(one => Fit(one, item)).ToArray();
+			Array array = Array.CreateInstance(item, items.Length);
+			Array.Copy(items, array, items.Length);
+			return type.IsArray ? array : Activator.CreateInstance(type, array);
+		}
 		object value = Arg(word);
 		return type.IsInstanceOfType(value) ? value : Parse(word, type);
 	}
@@ -167,7 +234,12 @@ public static class Program
 		int dot = word.LastIndexOf('.');
 		string member = word.Substring(dot + 1);
 		Type enumType = typeof(UIMessageID).Assembly.GetTypes().FirstOrDefault(t => t.IsEnum && Enum.IsDefined(t, member) && (dot < 0 || t.Name == word.Substring(0, dot)));
-		return enumType != null ? Enum.Parse(enumType, member) : word;
+		if (enumType != null)
+			return Enum.Parse(enumType, member);
+		// What a path names (as `call` reaches it), else text.
+		Type type;
+		object value = Reach(word.Split('.'), out type);
+		return type != null && dot > 0 ? value : word;
 	}
 
 	/// <summary>A word as a number, true/false, an enum name or text, as the parameter needs.</summary>
