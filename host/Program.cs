@@ -210,9 +210,9 @@ public static class Program
 	static object Arg(string word)
 	{
 		string[] pick = word.Split(':');
-		if (pick.Length == 2)
+		int key;
+		if (pick.Length == 2 && int.TryParse(pick[1], out key))
 		{
-			int key = int.Parse(pick[1]);
 			switch (pick[0])
 			{
 				case "unit": return User.myInfo.hasUnits[key];

@@ -247,7 +247,7 @@ public class Manager4Game : Singleton<Manager4Game>
 
     public void OnLoadInterstitial(string result)
     {
-        isLoadInterstitial = false;
+        isLoadInterstitial = true;
 
     }
 
