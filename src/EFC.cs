@@ -3,8 +3,6 @@
 /// </summary>
 public static class EFC
 {
-	static bool s_inited;
-
 	/// <summary>
 	/// True while the server is settling the mode's season, when it cannot be entered (the player's
 	/// stage data says so).
@@ -12,10 +10,10 @@ public static class EFC
 	public static bool isCalc;
 
 	/// <summary>
-	/// Forgets the mode's state so the next sign-in loads it again.
+	/// Forgets the mode's state at a sign-out; the next sign-in's stage data sets it again.
 	/// </summary>
 	public static void ResetInited()
 	{
-		s_inited = false;
+		isCalc = false;
 	}
 }

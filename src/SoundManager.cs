@@ -48,7 +48,6 @@ public class SoundManager : MonoBehaviour
 		tower_neutral,
 		tower_poison,
 		tower_ready,
-		outofindex,
 	}
 
 	static SoundManager s_instance;

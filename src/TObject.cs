@@ -183,17 +183,6 @@ public class TObject : baseObject
 			modelAnimationManager.Play(1f);
 	}
 
-	public override void SetTimeScale(float time)
-	{
-		if (modelAnimationManager != null)
-			modelAnimationManager.SetTimeScale(time);
-		for (int i = 0; i < weapons.Count; ++i)
-		{
-			if (weapons[i] != null)
-				weapons[i].SetTimeScale(time);
-		}
-	}
-
 	/// <summary>Takes the damage from the hit points, to zero at the least.</summary>
 	public virtual void OnDamage(int damage, bool isPowerful, bool isSkill, bool isCritical)
 	{

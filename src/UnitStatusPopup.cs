@@ -13,10 +13,6 @@ public class UnitStatusPopup : EarthKeeperPopupUI
 		{
 			desc = string.Format("{0} Lv.{1}", ((Unit)unitItem).unitID, ((Unit)unitItem).level);
 		}
-		else if (unitItem is Hero)
-		{
-			desc = string.Format("{0} Lv.{1}", ((Hero)unitItem).heroId, ((Hero)unitItem).level);
-		}
 		else if (unitItem is Rune)
 		{
 			desc = string.Format("{0} Lv.{1}", ((Rune)unitItem).runeId, ((Rune)unitItem).level);

@@ -1,9 +1,8 @@
 // Stand-in for the Facebook SDK (Facebook.Unity): FB, AccessToken, HttpMethod and the result
 // interfaces. Sign-in logs in the local account named by FB.localAccount, or answers cancelled when
-// none is set; graph and app requests are recorded and answer at once.
+// none is set; graph and app requests answer at once.
 using System;
 using System.Collections.Generic;
-using System.Text;
 
 namespace Facebook.Unity
 {
@@ -53,14 +52,6 @@ namespace Facebook.Unity
 		/// <summary>The local account a login signs in as; null or empty makes a login answer cancelled.</summary>
 		public static string localAccount;
 
-		/// <summary>The permissions the last login asked for.</summary>
-		public static List<string> requestedPermissions = new List<string>();
-		/// <summary>Each graph query asked, in order.</summary>
-		public static List<string> apiQueries = new List<string>();
-		/// <summary>The message and recipients of the last app request.</summary>
-		public static string appRequestMessage;
-		public static string[] appRequestTo;
-
 		public static bool IsInitialized { get; private set; }
 		public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 
@@ -74,23 +65,15 @@ namespace Facebook.Unity
 
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions, Action<ILoginResult> callback)
 		{
-			requestedPermissions = permissions == null ? new List<string>() : new List<string>(permissions);
 			var result = new Result();
 			if (!IsInitialized)
 				result.Error = "FB.Init has not been called";
 			else if (string.IsNullOrEmpty(localAccount))
 				result.Cancelled = true;
 			else
-				AccessToken.CurrentAccessToken = new AccessToken(localAccount, MakeToken(localAccount));
+				AccessToken.CurrentAccessToken = new AccessToken(localAccount, "local-" + localAccount);
 			if (callback != null)
 				callback(result);
-		}
-
-		// A token made from the account and the permissions granted.
-		static string MakeToken(string userId)
-		{
-			string text = userId + ":" + string.Join(",", requestedPermissions);
-			return "local-" + Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
 		}
 
 		public static void LogOut()
@@ -98,10 +81,9 @@ namespace Facebook.Unity
 			AccessToken.CurrentAccessToken = null;
 		}
 
-		/// <summary>Records the query; it answers an error unless logged in.</summary>
+		/// <summary>Answers an error unless logged in.</summary>
 		public static void API(string query, HttpMethod method, Action<IGraphResult> callback)
 		{
-			apiQueries.Add(method + " " + query);
 			var result = new Result();
 			if (!IsLoggedIn)
 				result.Error = "Not logged in";
@@ -109,12 +91,10 @@ namespace Facebook.Unity
 				callback(result);
 		}
 
-		/// <summary>Records the request; it answers an error unless logged in.</summary>
+		/// <summary>Answers an error unless logged in.</summary>
 		public static void AppRequest(string message, IEnumerable<string> to, IEnumerable<object> filters, IEnumerable<string> excludeIds,
 			int? maxRecipients, string data, string title, Action<IAppRequestResult> callback)
 		{
-			appRequestMessage = message;
-			appRequestTo = to == null ? new string[0] : new List<string>(to).ToArray();
 			var result = new Result();
 			if (!IsLoggedIn)
 				result.Error = "Not logged in";

@@ -51,5 +51,5 @@ public static class NGUIText
 public static class RealTime
 {
 	/// <summary>Seconds since start, not scaled by Time.timeScale.</summary>
-	public static float time { get { return Time.realtimeSinceStartup; } }
+	public static float time { get { return Time.unscaledTime; } }
 }

@@ -10,13 +10,8 @@ public static class OneSignal
 	/// <summary>What StartInit returns; EndInit finishes initialisation.</summary>
 	public class Builder
 	{
-		string m_appId;
-
-		internal Builder(string appId) { m_appId = appId; }
-
 		public void EndInit()
 		{
-			appId = m_appId;
 			initialized = true;
 			if (string.IsNullOrEmpty(s_userId))
 				s_userId = Guid.NewGuid().ToString();
@@ -25,15 +20,13 @@ public static class OneSignal
 
 	static string s_userId = "";
 
-	/// <summary>The app id initialisation ended with.</summary>
-	public static string appId;
 	/// <summary>Whether EndInit has run.</summary>
 	public static bool initialized;
 	public static OSInFocusDisplayOption inFocusDisplayType = OSInFocusDisplayOption.InAppAlert;
 
 	public static Builder StartInit(string appId)
 	{
-		return new Builder(appId);
+		return new Builder();
 	}
 
 	/// <summary>The state now: the user id is set once initialisation has ended.</summary>

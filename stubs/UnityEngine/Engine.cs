@@ -32,7 +32,6 @@ namespace UnityEngine
 
 	public sealed class Coroutine : YieldInstruction
 	{
-		internal MonoBehaviour m_owner;
 		internal IEnumerator m_routine;
 		internal string m_methodName;
 		internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
@@ -47,8 +46,6 @@ namespace UnityEngine
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
 		public static float unscaledTime { get; internal set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static int frameCount { get; internal set; }
 		public static float timeScale = 1f;
 	}
 
@@ -68,6 +65,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, Action> s_scenes = new Dictionary<string, Action>();
 		static readonly Dictionary<(Type, string, int), MethodInfo> s_methods = new Dictionary<(Type, string, int), MethodInfo>();
 		static string s_pendingScene;
+		static int s_frame;	// frames run, for a coroutine's yield of one frame
 
 		/// <summary>Seconds per frame that Run and RunUntil use.</summary>
 		public static float frameTime = 1f / 30f;
@@ -153,7 +151,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { m_owner = owner, m_routine = routine, m_methodName = methodName };
+			var c = new Coroutine { m_routine = routine, m_methodName = methodName };
 			c.m_stack.Push(routine);
 			owner.m_coroutines.Add(c);
 			Advance(c);
@@ -171,7 +169,7 @@ namespace UnityEngine
 				return ((AsyncOperation)w).isDone;
 			if (w is CustomYieldInstruction)
 				return !((CustomYieldInstruction)w).keepWaiting;
-			return c.m_frame < Time.frameCount;
+			return c.m_frame < s_frame;
 		}
 
 		static void Advance(Coroutine c)
@@ -196,7 +194,7 @@ namespace UnityEngine
 					continue;
 				}
 				c.m_wait = y;
-				c.m_frame = Time.frameCount;
+				c.m_frame = s_frame;
 				if (y is WaitForSeconds)
 					c.m_resumeAt = Time.time + ((WaitForSeconds)y).m_Seconds;
 				if (y is Coroutine && ((Coroutine)y).m_done)
@@ -217,7 +215,7 @@ namespace UnityEngine
 		/// <summary>Runs one frame of deltaTime seconds (scaled by Time.timeScale).</summary>
 		public static void Step(float deltaTime)
 		{
-			Time.frameCount++;
+			s_frame++;
 			Time.deltaTime = deltaTime * Time.timeScale;
 			Time.time += Time.deltaTime;
 			Time.unscaledTime += deltaTime;

@@ -24,12 +24,10 @@ namespace GameServerStub
 
 		public readonly PlayerStore store;
 		public string Url { get; private set; }
-		public int Port { get; private set; }
 
 		GameServer(int port, PlayerStore store)
 		{
 			this.store = store;
-			Port = port;
 			Url = "http://127.0.0.1:" + port;
 			m_listener.Prefixes.Add(Url + "/");
 			m_listener.Start();
