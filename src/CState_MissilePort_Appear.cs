@@ -1,49 +1,74 @@
-/// <summary>The port rises: plays its appear animation, then goes idle at once.</summary>
+using UnityEngine;
+
+
+/// <summary>
+/// <!--kr==============================================================
+/// The port rises: plays its appear animation, then goes idle at once.
+/// ===================================================================-->
+/// </summary>
 public class CState_MissilePort_Appear : CState_MissilePort_Base
 {
-	public CState_MissilePort_Appear()
-		: base()
-	{
-	}
+    public CState_MissilePort_Appear()
+        : base()
+    {
 
-	public override void OnEnd()
-	{
-		CFSM.SendFSMMessage(ownerFSM.ownerObject, FSM_INPUT.FSM_INPUT_ID_IDLE, 0f, null);
-	}
+    }
 
-	public override void OnEnter()
-	{
-		modelAnimationManager.CrossFadeAuto(StringList.APPEAR, false, 1f);
-		modelAnimationManager.EventTrigger = null;
-		modelAnimationManager.EndEventTrigger = delegate
-		{
-			modelAnimationManager.EndEventTrigger = null;
-			SetStateStep(STATE_STEP.STATE_STEP_END);
-		};
-		stateStepID = STATE_STEP.STATE_STEP_UPDATE;
-	}
+    // 상태 종료 이벤트
+    public override void OnEnd()
+    {
+        CFSM.SendFSMMessage(ownerFSM.ownerObject, FSM_INPUT.FSM_INPUT_ID_IDLE, 0f, null);
+    }
 
-	public override void OnUpdate()
-	{
-	}
 
-	public override void SetStateID()
-	{
-		stateID = FSM_STATE.FSM_STATE_ID_APPEAR;
-	}
+    // 상태 시작
+    public override void OnEnter()
+    {
+        modelAnimationManager.CrossFadeAuto(StringList.APPEAR, false, 1f);
+        modelAnimationManager.EventTrigger = null;
+        modelAnimationManager.EndEventTrigger = delegate
+        {
+            modelAnimationManager.EndEventTrigger = null;
+            SetStateStep(STATE_STEP.STATE_STEP_END);
+        };
+        stateStepID = STATE_STEP.STATE_STEP_UPDATE;
+    }
 
-	public override bool Transition(CFSMMsg FSMMsg, out FSM_STATE nNextStateID)
-	{
-		nNextStateID = FSM_STATE.FSM_STATE_ID_IDLE;
-		switch (FSMMsg.m_nInputID)
-		{
-			case FSM_INPUT.FSM_INPUT_ID_IDLE:
-				nNextStateID = FSM_STATE.FSM_STATE_ID_IDLE;
-				return true;
-			case FSM_INPUT.FSM_INPUT_ID_HIDE:
-				nNextStateID = FSM_STATE.FSM_STATE_ID_HIDE;
-				return true;
-		}
-		return false;
-	}
+
+    // 업데이트
+    public override void OnUpdate()
+    {
+    }
+
+
+    // 상태에 대한 ID 설정
+    public override void SetStateID()
+    {
+        stateID = FSM_STATE.FSM_STATE_ID_APPEAR;
+    }
+
+    /// <summary>
+    /// <!--kr==============================================================
+    /// 배열 전환 실행
+    /// 전달된 FSM 입력 메시지를 통해 모델 변경 여부를 검사하고 변경할 경우 다음 상태ID를 반환
+    /// - nNextStateID : StateBase 객체 시스템 시작 후 다음 실행될 상태 객체 ID
+    /// ===================================================================-->
+    /// </summary>
+    /// <param name="FSMMsg"></param>
+    /// <param name="nNextStateID"></param>
+    /// <returns></returns>
+    public override bool Transition(CFSMMsg FSMMsg, out FSM_STATE nNextStateID)
+    {
+        nNextStateID = FSM_STATE.FSM_STATE_ID_IDLE;
+        switch (FSMMsg.m_nInputID)
+        {
+            case FSM_INPUT.FSM_INPUT_ID_IDLE:
+                nNextStateID = FSM_STATE.FSM_STATE_ID_IDLE;
+                return true;
+            case FSM_INPUT.FSM_INPUT_ID_HIDE:
+                nNextStateID = FSM_STATE.FSM_STATE_ID_HIDE;
+                return true;
+        }
+        return false;
+    }
 }
