@@ -144,6 +144,7 @@ public class BattleControlTests : ServerTest
 		hp = enemy.objectData.currentHitPoint;
 		Send(UIMessageID.OnClickSkillButton, fire);
 		Assert.Equal(hp, enemy.objectData.currentHitPoint);
+		Assert.Equal("btn_fail", SoundManager.instance.lastSound[(int)SoundManager.SoundType.effect]);
 	}
 
 	[Fact]

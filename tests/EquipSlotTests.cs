@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// B4: equip slots on the server, buying a slot, items kept on this device.
+// B4: equip slots on the server, items kept on this device (buying a slot: MyTeamTests).
 public class EquipSlotTests : ServerTest
 {
 	[Fact]
@@ -19,22 +19,6 @@ public class EquipSlotTests : ServerTest
 
 		JSONObject reply = Wait(cb => EquipSlot.EquipUnit(new List<int> { slots.slotNumber }, new List<Unit> { free }, cb));
 		Assert.False(reply.GetBoolean("success")); // past the open slots
-	}
-
-	[Fact]
-	public void BuySlotPaysStoneAndOpensASlot()
-	{
-		SignIn();
-		LobbyUIManager lobby = OpenLobby();
-		int slotNumber = User.myInfo.equipSlot.slotNumber;
-		EquipSlot.BuySlot(); // 50 stones
-
-		Assert.True(Engine.RunUntil(() => User.myInfo.equipSlot.slotNumber == slotNumber + 1));
-		Assert.Equal(0, User.myInfo.wealth.stone);
-		Assert.True(Engine.RunUntil(() => lobby.stoneLabel.text == "0"));
-
-		EquipSlot.BuySlot(); // too few stones: the shop is offered instead
-		Assert.NotNull(EarthKeeperPopupUI.GetPopupUI(EarthKeeperPopupUI.PopupType.YesNoPopup));
 	}
 
 	[Fact]

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
@@ -92,7 +93,7 @@ public class GachaTests : ServerTest
 		Send(UIMessageID.ShowCollectUI);
 		CollectUI collect = CollectUI.Instance;
 		Assert.True(collect.gameObject.activeInHierarchy);
-		Assert.All(collect.collectUnitScrollWindow.items, u => Assert.True(u.isDrawUnit));
+		Assert.Equal(new[] { 1, 2, 3, 4, 5 }, collect.collectUnitScrollWindow.items.Select(u => u.unitID)); // not the flag-man
 		collect.ShowStatusPopup(); // nothing picked
 		Assert.Null(EarthKeeperPopupUI.GetPopupUI(EarthKeeperPopupUI.PopupType.StatusPopup));
 

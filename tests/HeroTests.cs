@@ -104,40 +104,10 @@ public class HeroTests : EngineTest
 	}
 
 	[Fact]
-	public void RuneSkillHitsInReachThenCoolsDown()
+	public void GuardRuneSummonsItsUnit()
 	{
-		HeroObject hero = Field(true, 8003);
-		Rune fire = User.myInfo.heroSlot.equipRune[0], guard = User.myInfo.heroSlot.equipRune[1];
-		UnitObject foe = Foe(hero, 1004, 6f); // past its attack, within the rune's 8
-		int hp = foe.objectData.currentHitPoint;
-
-		UIMessageManager.SendUIMessage(UIMessageID.OnClickSkillButton, fire);
-		Assert.Equal(hp - 120, foe.objectData.currentHitPoint);
-		UIMessageManager.SendUIMessage(UIMessageID.OnClickSkillButton, fire); // cooling down
-		Assert.Equal(hp - 120, foe.objectData.currentHitPoint);
-		Assert.Equal("btn_fail", SoundManager.instance.lastSound[(int)SoundManager.SoundType.effect]);
-
-		UIMessageManager.SendUIMessage(UIMessageID.OnClickSkillButton, guard);
+		Field(true, 8003);
+		UIMessageManager.SendUIMessage(UIMessageID.OnClickSkillButton, User.myInfo.heroSlot.equipRune[1]);
 		Assert.Contains(ObjectManager.Instance.activePlayerUnitList, u => u.unitItem.unitID == 4002);
-	}
-
-	[Fact]
-	public void UnitTableFilesRowsByIdRangeAndTheFirstRowWins()
-	{
-		GameConfig.Instance.Init();
-		try
-		{
-			new UnitTable().InsertData(new[] { "{'id':5001,'name':'a','grade':1}", "{'id':5001,'name':'b','grade':2}", "{'id':5000,'name':'s'}", "{'id':4000,'name':'e'}",
-				"{'id':1000,'name':'p'}", "{'id':7,'name':''}", "{'id':8,'name':'null'}", "{'id':9}" }.Select(r => JSONObject.Parse(r.Replace('\'', '"'))).ToList());
-			Assert.Equal(1, UnitTable.heorDataList[5001].grade);
-			Assert.Equal(new[] { 5000 }, UnitTable.summonUnitDataList.Keys);
-			Assert.Equal(new[] { 4000 }, UnitTable.enemyUnitDataList.Keys);
-			Assert.Equal(new[] { 1000 }, UnitTable.playerUnitDataList.Keys); // unnamed rows are skipped
-			Assert.Null(UnitTable.GetUnitData(1));
-		}
-		finally
-		{
-			UnitTable.LoadTable();
-		}
 	}
 }

@@ -115,6 +115,10 @@ public class LobbyScreenTests : ServerTest
 		Assert.Equal(music ? 0f : 1f, SoundManager.instance.volume[0]);
 		Send(UIMessageID.ChangeMusicStatus);
 		Assert.Equal(music ? 1f : 0f, SoundManager.instance.volume[0]);
+		bool sfx = PlayerPrefsManager.IsOnSFX();
+		Send(UIMessageID.ChangeSFXStatus);
+		Assert.Equal(sfx ? 0 : 1, PlayerPrefs.GetInt("SFXOn"));
+		Assert.Equal(sfx ? 0f : 1f, SoundManager.instance.volume[1]);
 
 		PlayerPrefsManager.SetLangType((int)LangPack.LangType.ENG);
 		Send(UIMessageID.ChangeLang);

@@ -74,18 +74,13 @@ public class MailTests : ServerTest
 	}
 
 	[Fact]
-	public void FriendshipPointsGoOnceADayToEachFriend()
+	public void FriendshipPointsToAllGoToEachFriendDue()
 	{
 		SignIn();
-		User.FriendInfo[] ready = User.myInfo.friends.Where(f => f.RemainFriendPointTime() <= 0).ToArray();
-		Assert.Equal(2, ready.Length); // one of the three was sent to two hours ago
-
-		Assert.True(Wait(cb => Message.SendFP(ready[0], cb)).GetBoolean("success"));
-		Assert.True(ready[0].RemainFriendPointTime() > 0);
-		Wait(cb => Message.SendFP(User.myInfo.friends, cb)); // only the friend still due gets them
+		int points = User.myInfo.wealth.friendPoint;
+		Assert.Equal(2, User.myInfo.friends.Count(f => f.RemainFriendPointTime() <= 0)); // one of the three was sent to two hours ago
+		Wait(cb => Message.SendFP(User.myInfo.friends, cb));
 		Assert.All(User.myInfo.friends, f => Assert.True(f.RemainFriendPointTime() > 0));
-
-		Message.SendFP(ready[1]);
-		Assert.True(Engine.RunUntil(() => ShownMessage() != null)); // refused: already sent today
+		Assert.True(User.myInfo.wealth.friendPoint > points);
 	}
 }

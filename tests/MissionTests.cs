@@ -18,18 +18,14 @@ public class MissionTests : ServerTest
 		Assert.True(played.clear);
 		Assert.Empty(me.GetClearMissions()); // only newly cleared ones are returned
 
-		int gold = me.wealth.gold;
-		Assert.True(Wait(cb => Mission.AsseptReward(played, cb)).GetBoolean("success"));
-		Assert.True(played.acceptReward);
-		Assert.Equal(gold + 500, me.wealth.gold);
-
-		Assert.False(Wait(cb => Mission.AsseptReward(played, cb)).GetBoolean("success"));
-		Assert.NotNull(ShownMessage());
-		Assert.Equal(gold + 500, me.wealth.gold);
-
 		int units = me.hasUnits.Count;
 		Assert.True(Wait(cb => Mission.AsseptReward(lost, cb)).GetBoolean("success"));
+		Assert.True(lost.acceptReward);
 		Assert.Equal(units + 1, me.hasUnits.Count); // a unit reward reaches the player's units
+
+		Assert.False(Wait(cb => Mission.AsseptReward(lost, cb)).GetBoolean("success"));
+		Assert.Equal("mission reward already taken", ShownMessage());
+		Assert.Equal(units + 1, me.hasUnits.Count);
 	}
 
 	[Fact]

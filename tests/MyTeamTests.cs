@@ -83,14 +83,16 @@ public class MyTeamTests : ServerTest
 	public void BoughtSlotTakesAUnitAndAnEquippedUnitMovedIsSwapped()
 	{
 		SignIn();
-		OpenLobby();
+		LobbyUIManager lobby = OpenLobby();
 		User.UserInfo me = User.myInfo;
 		EquipSlot slots = me.equipSlot;
 		Send(UIMessageID.ChangeEquipSlot, 5, me.hasUnits[104], -1, null);
 		Assert.Equal(LangPack.Get("SlotBlock"), ShownMessage());
 
 		Send(UIMessageID.BuySlot); // 50 stones
-		Assert.True(Engine.RunUntil(() => slots.slotNumber == 6));
+		Assert.True(Engine.RunUntil(() => slots.slotNumber == 6 && lobby.stoneLabel.text == "0"));
+		Send(UIMessageID.BuySlot); // too few stones: the shop is offered instead
+		Assert.Equal(LangPack.Get("Shortagestone_GotoShop"), EarthKeeperPopupUI.GetPopupUI(EarthKeeperPopupUI.PopupType.YesNoPopup).descCenterLabel.text);
 		Send(UIMessageID.ChangeEquipSlot, 5, me.hasUnits[104], -1, null);
 		Assert.True(Engine.RunUntil(() => slots.unitSlots[5] == me.hasUnits[104]));
 

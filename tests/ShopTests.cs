@@ -60,7 +60,8 @@ public class ShopTests : ServerTest
 		card.OnClickBuyBtn();
 		EarthKeeperPopupUI.popupStack.Last().OnClickOK(); // the price popup
 		Assert.True(Engine.RunUntil(() => User.myInfo.wealth.gold == 500));
-		Assert.Equal(runes + 1, User.myInfo.hasRunes.Count);
+		Assert.Equal(runes + 1, User.myInfo.hasRunes.Count); // and 10 stones
+		Assert.Equal(60, User.myInfo.wealth.stone);
 
 		card = ShopCard(8); // the event's one sale is gone
 		Assert.True(card.soldOut.activeSelf);

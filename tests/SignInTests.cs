@@ -27,12 +27,14 @@ public class SignInTests : ServerTest
 			User.UserInfo fbPlayer = User.myInfo;
 
 			LobbyUIManager lobby = LobbyUIManager.Instance;
+			EFC.isCalc = true; // the server settling the EFC season for this player
 			Manager4Game.Instance.Logout();
 			Assert.False(FB.IsLoggedIn);
 			Assert.True(Engine.RunUntil(() => LobbyUIManager.Instance != lobby && LobbyUIManager.Instance != null));
 			Assert.NotEqual(fbPlayer.id, User.myInfo.id);
 			Assert.False(Manager4Game.Instance.isMember);
 			Assert.Equal(User.UserType.guest, PlayerPrefsManager.GetUserType());
+			Assert.False(EFC.isCalc); // not carried over to the next player
 		}
 		finally
 		{
@@ -75,7 +77,7 @@ public class SignInTests : ServerTest
 		UIMessageManager.SendUIMessage(UIMessageID.ShowFriendInfoPopup, new object[] { chen });
 		Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<FriendInfoPopup>() != null));
 		Assert.Equal("Chen", Object.FindObjectOfType<FriendInfoPopup>().titleLabel.text);
-		Assert.NotNull(chen.pvpSlot); // the profile loaded the PVP deck
+		Assert.Equal(new[] { 5, 1, 4001 }, chen.pvpSlot.GetSlotList(PVPSlot.SortType.AppearTime).Select(s => ((Unit)s.slot).unitID)); // the profile loaded the PVP deck
 	}
 
 	[Fact]

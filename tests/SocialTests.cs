@@ -32,7 +32,8 @@ public class SocialTests : ServerTest
 		bool done = false;
 		OtherUserManager.GetRandomUser(() => done = true);
 		Assert.True(Engine.RunUntil(() => done));
-		Assert.NotEmpty(OtherUserManager.randomUsers);
+		User.FriendInfo suggested = OtherUserManager.randomUsers.Values.First();
+		Assert.Same(suggested, OtherUserManager.UpdateUserData(JSONObject.Parse("{\"id\": " + suggested.id + "}"))); // held in the shared cache
 		Assert.DoesNotContain(OtherUserManager.randomUsers.Keys, id => User.myInfo.friends.Any(f => f.id == id));
 
 		done = false;

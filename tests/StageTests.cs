@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -36,6 +37,56 @@ public class StageTests : ServerTest
 		Assert.True(Engine.RunUntil(() => User.myInfo.userRecord.loseCount(Record.RecordType.total) == lost + 1 && ResultScreen.instance.gameObject.activeSelf));
 		UIMessageManager.SendUIMessage(UIMessageID.OnClickGoMain);
 		Assert.True(Engine.RunUntil(() => LobbyUIManager.Instance != null && StageManager.Instance == null));
+	}
+
+	[Fact]
+	public void StageMapHasItsSkySunAndDriftingCloudsAndTheCameraPansWithinIt()
+	{
+		PlayerPrefsManager.IsAuto = true; // the hero on auto: a drag pans the camera
+		try
+		{
+			OpenStage(); // stage 13: map type 0, 0 to 30
+			Transform background = MapManager.Instance.transform.Find("Background"), sky = MapManager.Instance.transform.Find("Sky");
+			float width = background.GetComponentsInChildren<SpriteRenderer>().Sum(s => s.bounds.size.x);
+			Assert.Equal(10, background.GetComponentsInChildren<SpriteRenderer>().Length); // blank art: every strip loads
+			Assert.Equal(width / 10, sky.GetComponentsInChildren<MeshRenderer>().Single().transform.localScale.x, 3);
+			Assert.Equal(width / 2, sky.GetComponentInChildren<SunObject>().transform.localPosition.x, 3);
+			CloudObject[] clouds = sky.GetComponentsInChildren<CloudObject>();
+			Assert.Equal((int)(width * 1.5f / 5f), clouds.Length);
+			float x = clouds[0].transform.localPosition.x;
+
+			CameraManObject camera = CameraManObject.Instance;
+			Assert.Equal(new Vector3(7.1f, 3.2f, 0f), camera.cachedTransform.position); // the stage's left end, 1136 x 640 at 80 pixels a metre
+			for (int i = 0; i < 10; i++)
+			{
+				Input.Touch(800 - 20 * i, 400); // dragged left
+				Engine.Step(Engine.frameTime);
+			}
+			Input.Release();
+			Engine.Run(1f);
+			Assert.Equal(30f - 7.1f, camera.cachedTransform.position.x, 3); // held at the right end
+			Assert.True(clouds[0].transform.localPosition.x > x);
+		}
+		finally
+		{
+			PlayerPrefsManager.IsAuto = false; // kept in a static for the next test
+		}
+	}
+
+	[Fact]
+	public void EfcTimeShowsTheRoundAndThePlayTime()
+	{
+		OpenStage();
+		EFCTime efc = IngameUIManager.Instance.efcTime;
+		efc.gameObject.SetActive(true); // as for an EFC stage
+		efc.Init(3);
+		Assert.Equal(LangPack.Get("Player_ClearRound").ToUpper() + " : 3", efc.roundLabel.text);
+		Engine.Run(1.5f);
+		UIMessageManager.SendUIMessage(UIMessageID.OnClickPause);
+		Engine.Run(0.5f);
+		float time = ObjectManager.Instance.playerBaseCamp.activeTimer;
+		Assert.True(time > 1.5f);
+		Assert.Equal("00:" + ((int)time).ToString("00"), efc.timerUI.minuteLabel.text + ":" + efc.timerUI.secondLabel.text); // held with the paused play time
 	}
 
 	/// <summary>Plays as the player does, sending the units of the equip slots and firing the base camp, to the round's end.</summary>

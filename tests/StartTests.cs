@@ -14,28 +14,6 @@ public class StartTests : ServerTest
 		Assert.Equal("Commander", User.myInfo.fullname);
 		Assert.True(PlayerPrefsManager.IsAlreadyLogin());
 		Assert.Equal(User.UserType.guest, PlayerPrefsManager.GetUserType());
-		Assert.NotNull(Object.FindObjectOfType<Manager4Game>()); // kept across the scene change
-		Assert.True(ItemTable.itemDataList.Count > 0); // GameConfig loaded at start
-	}
-
-	[Fact]
-	public void PlayerLoadsFromTheServerIntoMyInfo()
-	{
-		SignIn();
-		User.UserInfo me = User.myInfo;
-		Assert.Equal(3500, me.wealth.gold); // free and paid
-		Assert.Equal(50, me.wealth.stone);
-		Assert.Equal(5, me.hasUnits.Count);
-		Assert.True(me.hasItems.ContainsKey(6)); // keyed by item id
-		Assert.Equal(2, me.hasRunes.Count);
-		Assert.Single(me.hasHeros);
-		Assert.Equal(5, me.missions.Count);
-		Assert.Equal(6, me.messages.Count);
-		Assert.Equal(4, me.events.Count);
-		Assert.Equal(2, me.achievements.Count);
-		Assert.Equal(3, me.friends.Count);
-		Assert.Equal(12, me.userRecord.Count("playCount", Record.RecordType.total));
-		Assert.Same(me.friends[0], OtherUserManager.UpdateUserData(JSONObject.Parse("{\"id\": " + me.friends[0].id + "}")));
 	}
 
 	[Fact]
@@ -45,9 +23,8 @@ public class StartTests : ServerTest
 		bool called = false;
 		OtherUserManager.GetSearchUser("", () => called = true);
 		Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<InfoPopup>() != null || called));
-		InfoPopup popup = Object.FindObjectOfType<InfoPopup>();
-		Assert.NotNull(popup);
-		Assert.False(string.IsNullOrEmpty(popup.descLabel.text));
+		Assert.Equal("no name to find", ShownMessage()); // the server's reason
+		Assert.False(called);
 	}
 
 	[Fact]

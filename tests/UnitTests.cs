@@ -45,13 +45,13 @@ public class UnitTests : EngineTest
 	[Fact]
 	public void AnAttackOfAUnitWithoutSoundsPlaysNoSoundNamedNone()
 	{
-		Put(1, 10f);
-		Put(1001, 13f, true);
+		UnitObject rifle = Put(1, 10f), scout = Put(1001, 13f, true);
 		for (int i = 0; i < 45; ++i)
 		{
 			Engine.Step(Engine.frameTime);
 			Assert.NotEqual("none", SoundManager.instance.lastSound[(int)SoundManager.SoundType.character]);
 		}
+		Assert.True(HP(scout) < 80 && HP(rifle) < 120); // both attacked
 	}
 
 	[Fact]

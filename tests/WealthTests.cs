@@ -6,25 +6,18 @@ using Xunit;
 public class WealthTests : ServerTest
 {
 	[Fact]
-	public void BuyWithGoldTakesThePriceGivesTheGoodsAndRefusesWhenShort()
+	public void BuyWithStonesTakesThePriceGivesTheGoodsAndRefusesWhenShort()
 	{
 		SignIn();
 		User.UserInfo me = User.myInfo;
-		Assert.False(me.isSoldOutPackage(8)); // on sale while its packageOpen event runs
-		int runes = me.hasRunes.Count;
+		int slots = me.equipSlot.slotNumber;
+		Assert.True(Wait(cb => Wealth.BuyProduct(2, cb)).GetBoolean("success")); // 10 stones: 1000 gold
+		Assert.Equal(4500, me.wealth.gold);
+		Assert.Equal(40, me.wealth.stone);
 
-		JSONObject reply = Wait(cb => Wealth.BuyProduct(8, false, null, cb)); // 3000 gold: a rune and 10 stones
-		Assert.True(reply.GetBoolean("success"));
-		Assert.Equal(500, me.wealth.gold);
-		Assert.Equal(60, me.wealth.stone);
-		Assert.Equal(runes + 1, me.hasRunes.Count);
-		Assert.True(me.isSoldOutPackage(8));
-
-		Assert.True(Wait(cb => Wealth.BuyProduct(10, cb)).GetBoolean("success")); // 300 gold
-		reply = Wait(cb => Wealth.BuyProduct(10, cb));
-		Assert.False(reply.GetBoolean("success"));
-		Assert.NotEmpty(JSON.ErrorMessage(reply));
-		Assert.Equal(200, me.wealth.gold);
+		Assert.False(Wait(cb => Wealth.BuyProduct(6, cb)).GetBoolean("success")); // a slot, 50 stones
+		Assert.Equal(40, me.wealth.stone);
+		Assert.Equal(slots, me.equipSlot.slotNumber);
 	}
 
 	[Fact]
