@@ -95,7 +95,7 @@ public static class Program
 	}
 
 	/// <summary>
-	/// A UI message's argument: the player's own unit:ID, item:ID, friend:ID or the hero's rune:ID as picked on screen, a
+	/// A UI message's argument: the player's own unit:ID, item:ID, friend:ID, a PVP enemy:ID or the hero's rune:ID as picked on screen, a
 	/// number, true/false, a member of the game's enums, else text.
 	/// </summary>
 	static object Arg(string word)
@@ -109,6 +109,7 @@ public static class Program
 				case "unit": return User.myInfo.hasUnits[key];
 				case "item": return User.myInfo.hasItems[key];
 				case "friend": return User.myInfo.friends.First(f => f.id == key);
+				case "enemy": return PVP.enemyUsers[key];
 				case "rune": return User.myInfo.heroSlot.equipRune.First(r => r.id == key);
 			}
 		}

@@ -16,6 +16,7 @@ public partial class User
 
 		public string name = string.Empty;
 		public int level;
+		public int pvpScore;
 		public string profileURL = string.Empty;
 		public DateTime lastFriendShip;
 		/// <summary>When this player last helped the signed-in one in battle.</summary>
@@ -67,6 +68,8 @@ public partial class User
 		{
 			if (data.Get("lastHelperCall") != null)
 				lastHelperCall = DateTime.ParseExact(data.GetString("lastHelperCall"), "yyyyMMddHHmmss", CultureInfo.InvariantCulture);
+			if (data.Get("pvpScore") != null)
+				pvpScore = data.GetInt("pvpScore");
 			JSONObject unitSlot = data.GetJSONObject("unitSlot");
 			if (unitSlot != null && !(this is UserInfo))
 			{

@@ -39,7 +39,7 @@ public class LobbyUIManager : MonoBehaviour
 	public UIPanel collectGroupUI;
 	public UIPanel achievementUI;
 	public UIPanel efcUI;
-	public UIPanel pvpUI;
+	public PVPUI pvpUI;
 	public UIPanel recruitUI;
 	/// <summary>On the main screen.</summary>
 	public EFCButton efcButton;
@@ -87,6 +87,8 @@ public class LobbyUIManager : MonoBehaviour
 			collectUI.Refresh();
 		else if (currentState == LobbyState.Friends)
 			friendsUI.Refresh();
+		else if (currentState == LobbyState.PVP)
+			pvpUI.Refresh();
 	}
 
 	/// <summary>

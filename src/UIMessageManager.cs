@@ -313,8 +313,7 @@ public class UIMessageManager {
                         }
                         if (existEquip_pvp)
                         {
-                            // The PVP screen opens with the server's enemy list (/pvp/enemy) in PVP.enemyUsers
-                            PVP.GetEnemyUser(ok => LobbyUIManager.SetLobbyState(LobbyUIManager.LobbyState.PVP));
+                            LobbyUIManager.SetLobbyState(LobbyUIManager.LobbyState.PVP);
                         }
                         else
                         {

@@ -15,7 +15,7 @@ public class PvpMatchTests : ServerTest
 		PVP.Reset(); // no enemies kept from another test's player
 		UIMessageManager.SendUIMessage(UIMessageID.ShowPVP);
 		Assert.True(Engine.RunUntil(() => LobbyUIManager.Instance.currentState == LobbyUIManager.LobbyState.PVP));
-		Assert.NotEmpty(PVP.enemyUsers);
+		Assert.True(Engine.RunUntil(() => PVP.enemyUsers.Count > 0)); // the screen loads them as it opens
 		User.FriendInfo enemy = User.myInfo.friends.First(f => f.id == 9001);
 		UIMessageManager.SendUIMessage(UIMessageID.ShowFriendPVPInfoPopup, enemy); // loads the friend's deck
 		Assert.True(Engine.RunUntil(() => enemy.pvpSlot != null));
