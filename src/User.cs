@@ -86,7 +86,7 @@ public partial class User
 	/// <summary>What a play changes of the player: wealth, units, items, stage, records and PVP data.</summary>
 	static List<Dictionary<string, object>> PlayEntities()
 	{
-		return new List<Dictionary<string, object>>() { Util.CreateEntityReq("user", -1, new object[] { "id", "wealth", "hasUnits", "hasHeros", "hasRunes", "hasItems", "stage", "userRecord", "pvp" }) };
+		return new List<Dictionary<string, object>>() { Util.CreateEntityReq("user", -1, new object[] { "id", "wealth", "hasUnits", "hasHeros", "hasRunes", "hasItems", "stage", "userRecord", "pvp", "pvpScore" }) };
 	}
 
 	public static void PVPStart(int enemyId, JSON.CallbackJSON callBack)
