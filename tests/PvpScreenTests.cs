@@ -20,6 +20,7 @@ public class PvpScreenTests : ServerTest
 		Assert.Equal("5/5", screen.ticketLabel.text);
 		screen.OnClickRanking();
 		Assert.True(Engine.RunUntil(() => screen.rankingLabel.text.StartsWith("1. Chen Lv.12 1500\n2. Aria")));
+		PVP.totalRanking.Clear(); // no ranking kept for another test's player
 
 		PVPSlot deck = User.myInfo.pvpSlot;
 		deck.SelectTeam(1);
