@@ -3,12 +3,14 @@ using System.Text;
 using UnityEngine;
 
 /// <summary>
-/// The end of a stage: the rewards won, the one the draw picked, and the npc unit that joined.
+/// The end of a stage: won or lost, and on a win the rewards, the one the draw picked, and the npc
+/// unit that joined.
 /// </summary>
 public class ResultScreen : MonoBehaviour
 {
 	public static ResultScreen instance;
 
+	public UILabel resultLabel;
 	public UILabel rewardLabel;
 
 	void Awake()
@@ -22,12 +24,14 @@ public class ResultScreen : MonoBehaviour
 	}
 
 	/// <summary>
-	/// One line a reward, the drawn one in brackets; -1 is none for drewResultId and gainUnitId.
+	/// Won or lost, and on a win one line a reward, the drawn one in brackets; -1 is none for
+	/// drewResultId and gainUnitId.
 	/// </summary>
 	public void CalcResult(List<SlotInfo> slots, int drewResultId, int gainUnitId)
 	{
+		resultLabel.text = StageManager.Instance.result.ToString();
 		StringBuilder sb = new StringBuilder();
-		if (slots != null)
+		if (slots != null && StageManager.Instance.isWin)
 		{
 			foreach (SlotInfo slot in slots)
 				sb.AppendLine(string.Format(slot.slotId == drewResultId ? "[{0} {1}]" : "{0} {1}", slot.slotType, slot.value));

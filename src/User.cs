@@ -60,11 +60,18 @@ public partial class User
 	}
 
 	/// <summary>
-	/// Asks the server to start the selected stage (it takes the stage's cost).
+	/// Asks the server to start the selected stage (it takes the stage's cost) with the friend helper
+	/// and summon unit taken (-1 for none); the server keeps when each was last called.
 	/// </summary>
 	public static void GameStart(JSON.CallbackJSON callBack)
 	{
-		JSON.post(Config.URL_GAME_START, new Dictionary<string, object>() { { "stageId", Stage.selectStageData.stageID }, { "entities", PlayEntities() } }, callBack);
+		FriendInfo friend = myInfo.equipSlot.helperSlot as FriendInfo;
+		Unit summon = myInfo.equipSlot.summonSlot;
+		List<Dictionary<string, object>> entities = PlayEntities();
+		if (friend != null)
+			entities.Add(Util.CreateEntityReq("friend", friend.id, new object[] { "id", "lastHelperCall" }));
+		JSON.post(Config.URL_GAME_START, new Dictionary<string, object>() { { "stageId", Stage.selectStageData.stageID },
+			{ "helperId", friend != null ? friend.id : -1 }, { "summonId", summon != null ? summon.id : -1 }, { "entities", entities } }, callBack);
 	}
 
 	/// <summary>

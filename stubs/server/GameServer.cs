@@ -182,6 +182,7 @@ namespace GameServerStub
 					return Envelope(false, 400, "userId is missing");
 				string token;
 				JsonObject player = store.Login(userType, userId, out token);
+				PlayerStore.RefillStars(player);
 				setCookie = token;
 				JsonObject r = Envelope(true, 200);
 				r["serverTime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
@@ -198,6 +199,7 @@ namespace GameServerStub
 			if (!Handlers.routes.TryGetValue(path, out handler))
 				return Envelope(false, 404, "unknown path " + path);
 
+			PlayerStore.RefillStars(me);
 			JsonObject before = (JsonObject)me.DeepClone();
 			JsonObject fields = new JsonObject();
 			JsonObject reply;
@@ -219,6 +221,7 @@ namespace GameServerStub
 				store.Restore(before);
 				throw;
 			}
+			PlayerStore.RefillStars(me);
 			reply["entities"] = store.Entities(me, body["entities"]);
 			return reply;
 		}

@@ -77,8 +77,8 @@ namespace GameServerStub
 			reply["pvpProductId"] = id;
 		}
 
-		/// <summary>A store purchase: the receipt and token come from the store (BillingManager); each
-		/// receipt delivers once.</summary>
+		/// <summary>A store purchase: the receipt and token come from the store (BillingManager), for the
+		/// product's SKU; each receipt delivers once.</summary>
 		static void ProductDelivery(PlayerStore s, JsonObject me, JsonObject body, JsonObject reply)
 		{
 			int id = J.Int(Need(body, "productId"));
@@ -91,6 +91,10 @@ namespace GameServerStub
 				throw new RefuseException("unknown product " + id);
 			if (Names.Wealth(row["priceType"]) != "market")
 				throw new RefuseException("product " + id + " is not a store product");
+			// Only a purchase the billing stand-in made for the product's SKU is paid.
+			if (!BillingManager.pendingPurchases.Any(p => (string)p.Attribute("receipt") == receipt && (string)p.Attribute("token") == token
+				&& (string)p.Attribute("sku") == J.Str(row["SKU"])))
+				throw new RefuseException("no store purchase of product " + id + " has this receipt");
 			JsonArray receipts = J.Arr(me, "_receipts");
 			if (receipts.Any(r => J.Str(r) == receipt))
 				throw new RefuseException("receipt already delivered");
@@ -544,7 +548,7 @@ namespace GameServerStub
 		// ---------------------------------------------------------------- stages and PVP
 
 		/// <summary>Starts a stage for a star: a world stage opens once the one before it is cleared
-		/// (Stage.isLock).</summary>
+		/// (Stage.isLock). The friend helper (helperId) and summon unit (summonId) taken are stamped.</summary>
 		static void GameStart(PlayerStore s, JsonObject me, JsonObject body, JsonObject reply)
 		{
 			int id = J.Int(Need(body, "stageId"));
@@ -556,11 +560,19 @@ namespace GameServerStub
 				throw new RefuseException("stage " + id + " is locked");
 			PlayerStore.Pay(me, "star", 1);
 			me["_stageId"] = id;
+			// The friend helper and the summon unit taken: when each was last called.
+			JsonObject friend = J.ById(J.Arr(me, "friends"), J.Int(body["helperId"], -1));
+			if (friend != null)
+				friend["lastHelperCall"] = J.Time(DateTime.UtcNow);
+			JsonObject summon = J.ById(J.Arr(me, "hasUnits"), J.Int(body["summonId"], -1));
+			if (summon != null && PlayerStore.IsSummon(J.Int(summon["unitId"])))
+				summon["lastUsed"] = J.Time(DateTime.UtcNow);
 		}
 
 		/// <summary>Ends the started stage: the items used (one held each, else bought for its gold price)
-		/// and the records; a win gives rewardMoney, the rewardUnit ids and an npc that lived (once a
-		/// stage), answered as takeUnit / takeHero / takeRune, and clears the next world stage.</summary>
+		/// and the records; a win gives rewardMoney, the rewardUnit ids, the reward slot drawn (drew) and
+		/// an npc that lived (once a stage), answered as takeUnit / takeHero / takeRune, scores the stage
+		/// and clears the next world stage.</summary>
 		static void GameEnd(PlayerStore s, JsonObject me, JsonObject body, JsonObject reply)
 		{
 			int id = J.Int(Need(body, "stageId"));
@@ -585,15 +597,35 @@ namespace GameServerStub
 			PlayerStore.AddRecord(me, "captureCount", Math.Max(0, J.Int(body["captureCount"])));
 			if (!win)
 				return;
-			PlayerStore.Give(me, "gold", 0, J.Int(row["rewardMoney"]));
 			List<int> rewards = (row["rewardUnit"] as JsonArray ?? new JsonArray()).Select(n => J.Int(n)).ToList();
+			// The round's reward slots as the game lists them (UIMessageID.SendResult): each reward
+			// (a hero only while not had), rewardMoney gold, three times that and 3 stones; one is drawn.
+			int money = J.Int(row["rewardMoney"]);
+			List<Tuple<string, int>> slots = rewards.Where(r => r < 5001 || r >= 8001 || J.ById(J.Arr(me, "hasHeros"), r, "heroId") == null)
+				.Select(r => Tuple.Create(r < 5001 ? "unit" : r < 8001 ? "hero" : "rune", r))
+				.Concat(new[] { Tuple.Create("gold", money), Tuple.Create("gold", money * 3), Tuple.Create("stone", 3) }).ToList();
+			Tuple<string, int> drew = slots[Random.Shared.Next(slots.Count)];
+			reply["drew"] = new JsonObject { ["success"] = true, ["type"] = drew.Item1, ["id"] = drew.Item2 };
+			PlayerStore.Give(me, "gold", 0, money);
 			JsonObject stage = J.Obj(me, "stage");
+			// The score (the map's stars): 1 for the win, 1 more if no item was used, 1 more if the npc
+			// lived or the stage has none; the best stays.
+			int score = 1 + (J.Arr(body, "useItems").Count == 0 ? 1 : 0) + (J.Bool(body["isNpcLive"]) || J.Int(row["appearNpcUnit"]) <= 0 ? 1 : 0);
+			JsonObject scored = J.ById(J.Arr(stage, "scores"), id);
+			if (scored == null)
+				J.Arr(stage, "scores").Add(new JsonObject { ["id"] = id, ["score"] = score });
+			else
+				scored["score"] = Math.Max(score, J.Int(scored["score"]));
 			int npc = J.Int(row["appearNpcUnit"]);
 			if (J.Bool(body["isNpcLive"]) && npc > 0 && !J.Arr(stage, "gmSuccessStageIds").Any(n => J.Int(n) == id))
 			{
 				rewards.Add(npc);
 				J.Arr(stage, "gmSuccessStageIds").Add(id);
 			}
+			if (drew.Item1 == "gold" || drew.Item1 == "stone")
+				PlayerStore.Give(me, drew.Item1, 0, drew.Item2);
+			else
+				rewards.Add(drew.Item2);
 			foreach (int reward in rewards)
 			{
 				// The game's ranges: units below 5001, heroes below 8001, then runes.

@@ -164,6 +164,8 @@ namespace GameServerStub
 		public const int MaxFriendPoint = 1000;
 		public const int FriendPointGift = 10;
 		public const int MaxUnitSlots = 6;
+		/// <summary>Stars stop refilling at this count (Wealth.star).</summary>
+		public const int StarMax = 5;
 		public static readonly TimeSpan FriendPointCooldown = TimeSpan.FromHours(24);
 		/// <summary>Gold a sold unit gives, and exp a spent unit gives, for each grade times level; exp to
 		/// the next level is LevelExp times the level.</summary>
@@ -281,6 +283,25 @@ namespace GameServerStub
 				.SelectMany(k => J.Arr(p, k).OfType<JsonObject>()).Select(e => J.Int(e["id"])).DefaultIfEmpty(0).Max()) + 1;
 			p["_lastOwnedId"] = id;
 			return id;
+		}
+
+		/// <summary>Stars refill as the game counts them (Wealth.star): one each wealth.chargeTime minutes
+		/// (15 when absent) while below StarMax, from the time the count fell below it (_nextStar, Unix ms).
+		/// remainTimeStar is the milliseconds to the next one, 0 when full.</summary>
+		public static void RefillStars(JsonObject p)
+		{
+			JsonObject w = J.Obj(p, "wealth");
+			long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), charge = J.Int(w["chargeTime"], 15) * 60000L;
+			long next = p["_nextStar"] != null ? (long)J.Num(p["_nextStar"]) : now + charge;
+			int star = J.Int(w["star"]);
+			for (; star < StarMax && next <= now; next += charge)
+				star++;
+			w["star"] = star;
+			w["remainTimeStar"] = star < StarMax ? next - now : 0;
+			if (star < StarMax)
+				p["_nextStar"] = next;
+			else
+				p.Remove("_nextStar");
 		}
 
 		public static void AddRecord(JsonObject p, string key, int n)
@@ -495,9 +516,9 @@ namespace GameServerStub
 
 		// ---------------------------------------------------------------- views (entities)
 
-		static readonly string[] s_friendStar = { "id", "name", "level", "profileURL", "lastFriendShip", "lastCall" };
+		static readonly string[] s_friendStar = { "id", "name", "level", "profileURL", "lastFriendShip", "lastHelperCall" };
 		static readonly HashSet<string> s_public = new HashSet<string> { "id", "name", "level", "exp", "profileURL", "pvpScore", "pvp",
-			"stage", "pvpSlot", "unitSlot", "hasUnits", "hasHeros", "userStage", "lastFriendShip", "lastCall" };
+			"stage", "pvpSlot", "unitSlot", "hasUnits", "hasHeros", "userStage", "lastFriendShip", "lastHelperCall" };
 
 		/// <summary>Keeps the fields asked of a node: null or "*" keeps all, a name keeps that key, a
 		/// nested request {name, fields} keeps that key cut down in turn; an array is cut element-wise.</summary>
@@ -616,7 +637,7 @@ namespace GameServerStub
 		}
 
 		/// <summary>Another user as the signed-in player sees it: public fields, and lastFriendShip /
-		/// lastCall from me's friend entry. "*" = id, name, level, profileURL, lastFriendShip, lastCall.</summary>
+		/// lastHelperCall from me's friend entry. "*" = id, name, level, profileURL, lastFriendShip, lastHelperCall.</summary>
 		public JsonObject OtherView(JsonObject me, JsonObject other, JsonArray fields)
 		{
 			JsonObject r = new JsonObject();
@@ -626,7 +647,7 @@ namespace GameServerStub
 				JsonNode v;
 				switch (f.Item1)
 				{
-					case "lastFriendShip": case "lastCall": v = relation == null ? null : J.Clone(relation[f.Item1]); break;
+					case "lastFriendShip": case "lastHelperCall": v = relation == null ? null : J.Clone(relation[f.Item1]); break;
 					case "userStage": v = Project(new JsonObject { ["clearStageId"] = J.Int((other["stage"] as JsonObject)?["clearStageId"]) }, f.Item2); break;
 					case "pvpSlot": v = Project(PvpSlotView(other), f.Item2); break;
 					case "unitSlot": v = Project(UnitSlotView(other), f.Item2); break;
