@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -34,6 +35,8 @@ public class StageTests : ServerTest
 		Assert.True(Engine.RunUntil(() => StageManager.Instance.isEnd, 30f));
 		Assert.Equal(StageManager.StageResult.Lose, StageManager.Instance.result);
 		Assert.True(Engine.RunUntil(() => User.myInfo.userRecord.loseCount(Record.RecordType.total) == lost + 1 && ResultScreen.instance.gameObject.activeSelf));
+		Assert.True(Engine.RunUntil(() => ResultScreen.instance.resultLabel.text == "Lose"));
+		Assert.Equal("", ResultScreen.instance.rewardLabel.text); // the stage's rewards are not won
 		UIMessageManager.SendUIMessage(UIMessageID.OnClickGoMain);
 		Assert.True(Engine.RunUntil(() => LobbyUIManager.Instance != null && StageManager.Instance == null));
 	}
@@ -59,10 +62,15 @@ public class StageTests : ServerTest
 		Assert.Equal(StageManager.StageResult.Win, StageManager.Instance.result);
 		Assert.All(ObjectManager.Instance.towerObjects, t => Assert.Equal(TObject.CampType.Player, t.currentCamp));
 		Assert.True(Engine.RunUntil(() => ResultScreen.instance.rewardLabel.text != ""));
-		Assert.Equal(gold + 230, User.myInfo.wealth.gold);
-		Assert.Equal(units + 1, User.myInfo.hasUnits.Count);
+		Assert.Equal("Win", ResultScreen.instance.resultLabel.text);
+		// The round's slots, one drawn and given on top of the stage's gold and unit
+		string[] slots = ResultScreen.instance.rewardLabel.text.Trim().Split('\n').Select(l => l.Trim()).ToArray();
+		Assert.Equal(new[] { "unit 3", "gold 230", "gold 690", "stone 3" }, slots.Select(l => l.Trim('[', ']')));
+		string drawn = slots.Single(l => l.StartsWith("["));
+		Assert.Equal(gold + 230 + (drawn.StartsWith("[gold") ? int.Parse(drawn.Trim('[', ']').Split(' ')[1]) : 0), User.myInfo.wealth.gold);
+		Assert.Equal(units + (drawn == "[unit 3]" ? 2 : 1), User.myInfo.hasUnits.Count);
 		Assert.Equal(13, User.myInfo.stage.clearStageId);
-		Assert.Equal("unit 3", ResultScreen.instance.rewardLabel.text.Trim());
+		Assert.Equal(3, User.myInfo.stage.GetScore(13)); // no item used, no npc on the stage
 
 		Press(UIMessageID.OnClickGoNextStage, LobbyUIManager.LobbyState.Ready);
 		Assert.Equal(14, Stage.selectStageData.stageID);
