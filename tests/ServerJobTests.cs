@@ -39,12 +39,13 @@ public class ServerJobTests : ServerTest
 		Assert.True(Ok(User.GameStart));
 		JSONObject reply = Wait(cb => User.GameEnd(true, 2, new[] { 1 }, false, 60000, cb));
 		int unitId = reply.GetJSONList("takeUnit")[0].GetInt("id");
+		int drewGold = reply.GetJSONObject("drew").GetString("type") == "gold" ? reply.GetJSONObject("drew").GetInt("id") : 0;
 		Reload();
-		Assert.Equal(3600, me.wealth.gold); // 100 reward money
+		Assert.Equal(3600 + drewGold, me.wealth.gold); // 100 reward money and the gold drawn
 		Assert.Equal(1, me.hasUnits[unitId].unitID);
 		Assert.Equal(2, me.hasItems[1].hasCount);
 		Assert.Equal(new[] { 1, 2 }, new[] { me.stage.clearStageId, me.stage.currentStageId });
-		Assert.Equal(new[] { 13, 9, 22, 5500 }, new[] { "playCount", "winCount", "captureCount", "obtainGold" }.Select(k => me.userRecord.Count(k, Record.RecordType.total)));
+		Assert.Equal(new[] { 13, 9, 22, 5500 + drewGold }, new[] { "playCount", "winCount", "captureCount", "obtainGold" }.Select(k => me.userRecord.Count(k, Record.RecordType.total)));
 	}
 
 	[Fact]

@@ -287,7 +287,7 @@ namespace GameServerStub
 
 		/// <summary>Stars refill as the game counts them (Wealth.star): one each wealth.chargeTime minutes
 		/// (15 when absent) while below StarMax, from the time the count fell below it (_nextStar, Unix ms).
-		/// remainTimeStar is the milliseconds to the next one, 0 when full.</summary>
+		/// remainTimeStar is the milliseconds to the next one (a whole charge when full).</summary>
 		public static void RefillStars(JsonObject p)
 		{
 			JsonObject w = J.Obj(p, "wealth");
@@ -297,7 +297,7 @@ namespace GameServerStub
 			for (; star < StarMax && next <= now; next += charge)
 				star++;
 			w["star"] = star;
-			w["remainTimeStar"] = star < StarMax ? next - now : 0;
+			w["remainTimeStar"] = star < StarMax ? next - now : charge;
 			if (star < StarMax)
 				p["_nextStar"] = next;
 			else
