@@ -47,6 +47,11 @@ public class GameStatusTable : Lorneren.DataTable
 	public static int baseCampAttackCost = 20;
 	public static float baseCampAttackDelay = 3f;
 
+	/// <summary>
+	/// Gold price of each tactic's next level, by the level it is at; none past the last.
+	/// </summary>
+	public static int[] tacticsPrice = new int[] { 300, 600, 1200, 2400, 4800 };
+
 	public override void InsertData(List<JSONObject> datas)
 	{
 		if (datas.Count == 0)
@@ -84,6 +89,10 @@ public class GameStatusTable : Lorneren.DataTable
 		baseCampResourceChargePerLevel = data.GetFloat("baseCampResourceChargePerLevel", baseCampResourceChargePerLevel);
 		baseCampAttackCost = data.GetInt("baseCampAttackCost", baseCampAttackCost);
 		baseCampAttackDelay = data.GetFloat("baseCampAttackDelay", baseCampAttackDelay);
+
+		List<int> prices = data.GetIntList("tacticsPrice");
+		if (prices != null)
+			tacticsPrice = prices.ToArray();
 	}
 
 	public static void LoadTable()

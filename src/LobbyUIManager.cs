@@ -33,7 +33,7 @@ public class LobbyUIManager : MonoBehaviour
 	public GameReadyUI gameReadyUI;
 	public MyTeam myTeamUI;
 	public MyHeroUI myHeroUI;
-	public UIPanel taticUI;
+	public TacticsUI taticUI;
 	public FriendUI friendsUI;
 	public CollectUI collectUI;
 	public UIPanel collectGroupUI;
@@ -87,6 +87,8 @@ public class LobbyUIManager : MonoBehaviour
 			collectUI.Refresh();
 		else if (currentState == LobbyState.Friends)
 			friendsUI.Refresh();
+		else if (currentState == LobbyState.Tatic)
+			taticUI.Refresh();
 	}
 
 	/// <summary>
