@@ -51,6 +51,8 @@ public class IngameUIManager : MonoBehaviour
 			m_missionTime = isCapture ? 0f : stageData.vConditionValue;
 		}
 		efcTime.gameObject.SetActive(stageData.stageType == StageData.StageType.EFC);
+		if (stageData.stageType == StageData.StageType.EFC)
+			efcTime.Init(User.myInfo.stage.efcRound + 1);
 		heroHPGauge.gameObject.SetActive(m_hero != null);
 		ResetUI();
 	}

@@ -607,6 +607,9 @@ namespace GameServerStub
 				stage["clearStageId"] = id;
 				stage["currentStageId"] = id + 1;
 			}
+			// An EFC round won opens the next.
+			if (J.Str(row["stageType"]) == "EFC")
+				stage["efcRound"] = J.Int(stage["efcRound"]) + 1;
 		}
 
 		/// <summary>Starts a match against another user for a PVP ticket.</summary>
