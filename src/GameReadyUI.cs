@@ -14,6 +14,7 @@ public class GameReadyUI : MonoBehaviour
 
 	public UIButton startButton;
 	public UILabel itemNameLabel;
+	public AutoRetryButton autoRetryButton;
 	/// <summary>
 	/// Seconds the auto start waits, so the player can still stop it.
 	/// </summary>

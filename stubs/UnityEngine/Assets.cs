@@ -176,7 +176,8 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Each null public or [SerializeField] field of a component or GameObject type gets a blank child
-		/// holding that type, and the components listed for its path ("prefab/field/field"); a null array
+		/// holding that type (or links to an enclosing object holding that game class), and the components
+		/// listed for its path ("prefab/field/field"); a null array
 		/// or curve field an empty one, or for an array or list of components a child for each type listed.
 		/// </summary>
 		static void FillFields(GameObject go, int depth, string path)
@@ -207,6 +208,15 @@ namespace UnityEngine
 						if (depth > 2 || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(c) != null || ft.IsAbstract
 							|| !(ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)))
 							continue;
+						// A field of a game class that an enclosing object holds links to that object, as a part to its screen.
+						Component outer = null;
+						for (Transform p = go.transform.parent; p != null && outer == null && ft.Assembly != typeof(Component).Assembly; p = p.parent)
+							outer = p.GetComponent(ft);
+						if (outer != null)
+						{
+							f.SetValue(c, outer);
+							continue;
+						}
 						var child = new GameObject(f.Name, false);
 						child.transform.SetParent(go.transform, false);
 						string[] types;
