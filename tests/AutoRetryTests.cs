@@ -1,0 +1,33 @@
+using UnityEngine;
+using Xunit;
+
+// 15.4: the auto-retry button on the lobby's ready screen.
+public class AutoRetryTests : ServerTest
+{
+	[Fact]
+	public void ButtonOnTheReadyScreenTogglesAutoRetryAndItsAutoStart()
+	{
+		SignIn();
+		PlayerPrefsManager.IsAutoRetry = false;
+		LobbyUIManager lobby = OpenLobby();
+		Engine.Step(Engine.frameTime);
+		UIMessageManager.SendUIMessage(UIMessageID.ShowGameReadyUI);
+		AutoRetryButton button = Object.FindObjectOfType<AutoRetryButton>();
+		Assert.Same(lobby.gameReadyUI, button.gameReadyUI);
+		int started = 0;
+		lobby.gameReadyUI.startButton.onClick.Add(new EventDelegate(() => started++));
+
+		button.OnClickButton();
+		Assert.True(PlayerPrefsManager.IsAutoRetry);
+		Assert.Equal("hero_auto_on", button.autoButton.normalSprite);
+		Engine.Run(lobby.gameReadyUI.autoStartTime + 0.1f);
+		Assert.Equal(1, started);
+		button.OnClickButton();
+		button.OnClickButton();
+		Engine.Run(1f);
+		button.OnClickButton(); // off before the wait is over
+		Assert.False(PlayerPrefsManager.IsAutoRetry);
+		Engine.Run(lobby.gameReadyUI.autoStartTime);
+		Assert.Equal(1, started);
+	}
+}
