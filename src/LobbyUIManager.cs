@@ -33,7 +33,7 @@ public class LobbyUIManager : MonoBehaviour
 	public GameReadyUI gameReadyUI;
 	public MyTeam myTeamUI;
 	public MyHeroUI myHeroUI;
-	public UIPanel taticUI;
+	public TacticsUI taticUI;
 	public FriendUI friendsUI;
 	public CollectUI collectUI;
 	public UIPanel collectGroupUI;
@@ -89,6 +89,8 @@ public class LobbyUIManager : MonoBehaviour
 			friendsUI.Refresh();
 		else if (currentState == LobbyState.PVP)
 			pvpUI.Refresh();
+		else if (currentState == LobbyState.Tatic)
+			taticUI.Refresh();
 		EarthKeeperPopupUI.RefreshAll();
 	}
 
