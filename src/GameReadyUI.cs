@@ -20,6 +20,12 @@ public class GameReadyUI : MonoBehaviour
 	/// </summary>
 	public float autoStartTime = 3f;
 
+	void Awake()
+	{
+		// The start button starts the stage picked.
+		startButton.onClick.Add(new EventDelegate(() => UIMessageManager.SendUIMessage(UIMessageID.StartGame)));
+	}
+
 	public void StartAutoStart()
 	{
 		CancelInvoke("AutoStart");

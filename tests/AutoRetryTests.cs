@@ -14,20 +14,20 @@ public class AutoRetryTests : ServerTest
 		UIMessageManager.SendUIMessage(UIMessageID.ShowGameReadyUI);
 		AutoRetryButton button = Object.FindObjectOfType<AutoRetryButton>();
 		Assert.Same(lobby.gameReadyUI, button.gameReadyUI);
-		int started = 0;
-		lobby.gameReadyUI.startButton.onClick.Add(new EventDelegate(() => started++));
+		int stars = User.myInfo.wealth.star;
 
-		button.OnClickButton();
-		Assert.True(PlayerPrefsManager.IsAutoRetry);
-		Assert.Equal("hero_auto_on", button.autoButton.normalSprite);
-		Engine.Run(lobby.gameReadyUI.autoStartTime + 0.1f);
-		Assert.Equal(1, started);
-		button.OnClickButton();
 		button.OnClickButton();
 		Engine.Run(1f);
 		button.OnClickButton(); // off before the wait is over
 		Assert.False(PlayerPrefsManager.IsAutoRetry);
 		Engine.Run(lobby.gameReadyUI.autoStartTime);
-		Assert.Equal(1, started);
+		Assert.Equal(stars, User.myInfo.wealth.star);
+
+		button.OnClickButton();
+		Assert.True(PlayerPrefsManager.IsAutoRetry);
+		Assert.Equal("hero_auto_on", button.autoButton.normalSprite);
+		// The start button presses itself: the stage starts for a star.
+		Assert.True(Engine.RunUntil(() => User.myInfo.wealth.star == stars - 1));
+		PlayerPrefsManager.IsAutoRetry = false;
 	}
 }

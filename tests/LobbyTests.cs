@@ -63,26 +63,4 @@ public class LobbyTests : ServerTest
 		}
 		Assert.Equal("play_x10 play_x20 play_x30 play_x50 play_x10", shown);
 	}
-
-	[Fact]
-	public void AutoRetryPressesStartAfterTheWaitUnlessStopped()
-	{
-		PlayerPrefsManager.IsAutoRetry = false;
-		AutoRetryButton button = Make<AutoRetryButton>();
-		button.autoButton = Make<UISprite>().gameObject.AddComponent<UIButton>();
-		button.gameReadyUI = Make<GameReadyUI>();
-		button.gameReadyUI.startButton = Make<UIButton>();
-		int started = 0;
-		button.gameReadyUI.startButton.onClick.Add(new EventDelegate(() => started++));
-
-		button.OnClickButton(); // on
-		Engine.Run(3.1f);
-		Assert.Equal(1, started);
-		button.OnClickButton(); // off
-		button.OnClickButton(); // on
-		Engine.Run(1f);
-		button.OnClickButton(); // off
-		Engine.Run(3f);
-		Assert.Equal(1, started);
-	}
 }
