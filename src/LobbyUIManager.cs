@@ -38,7 +38,7 @@ public class LobbyUIManager : MonoBehaviour
 	public CollectUI collectUI;
 	public UIPanel collectGroupUI;
 	public UIPanel achievementUI;
-	public UIPanel efcUI;
+	public EFCUI efcUI;
 	public PVPUI pvpUI;
 	public UIPanel recruitUI;
 	/// <summary>On the main screen.</summary>
@@ -91,6 +91,8 @@ public class LobbyUIManager : MonoBehaviour
 			pvpUI.Refresh();
 		else if (currentState == LobbyState.Tatic)
 			taticUI.Refresh();
+		else if (currentState == LobbyState.EFC)
+			efcUI.Refresh();
 		EarthKeeperPopupUI.RefreshAll();
 	}
 

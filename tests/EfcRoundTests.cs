@@ -23,6 +23,8 @@ public class EfcRoundTests : ServerTest
 		Assert.Equal(StageManager.StageResult.Win, StageManager.Instance.result);
 		UIMessageManager.SendUIMessage(UIMessageID.OnClickGoMain);
 		Assert.True(Engine.RunUntil(() => LobbyUIManager.Instance != null && StageManager.Instance == null));
+		UIMessageManager.SendUIMessage(UIMessageID.ShowEFC);
+		Assert.Equal(LangPack.Get("Player_ClearRound").ToUpper() + " : 2", LobbyUIManager.Instance.efcUI.roundLabel.text);
 		UIMessageManager.SendUIMessage(UIMessageID.ShowGameReadyUI_EFC);
 		Assert.Equal(5002, Stage.selectStageData.stageID);
 	}
