@@ -185,7 +185,7 @@ public class BattleControlTests : ServerTest
 	[Fact]
 	public void FireballNukeAndWindStormHitTheEnemyAndAreRecorded()
 	{
-		// The wind storm is not held: it is picked to be bought with gold.
+		// The wind storm is picked as a new Item, not the one the seed holds.
 		OpenStage(() => new object[] { User.myInfo.hasItems[1], User.myInfo.hasItems[2], new Item(-1, 3, 0) });
 		UnitObject enemy = WaitEnemy();
 		int hp = enemy.objectData.currentHitPoint;

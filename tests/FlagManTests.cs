@@ -3,35 +3,41 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>C1, C2 and C5 from the flag-men that the capture stages send (stages.json vConditionValue, units.json 901-903).</summary>
+/// <summary>C1 and C5 from the flag-men that the capture stages send (stages.json vConditionValue, units.json 901-903).</summary>
 public class FlagManTests : ServerTest
 {
-	/// <summary>The stage played from the lobby until its flag-man holds a tower; then the first enemy that tower aims at.</summary>
-	static TowerObject TowerHeldBy(int stageId, int flagManId, out UnitObject enemy)
+	/// <summary>The stage played from the lobby, sending the team as the player does, until the stage's flag-man holds a tower; onEnemy sees each enemy sent.</summary>
+	static TowerObject PlayUntilHeldBy(int stageId, int flagManId, System.Action<UnitObject> onEnemy)
 	{
 		StageTests.OpenStage(stageId);
+		ObjectManager.Instance.OnRespawnUnit += u => { if (u.currentCamp == TObject.CampType.Enemy) onEnemy(u); };
 		TowerObject tower = null;
-		UnitObject target = null;
-		Assert.True(Engine.RunUntil(() => (tower = ObjectManager.Instance.towerObjects.FirstOrDefault(t => t.rider && t.rider.unitItem.unitID == flagManId)) != null, 30f));
-		Assert.True(Engine.RunUntil(() => (target = tower.targetArea.targetUnits.OfType<UnitObject>().FirstOrDefault(u => u.isLive)) != null, 30f));
-		enemy = target;
+		Assert.True(Engine.RunUntil(() =>
+		{
+			for (int slot = 0; slot < 3; slot++)
+				UIMessageManager.SendUIMessage(UIMessageID.OnClickCreateButton, slot);
+			return (tower = ObjectManager.Instance.towerObjects.FirstOrDefault(t => t.rider && t.rider.unitItem.unitID == flagManId)) != null;
+		}, 30f));
 		return tower;
 	}
 
 	[Fact]
 	public void TowersHeldByTheFireAndFrostFlagMenHitBurnAndSlow()
 	{
-		UnitObject enemy;
-		TowerObject tower = TowerHeldBy(11, 902, out enemy);
+		// Stage 6 sends the fire flag-man: his tower's waves hit, and the burn it leaves hits once a second.
 		List<int> drops = new List<int>();
-		int hp = enemy.objectData.currentHitPoint;
-		enemy.OnHit += () => { drops.Add(hp - enemy.objectData.currentHitPoint); hp = enemy.objectData.currentHitPoint; };
+		TowerObject tower = PlayUntilHeldBy(6, 902, u =>
+		{
+			int hp = u.objectData.currentHitPoint;
+			u.OnHit += () => { drops.Add(hp - u.objectData.currentHitPoint); hp = u.objectData.currentHitPoint; };
+		});
 		int wave = tower.rider.unitObjData.attack / 3, burn = Mathf.FloorToInt(tower.rider.unitItem.GetBurnDamage());
+		Assert.True(wave > 0 && burn > wave);
 		Assert.True(Engine.RunUntil(() => drops.Contains(wave) && drops.Contains(burn)));
-		Assert.True(wave > 0 && burn > 0);
 
-		tower = TowerHeldBy(9, 903, out enemy);
-		float speed = enemy.unitObjData.moveSpeed;
-		Assert.True(Engine.RunUntil(() => enemy.unitObjData.moveSpeed < speed));
+		// Stage 9 sends the frost flag-man: his tower slows what it hits.
+		Dictionary<UnitObject, float> speeds = new Dictionary<UnitObject, float>();
+		PlayUntilHeldBy(9, 903, u => speeds[u] = u.unitObjData.moveSpeed);
+		Assert.True(Engine.RunUntil(() => speeds.Any(s => s.Key.isLive && s.Key.unitObjData.moveSpeed < s.Value)));
 	}
 }

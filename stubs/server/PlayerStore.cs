@@ -630,6 +630,7 @@ namespace GameServerStub
 					case "userStage": v = Project(new JsonObject { ["clearStageId"] = J.Int((other["stage"] as JsonObject)?["clearStageId"]) }, f.Item2); break;
 					case "pvpSlot": v = Project(PvpSlotView(other), f.Item2); break;
 					case "unitSlot": v = Project(UnitSlotView(other), f.Item2); break;
+					case "heroSlot": v = UserField(other, "heroSlot", f.Item2); break;
 					default: v = f.Item1 != null && s_public.Contains(f.Item1) ? Project(other[f.Item1], f.Item2) : null; break;
 				}
 				if (v != null)
