@@ -21,6 +21,10 @@ public static class Program
 			Facebook.Unity.FB.localAccount = args[at + 1];
 			PlayerPrefsManager.LoginSuccess(User.UserType.facebook);
 		}
+		// --facebook-friends ID,ID: that account's friends who play, by their Facebook ids.
+		at = System.Array.IndexOf(args, "--facebook-friends");
+		if (at >= 0 && at + 1 < args.Length)
+			Facebook.Unity.FB.localFriends.AddRange(args[at + 1].Split(','));
 		Scenes.Register(serverUrl);
 		UnityEngine.SceneManagement.SceneManager.LoadScene(FirstScene);
 		Engine.Step(Engine.frameTime);

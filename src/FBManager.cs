@@ -196,6 +196,8 @@ public class FBManager
 		FB.API("/v2.3/me/friends?limit=100", HttpMethod.GET, delegate(IGraphResult result)
 		{
 			process = false;
+			if (string.IsNullOrEmpty(result.Error))
+				friends = ((List<object>)result.ResultDictionary["data"]).ConvertAll(f => (Dictionary<string, object>)f);
 			if (Callback != null)
 			{
 				Callback(string.IsNullOrEmpty(result.Error), result.Error);

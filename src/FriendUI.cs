@@ -29,10 +29,15 @@ public class FriendUI : MonoBehaviour
 				builder.Append(" " + LangPack.Get("NextTime") + string.Format(LangPack.Get("HTimeText"), (int)Math.Ceiling(remain / 3600000.0)));
 		}
 		friendsLabel.text = builder.ToString();
-		// Each list is fetched again after a minute; a kept one shows at once.
+		// Each list is fetched again after a minute; a kept one shows at once. The Facebook friends who play,
+		// once signed in with Facebook.
 		OtherUserManager.GetRandomUser(ShowUsers);
-		if (FBManager.friends.Count > 0)
-			OtherUserManager.GetFacebookFriendUser(FBManager.friends.ConvertAll(f => f["id"].ToString()), ShowUsers);
+		if (FBManager.accessToken != null)
+			FBManager.GetFriends((ok, error) =>
+			{
+				if (FBManager.friends.Count > 0)
+					OtherUserManager.GetFacebookFriendUser(FBManager.friends.ConvertAll(f => f["id"].ToString()), ShowUsers);
+			});
 	}
 
 	/// <summary>

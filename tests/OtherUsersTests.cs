@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using Facebook.Unity;
 using UnityEngine;
 using Xunit;
 
@@ -11,7 +11,9 @@ public class OtherUsersTests : ServerTest
 		SignIn();
 		LobbyUIManager lobby = OpenLobby();
 		Engine.Step(Engine.frameTime);
-		FBManager.friends.Add(new Dictionary<string, object> { { "id", "fb-1004" } }); // as the Facebook sign-in lists them
+		FB.localAccount = "fb-2301";
+		FB.localFriends.Add("fb-1004");
+		FBManager.Initialize(null, true); // signed in with Facebook
 		try
 		{
 			UIMessageManager.SendUIMessage(UIMessageID.ShowFriendUI, new object[0]);
@@ -24,6 +26,9 @@ public class OtherUsersTests : ServerTest
 		}
 		finally
 		{
+			FB.LogOut();
+			FB.localAccount = null;
+			FB.localFriends.Clear();
 			FBManager.friends.Clear();
 		}
 	}

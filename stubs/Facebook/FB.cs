@@ -19,6 +19,8 @@ namespace Facebook.Unity
 	public interface IGraphResult
 	{
 		string Error { get; }
+		/// <summary>The reply's data; a me/friends query lists the friends under "data", each with its "id".</summary>
+		IDictionary<string, object> ResultDictionary { get; }
 	}
 
 	public interface IAppRequestResult
@@ -47,10 +49,13 @@ namespace Facebook.Unity
 		{
 			public string Error { get; set; }
 			public bool Cancelled { get; set; }
+			public IDictionary<string, object> ResultDictionary { get; set; }
 		}
 
 		/// <summary>The local account a login signs in as; null or empty makes a login answer cancelled.</summary>
 		public static string localAccount;
+		/// <summary>The local account's friends who play the game, by their Facebook ids.</summary>
+		public static List<string> localFriends = new List<string>();
 
 		public static bool IsInitialized { get; private set; }
 		public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
@@ -81,12 +86,14 @@ namespace Facebook.Unity
 			AccessToken.CurrentAccessToken = null;
 		}
 
-		/// <summary>Answers an error unless logged in.</summary>
+		/// <summary>Answers an error unless logged in; a me/friends query lists localFriends.</summary>
 		public static void API(string query, HttpMethod method, Action<IGraphResult> callback)
 		{
 			var result = new Result();
 			if (!IsLoggedIn)
 				result.Error = "Not logged in";
+			else if (query.Contains("me/friends"))
+				result.ResultDictionary = new Dictionary<string, object> { { "data", localFriends.ConvertAll(id => (object)new Dictionary<string, object> { { "id", id } }) } };
 			if (callback != null)
 				callback(result);
 		}
