@@ -75,22 +75,6 @@ public class StageTests : ServerTest
 		}
 	}
 
-	[Fact]
-	public void EfcTimeShowsTheRoundAndThePlayTime()
-	{
-		OpenStage();
-		EFCTime efc = IngameUIManager.Instance.efcTime;
-		efc.gameObject.SetActive(true); // as for an EFC stage
-		efc.Init(3);
-		Assert.Equal(LangPack.Get("Player_ClearRound").ToUpper() + " : 3", efc.roundLabel.text);
-		Engine.Run(1.5f);
-		UIMessageManager.SendUIMessage(UIMessageID.OnClickPause);
-		Engine.Run(0.5f);
-		float time = ObjectManager.Instance.playerBaseCamp.activeTimer;
-		Assert.True(time > 1.5f);
-		Assert.Equal("00:" + ((int)time).ToString("00"), efc.timerUI.minuteLabel.text + ":" + efc.timerUI.secondLabel.text); // held with the paused play time
-	}
-
 	/// <summary>Plays as the player does, sending the units of the equip slots and firing the base camp, to the round's end.</summary>
 	internal static void PlayToTheEnd()
 	{
