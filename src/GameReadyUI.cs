@@ -26,6 +26,12 @@ public class GameReadyUI : MonoBehaviour
 		startButton.onClick.Add(new EventDelegate(() => UIMessageManager.SendUIMessage(UIMessageID.StartGame)));
 	}
 
+	void OnEnable()
+	{
+		// The auto-retry button shows the saved setting.
+		autoRetryButton.ButtonRefresh();
+	}
+
 	public void StartAutoStart()
 	{
 		CancelInvoke("AutoStart");

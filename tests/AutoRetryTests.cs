@@ -14,6 +14,7 @@ public class AutoRetryTests : ServerTest
 		UIMessageManager.SendUIMessage(UIMessageID.ShowGameReadyUI);
 		AutoRetryButton button = Object.FindObjectOfType<AutoRetryButton>();
 		Assert.Same(lobby.gameReadyUI, button.gameReadyUI);
+		Assert.Equal("hero_auto_off", button.autoButton.normalSprite); // the saved setting shown
 		int stars = User.myInfo.wealth.star;
 
 		button.OnClickButton();

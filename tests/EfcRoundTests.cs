@@ -47,6 +47,8 @@ public class EfcRoundTests : ServerTest
 		Play(5002, true);
 		Assert.Equal(5003, User.myInfo.stage.currentEFCStageData.stageID);
 		Play(5003, true);
+		Play(5001, true); // an earlier round played again opens nothing more
+		Assert.Equal(3, User.myInfo.stage.efcRound);
 		Assert.True(User.myInfo.stage.isMaxRound);
 		EarthKeeperPopupUI.popupStack.Clear();
 		OpenLobby();

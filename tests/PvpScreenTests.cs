@@ -39,11 +39,21 @@ public class PvpScreenTests : ServerTest
 		Assert.Same(picked, PVP.selectEnemy);
 	}
 
-	[Fact]
-	public void DeckWithoutAUnitOrOverItsCostIsNotSent()
+	static LobbyUIManager OpenPvpScreen()
 	{
 		SignIn();
 		LobbyUIManager lobby = OpenLobby();
+		Engine.Step(Engine.frameTime);
+		PVP.Reset();
+		UIMessageManager.SendUIMessage(UIMessageID.ShowPVP);
+		Assert.True(Engine.RunUntil(() => lobby.pvpUI.enemyLabel.text != ""));
+		return lobby;
+	}
+
+	[Fact]
+	public void DeckWithoutAUnitOrOverItsCostIsNotSent()
+	{
+		LobbyUIManager lobby = OpenPvpScreen();
 		PVPSlot deck = User.myInfo.pvpSlot;
 		Unit medic = User.myInfo.hasUnits[104];
 		deck.UpdateSlot(medic, 25);
@@ -64,8 +74,7 @@ public class PvpScreenTests : ServerTest
 	[Fact]
 	public void ShopRefusesAProductWhenThePointsAreShort()
 	{
-		SignIn();
-		LobbyUIManager lobby = OpenLobby();
+		LobbyUIManager lobby = OpenPvpScreen();
 		lobby.pvpUI.OnClickShop();
 		Assert.True(Engine.RunUntil(() => PVP.shopProducts.Count > 0));
 		lobby.pvpUI.OnClickBuyProduct(102); // all 300 points

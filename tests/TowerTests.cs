@@ -65,7 +65,7 @@ public class TowerTests : ServerTest
 	{
 		TowerObject tower = om.towerObjects[0];
 		MissilePort port = tower.GetComponentInChildren<MissilePort>(true);
-		UnitObject rider = Rider(1);
+		UnitObject rider = Rider(901); // the flag-man
 		tower.ShowLift(rider);
 		UnitObject enemy = Enemy(14f); // ahead of the port, out of the tower's area
 		int hp = enemy.objectData.currentHitPoint;

@@ -20,8 +20,6 @@ public static class BillingManager
 	/// <summary>Set by a test only: purchases then answer paid.</summary>
 	public static bool answerPaidForTest;
 
-	/// <summary>SKUs asked for, in order.</summary>
-	public static readonly List<string> requested = new List<string>();
 	/// <summary>Paid purchases not yet removed by RemovePurchaseInfo.</summary>
 	public static readonly List<XElement> pendingPurchases = new List<XElement>();
 
@@ -29,7 +27,6 @@ public static class BillingManager
 
 	public static void BuyItem(string sku, Action<bool, XElement> callBack)
 	{
-		requested.Add(sku);
 		if (!answerPaidForTest)
 		{
 			if (callBack != null)

@@ -639,9 +639,12 @@ namespace GameServerStub
 				stage["clearStageId"] = id;
 				stage["currentStageId"] = id + 1;
 			}
-			// An EFC round won opens the next.
+			// An EFC round won opens the one after it (the rounds in table order, as UserStage counts them).
 			if (J.Str(row["stageType"]) == "EFC")
-				stage["efcRound"] = J.Int(stage["efcRound"]) + 1;
+			{
+				int round = ServerTables.Get("stages").OfType<JsonObject>().Where(r => J.Str(r["stageType"]) == "EFC").ToList().FindIndex(r => J.Int(r["id"]) == id);
+				stage["efcRound"] = Math.Max(J.Int(stage["efcRound"]), round + 1);
+			}
 		}
 
 		/// <summary>Starts a match against another user for a PVP ticket.</summary>
