@@ -3,7 +3,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-// E4: tactics, the unit and rune slot machines and the collection through their UI messages.
+// E4: the unit and rune slot machines and the collection through their UI messages (tactics: TacticsTests).
 public class GachaTests : ServerTest
 {
 	static void Send(UIMessageID id, params object[] param) { UIMessageManager.SendUIMessage(id, param); }
@@ -14,27 +14,6 @@ public class GachaTests : ServerTest
 	static string Shown() { return System.Linq.Enumerable.Last(Object.FindObjectsOfType<InfoPopup>()).descLabel.text; }
 
 	static EarthKeeperPopupUI YesNo() { return EarthKeeperPopupUI.GetPopupUI(EarthKeeperPopupUI.PopupType.YesNoPopup); }
-
-	[Fact]
-	public void TacticUpgradeTakesTheGoldOfItsLevelOrOffersTheShop()
-	{
-		SignIn();
-		LobbyUIManager lobby = OpenLobby();
-		TacticsObject tactic = Make<TacticsObject>();
-		tactic.levelUpEffect = new GameObject("effect");
-		tactic.levelUpEffect.SetActive(false);
-		Send(UIMessageID.UpgradeTactics, tactic, 300);
-		Assert.True(Engine.RunUntil(() => lobby.goldLabel.text == "3200"));
-		Assert.True(tactic.levelUpEffect.activeSelf);
-		Send(UIMessageID.UpgradeTactics, tactic, 600);
-		Assert.True(Engine.RunUntil(() => lobby.goldLabel.text == "2600")); // the next level costs 600
-
-		Send(UIMessageID.UpgradeTactics, tactic, 4800);
-		Assert.Equal(LangPack.Get("Shortagegold_GotoShop"), YesNo().descCenterLabel.text);
-		YesNo().OnClickOK();
-		Assert.NotNull(EarthKeeperPopupUI.GetPopupUI(EarthKeeperPopupUI.PopupType.ShopPopup));
-		Assert.Equal(2600, User.myInfo.wealth.gold);
-	}
 
 	[Fact]
 	public void UnitChipIsRefusedWhenFullShortOrItsEventHasEnded()

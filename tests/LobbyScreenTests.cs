@@ -123,8 +123,10 @@ public class LobbyScreenTests : ServerTest
 		PlayerPrefsManager.SetLangType((int)LangPack.LangType.ENG);
 		Send(UIMessageID.ChangeLang);
 		string text = LangPack.Get("LockStage");
+		int kept = PlayerPrefs.GetInt("LangType"); // for the next start
 		PlayerPrefsManager.SetLangType((int)LangPack.LangType.KOR);
 		Send(UIMessageID.ChangeLang);
 		Assert.Equal("This stage is not open yet.", text);
+		Assert.Equal((int)LangPack.LangType.ENG, kept);
 	}
 }

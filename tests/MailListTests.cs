@@ -19,6 +19,8 @@ public class MailListTests : ServerTest
 		MessageObject row = (MessageObject)grid.items[0];
 		Message gold = (Message)row.data;
 		Assert.Equal("Welcome gift", row.messageLabel.text);
+		Assert.Equal("message_icon_gold", row.readIcon.spriteName);
+		Assert.StartsWith(LangPack.Get("NextTime"), row.remainTimeLabel.text);
 
 		int before = User.myInfo.wealth.gold, count = grid.items.Count;
 		row.OnClickAcceptButton();

@@ -2,37 +2,26 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// B6: the mailbox rows, claiming mail and chips, claiming all, friendship points.
+// B6: claiming chips from the mailbox rows (gold mail: MailListTests), claiming all, friendship points.
 public class MailTests : ServerTest
 {
+	/// <summary>The message's row in the mail popup the lobby opens (opened if not on screen).</summary>
 	static MessageObject Row(Message message)
 	{
-		MessageObject row = ((GameObject)Object.Instantiate(Resources.Load<GameObject>("UI/List/MessageObject"))).GetComponent<MessageObject>();
-		row.data = message;
-		row.setLoad();
-		return row;
+		MainNoticePopup popup = Object.FindObjectOfType<MainNoticePopup>();
+		if (popup == null)
+		{
+			EarthKeeperPopupUI.popupStack.Clear(); // windows of earlier tests
+			Engine.Step(Engine.frameTime);
+			UIMessageManager.SendUIMessage(UIMessageID.ShowLobbyPopup, new object[] { 3 });
+			Assert.True(Engine.RunUntil(() => (popup = Object.FindObjectOfType<MainNoticePopup>()) != null));
+		}
+		return (MessageObject)popup.messageGrid.items.Single(r => r.data == message);
 	}
 
 	static Message Mail(TakeType type)
 	{
 		return User.myInfo.messages.Values.First(m => m.rewardType == type);
-	}
-
-	[Fact]
-	public void RowShowsTheMailAndClaimingItGrantsAndRefreshes()
-	{
-		SignIn();
-		LobbyUIManager lobby = OpenLobby();
-		Message gold = Mail(TakeType.gold);
-		MessageObject row = Row(gold);
-		Assert.Equal(gold.text, row.messageLabel.text);
-		Assert.Equal("message_icon_gold", row.readIcon.spriteName);
-		Assert.StartsWith(LangPack.Get("NextTime"), row.remainTimeLabel.text);
-
-		int before = User.myInfo.wealth.gold;
-		row.OnClickAcceptButton();
-		Assert.True(Engine.RunUntil(() => !User.myInfo.messages.ContainsKey(gold.id) && lobby.goldLabel.text == (before + 1000).ToString()));
-		Assert.Equal(before + 1000, User.myInfo.wealth.gold);
 	}
 
 	[Fact]

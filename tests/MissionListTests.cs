@@ -18,7 +18,12 @@ public class MissionListTests : ServerTest
 		Assert.Equal(User.myInfo.missions.Count, rows.Length);
 		MissionObject played = rows.Single(r => ((Mission)r.data).type == Mission.MissionType.playCount);
 		Assert.True(played.acceptButton.gameObject.activeSelf); // 12 plays of 10
-		Assert.True(rows.Single(r => ((Mission)r.data).type == Mission.MissionType.winCount).progress.gameObject.activeSelf);
+		Assert.False(played.progress.gameObject.activeSelf);
+		MissionObject wins = rows.Single(r => ((Mission)r.data).type == Mission.MissionType.winCount);
+		Assert.Equal("[03f302ff]1[-]/3", wins.progressText.text); // the daily wins
+		Assert.Equal(1 / 3f, wins.progress.value, 3);
+		Assert.True(wins.progress.gameObject.activeSelf);
+		Assert.False(wins.acceptButton.gameObject.activeSelf);
 
 		int gold = User.myInfo.wealth.gold;
 		played.OnClickAcceptButton();

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// B5: mission progress from the records, claiming a reward once, and the list row.
+// B5: mission progress from the records, claiming a reward once (the list rows: MissionListTests).
 public class MissionTests : ServerTest
 {
 	[Fact]
@@ -26,31 +26,6 @@ public class MissionTests : ServerTest
 		Assert.False(Wait(cb => Mission.AsseptReward(lost, cb)).GetBoolean("success"));
 		Assert.Equal("mission reward already taken", ShownMessage());
 		Assert.Equal(units + 1, me.hasUnits.Count);
-	}
-
-	[Fact]
-	public void RowShowsTheProgressAndClaimsOnce()
-	{
-		SignIn();
-		LobbyUIManager lobby = OpenLobby();
-		User.myInfo.GetClearMissions();
-		MissionObject row = ((GameObject)Object.Instantiate(Resources.Load<GameObject>("UI/List/MissionObject"))).GetComponent<MissionObject>();
-		row.data = User.myInfo.missions.Values.First(m => m.type == Mission.MissionType.winCount);
-		row.setLoad();
-		Assert.Equal("[03f302ff]1[-]/3", row.progressText.text); // the daily wins
-		Assert.Equal(1 / 3f, row.progress.value, 3);
-		Assert.False(row.acceptButton.gameObject.activeSelf);
-
-		row.data = User.myInfo.missions.Values.First(m => m.type == Mission.MissionType.playCount);
-		row.setLoad();
-		Assert.True(row.acceptButton.gameObject.activeSelf);
-		Assert.False(row.progress.gameObject.activeSelf);
-		int gold = User.myInfo.wealth.gold;
-		row.OnClickAcceptButton();
-		Assert.True(Engine.RunUntil(() => lobby.goldLabel.text == (gold + 500).ToString()));
-		row.setLoad();
-		Assert.True(row.completeIcon.activeSelf);
-		Assert.False(row.acceptButton.gameObject.activeSelf);
 	}
 
 	[Fact]

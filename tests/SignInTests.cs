@@ -3,8 +3,8 @@ using Facebook.Unity;
 using UnityEngine;
 using Xunit;
 
-// F2: Facebook sign-in (the stand-in's local account), logout back to the start; friends on their
-// screen and the world map, a friend's profile, friendship points.
+// F2: Facebook sign-in (the stand-in's local account), logout back to the start and the same account
+// signing in again; friends on their screen and the world map, a friend's profile, friendship points.
 public class SignInTests : ServerTest
 {
 	static void Start()
@@ -35,11 +35,16 @@ public class SignInTests : ServerTest
 			Assert.False(Manager4Game.Instance.isMember);
 			Assert.Equal(User.UserType.guest, PlayerPrefsManager.GetUserType());
 			Assert.False(EFC.isCalc); // not carried over to the next player
+
+			PlayerPrefsManager.LoginSuccess(User.UserType.facebook); // the next start with the same account
+			SceneManager.LoadLobbySceneToTitle();
+			Assert.True(Engine.RunUntil(() => User.myInfo != null && User.myInfo.id == fbPlayer.id && !SceneManager.isProcess));
 		}
 		finally
 		{
 			FB.LogOut();
 			FB.localAccount = null;
+			PlayerPrefsManager.ResetAlreadyLogin();
 		}
 	}
 
