@@ -1,5 +1,4 @@
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 // B5: mission progress from the records, claiming a reward once (the list rows: MissionListTests).
