@@ -33,11 +33,11 @@ public class FlagManTests : ServerTest
 		});
 		int wave = tower.rider.unitObjData.attack / 3, burn = Mathf.FloorToInt(tower.rider.unitItem.GetBurnDamage());
 		Assert.True(wave > 0 && burn > wave);
-		Assert.True(Engine.RunUntil(() => drops.Contains(wave) && drops.Contains(burn)));
+		Assert.True(Engine.RunUntil(() => drops.Contains(wave) && drops.Contains(burn), 60f));
 
 		// Stage 9 sends the frost flag-man: his tower slows what it hits.
 		Dictionary<UnitObject, float> speeds = new Dictionary<UnitObject, float>();
 		PlayUntilHeldBy(9, 903, u => speeds[u] = u.unitObjData.moveSpeed);
-		Assert.True(Engine.RunUntil(() => speeds.Any(s => s.Key.isLive && s.Key.unitObjData.moveSpeed < s.Value)));
+		Assert.True(Engine.RunUntil(() => speeds.Any(s => s.Key.isLive && s.Key.unitObjData.moveSpeed < s.Value), 60f));
 	}
 }
