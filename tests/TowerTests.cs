@@ -52,7 +52,7 @@ public class TowerTests : ServerTest
 		UnitObject[] enemies = Enumerable.Range(0, 5).Select(i => Enemy(7.5f)).ToArray();
 		float speed = enemies[0].unitObjData.moveSpeed;
 		int hp = enemies.Sum(e => e.objectData.currentHitPoint);
-		UnitObject rider = Rider(1003); // Slow, attack 30: 10 a wave
+		UnitObject rider = Rider(903); // the frost flag-man: Slow, attack 6: 2 a wave
 		om.towerObjects[0].ShowLift(rider);
 		Assert.True(Engine.RunUntil(() => enemies.Sum(e => e.objectData.currentHitPoint) < hp));
 		Engine.Run(0.5f); // the waves are 0.2 s apart, the next attack a second later
@@ -84,7 +84,7 @@ public class TowerTests : ServerTest
 	{
 		TowerObject tower = om.towerObjects[0];
 		MissilePort port = tower.GetComponentInChildren<MissilePort>(true);
-		tower.ShowLift(Rider(4)); // Fire: the poison skin
+		tower.ShowLift(Rider(902)); // the fire flag-man: the poison skin
 		Assert.True(Engine.RunUntil(() => StageManager.Instance.captureCount == 1));
 		om.ResetObjectManager();
 		Engine.Run(0.1f);

@@ -43,6 +43,14 @@ public class UnitTests : EngineTest
 	}
 
 	[Fact]
+	public void TheFlamethrowerAndTheJuggernautAttack()
+	{
+		UnitObject flamer = Put(4, 10f), juggernaut = Put(1003, 14f, true);
+		int flamerHP = HP(flamer), juggernautHP = HP(juggernaut);
+		Assert.True(Engine.RunUntil(() => HP(flamer) < flamerHP && HP(juggernaut) < juggernautHP));
+	}
+
+	[Fact]
 	public void AnAttackOfAUnitWithoutSoundsPlaysNoSoundNamedNone()
 	{
 		UnitObject rifle = Put(1, 10f), scout = Put(1001, 13f, true);
