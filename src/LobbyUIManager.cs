@@ -177,10 +177,11 @@ public class LobbyUIManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows the units a draw gave.
+	/// Shows the units or runes a draw gave, by their names in the language set.
 	/// </summary>
 	public void ShowRecruitPopup(LornerenData.SlotData slotData, int[] unitIds)
 	{
-		InfoPopup.ShowMessagePopup(LangPack.Get("RecruitResult"), string.Join(", ", unitIds));
+		string[] names = System.Array.ConvertAll(unitIds, id => EKRuneTable.GetData(id) != null ? EKRuneTable.GetData(id).name : UnitTable.GetUnitData(id).name);
+		InfoPopup.ShowMessagePopup(LangPack.Get("RecruitResult"), string.Join(", ", names));
 	}
 }

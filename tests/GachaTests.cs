@@ -41,6 +41,29 @@ public class GachaTests : ServerTest
 	}
 
 	[Fact]
+	public void DrawnUnitsAreShownByTheirNamesInTheLanguageSet()
+	{
+		SignIn();
+		OpenLobby();
+		User.UserInfo me = User.myInfo;
+		int[] held = me.hasUnits.Keys.ToArray();
+		PlayerPrefsManager.SetLangType((int)LangPack.LangType.ENG);
+		Send(UIMessageID.ChangeLang);
+		try
+		{
+			Send(UIMessageID.BuyChip, 2);
+			YesNo().OnClickOK();
+			Assert.True(Engine.RunUntil(() => me.hasUnits.Count > held.Length));
+			Assert.Equal(string.Join(", ", me.hasUnits.Values.Where(u => !held.Contains(u.id)).Select(u => u.unitData.name)), Shown());
+		}
+		finally
+		{
+			PlayerPrefsManager.SetLangType((int)LangPack.LangType.KOR);
+			Send(UIMessageID.ChangeLang);
+		}
+	}
+
+	[Fact]
 	public void RuneChipDrawsForItsSalePriceAndShowsTheRune()
 	{
 		SignIn();
