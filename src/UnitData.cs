@@ -1219,9 +1219,9 @@ public class UnitTable : Lorneren.DataTable
         //재사용하면 안됨. 무조건 새로 생성.
         foreach (JSONObject data in datas)
         {
-            // Rows whose name is missing, empty or the text "null" are skipped before a UnitData is
-            // built, so they never reach any list.
-            if (data.GetString("name", "null") == "null" || data.GetString("name") == string.Empty)
+            // Rows whose name is empty or the text "null" are skipped before a UnitData is built,
+            // so they never reach any list.
+            if (data.GetString("name") == "null" || data.GetString("name") == string.Empty)
                 continue;
 
             // A new UnitData is built per row because the dictionaries keep the reference. Reusing
