@@ -96,18 +96,20 @@ public static class Program
 	{
 		string[] path = target.Split('.');
 		Type type;
-		object obj = Reach(path.Take(path.Length - 1).ToArray(), out type);
-		if (type == null)
+		string missing;
+		object obj = Reach(path.Take(path.Length - 1).ToArray(), out type, out missing);
+		if (missing != null || type == null)
 		{
-			Console.WriteLine("No active " + path[0]);
+			Console.WriteLine(missing ?? string.Join(".", path.Take(path.Length - 1)) + " is null");
 			return;
 		}
 		// A field or property: its value. A method: the first overload whose parameters take the args (left-out optional
 		// ones take their defaults).
 		string name = path[path.Length - 1];
-		if (args.Length == 0 && type.GetMember(name, Any).Any(m => !(m is MethodInfo)))
+		if (args.Length == 0 && !type.GetMethods(Any).Any(m => m.Name == name))
 		{
-			Console.WriteLine("Value: " + Text(Reach(path, out type)));
+			object value = Reach(path, out type, out missing);
+			Console.WriteLine(missing ?? "Value: " + Text(value));
 			return;
 		}
 		foreach (MethodInfo method in type.GetMethods(Any).Where(m => m.Name == name
@@ -123,6 +125,11 @@ public static class Program
 			catch (Exception)
 			{
 				continue;
+			}
+			if (!method.IsStatic && obj == null)
+			{
+				Console.WriteLine("No active " + path[0]);
+				return;
 			}
 			object result = method.Invoke(method.IsStatic ? null : obj, values);
 			if (method.ReturnType != typeof(void))
@@ -153,19 +160,37 @@ public static class Program
 
 	/// <summary>
 	/// What a path names: Type[#N] is the Nth (else the first) active component of that type, else the type's static
-	/// side (null, with the type); then each member's value. The type is null where a name is not found.
+	/// side (null, with the type); then each member's value. The type is null where a value is null; what was not found
+	/// is said in missing.
 	/// </summary>
-	static object Reach(string[] path, out Type type)
+	static object Reach(string[] path, out Type type, out string missing)
 	{
 		string[] head = path[0].Split('#');
 		object obj = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(c => c.GetType().Name == head[0]).Skip(head.Length > 1 ? int.Parse(head[1]) - 1 : 0).FirstOrDefault();
 		type = obj != null ? obj.GetType() : head.Length > 1 ? null
 			: typeof(UIMessageID).Assembly.GetTypes().Concat(typeof(MonoBehaviour).Assembly.GetTypes()).FirstOrDefault(t => t.Name == head[0]);
-		for (int i = 1; i < path.Length && type != null; i++)
+		missing = type != null ? null : head.Length > 1 ? "No active " + path[0] : "No active component or type " + head[0];
+		for (int i = 1; i < path.Length && missing == null; i++)
 		{
+			if (type == null)
+			{
+				missing = string.Join(".", path.Take(i)) + " is null";
+				break;
+			}
 			MemberInfo member = type.GetMember(path[i], Any).FirstOrDefault();
 			// A number picks an entry of a dictionary (by key) or a list (by index).
 			int key;
+			if (member == null && !(int.TryParse(path[i], out key) && (obj is System.Collections.IDictionary ? ((System.Collections.IDictionary)obj).Contains(key)
+				: obj is System.Collections.IList && key >= 0 && key < ((System.Collections.IList)obj).Count)))
+			{
+				missing = "No member or key " + path[i] + " on " + type.Name;
+				break;
+			}
+			if (obj == null && (member is FieldInfo ? !((FieldInfo)member).IsStatic : member is PropertyInfo && !((PropertyInfo)member).GetGetMethod(true).IsStatic))
+			{
+				missing = "No active " + path[0];
+				break;
+			}
 			obj = member is FieldInfo ? ((FieldInfo)member).GetValue(obj) : member is PropertyInfo ? ((PropertyInfo)member).GetValue(obj)
 				: !int.TryParse(path[i], out key) ? null : obj is System.Collections.IDictionary ? ((System.Collections.IDictionary)obj)[key] : ((System.Collections.IList)obj)[key];
 			type = obj != null ? obj.GetType() : null;
@@ -243,7 +268,8 @@ public static class Program
 			return Enum.Parse(enumType, member);
 		// What a path names (as `call` reaches it), else text.
 		Type type;
-		object value = Reach(word.Split('.'), out type);
+		string missing;
+		object value = Reach(word.Split('.'), out type, out missing);
 		return type != null && dot > 0 ? value : word;
 	}
 
