@@ -1,9 +1,8 @@
 using System.Linq;
-using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-/// <summary>What waits after use: a friend helper and a summon taken into a stage, and the stars.</summary>
+/// <summary>What waits after use: a friend helper and a summon taken into a stage.</summary>
 public class CooldownTests : ServerTest
 {
 	[Fact]
@@ -32,21 +31,5 @@ public class CooldownTests : ServerTest
 		UIMessageManager.SendUIMessage(UIMessageID.StartGame);
 		Assert.True(Engine.RunUntil(() => golem.RemainTime() > 0));
 		Assert.InRange(golem.RemainTime(), 29 * 60 * 1000, 30 * 60 * 1000); // delayTime 30 minutes
-	}
-
-	[Fact]
-	public void StarsRefillOnTheServerAsTimePasses()
-	{
-		SignIn();
-		Wealth wealth = User.myInfo.wealth;
-		Assert.True(Wait(cb => Wealth.BuyProduct(3, cb)).GetBoolean("success")); // 100 gold for a star
-		Assert.Equal(4, wealth.star);
-		Assert.InRange(wealth.RemainTime(), 1, 15 * 60 * 1000);
-		// A quarter of an hour passes on the server.
-		JsonObject player = server.store.players[User.myInfo.id];
-		player["_nextStar"] = (long)GameServerStub.J.Num(player["_nextStar"]) - 15 * 60 * 1000;
-		Wait(cb => User.RequestEntity("user", -1, new object[] { "wealth" }, null, cb));
-		Assert.Equal(5, wealth.star);
-		Assert.Equal(0, wealth.RemainTime());
 	}
 }

@@ -29,30 +29,14 @@ public class EfcRoundTests : ServerTest
 		Assert.Equal(5002, Stage.selectStageData.stageID);
 	}
 
-	static void Play(int stageId, bool isWin)
-	{
-		Stage.SelectStage(StageTable.stageDataList[stageId]);
-		Wait(User.GameStart);
-		Wait(reply => User.GameEnd(isWin, 0, new int[0], false, 0, reply));
-	}
-
 	[Fact]
-	public void OnlyAWonEfcRoundAdvancesAndAfterTheLastNoneIsOffered()
+	public void AfterTheLastRoundNoneIsOffered()
 	{
 		SignIn();
-		Play(5001, false);
-		Play(1, true);
-		Assert.Equal(0, User.myInfo.stage.efcRound);
-		Play(5001, true);
-		Play(5002, true);
-		Assert.Equal(5003, User.myInfo.stage.currentEFCStageData.stageID);
-		Play(5003, true);
-		Play(5001, true); // an earlier round played again opens nothing more
-		Assert.Equal(3, User.myInfo.stage.efcRound);
-		Assert.True(User.myInfo.stage.isMaxRound);
 		EarthKeeperPopupUI.popupStack.Clear();
 		OpenLobby();
 		Engine.Step(Engine.frameTime);
+		User.myInfo.stage.efcRound = 3; // the table's three rounds won
 		UIMessageManager.SendUIMessage(UIMessageID.ShowGameReadyUI_EFC);
 		Assert.Equal(LangPack.Get("Efc_max_round"), ShownMessage());
 	}

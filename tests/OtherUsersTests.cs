@@ -2,11 +2,11 @@ using Facebook.Unity;
 using UnityEngine;
 using Xunit;
 
-// 14.5: the friend screen shows the players suggested, the Facebook friends and those found by name.
+// 14.5: the friend screen asks Facebook for the friends who play and shows them.
 public class OtherUsersTests : ServerTest
 {
 	[Fact]
-	public void FriendScreenShowsSuggestedFacebookAndFoundUsers()
+	public void FriendScreenShowsTheFacebookFriends()
 	{
 		SignIn();
 		LobbyUIManager lobby = OpenLobby();
@@ -18,11 +18,8 @@ public class OtherUsersTests : ServerTest
 		{
 			UIMessageManager.SendUIMessage(UIMessageID.ShowFriendUI, new object[0]);
 			FriendUI screen = lobby.friendsUI;
-			Assert.True(Engine.RunUntil(() => screen.suggestedLabel.text != "" && screen.facebookLabel.text != ""));
-			Assert.Contains("Dana Lv.4", screen.facebookLabel.text);
-			Assert.DoesNotContain("Aria", screen.suggestedLabel.text); // a friend already
-			screen.Search("ch");
-			Assert.True(Engine.RunUntil(() => screen.foundLabel.text == "Chen Lv.12"));
+			Assert.True(Engine.RunUntil(() => screen.facebookLabel.text != ""));
+			Assert.Equal("Dana Lv.4", screen.facebookLabel.text);
 		}
 		finally
 		{

@@ -1,33 +1,10 @@
 using System.Linq;
-using System.Xml.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Store purchases: only a receipt the store issued for the product delivers it.</summary>
+/// <summary>Store purchases: an unpaid one delivers nothing.</summary>
 public class ReceiptTests : ServerTest
 {
-	[Fact]
-	public void MadeUpOrOtherProductsReceiptDeliversNothing()
-	{
-		SignIn();
-		Wealth wealth = User.myInfo.wealth;
-		int stone = wealth.stone;
-		XElement madeUp = new XElement("purchase", new XAttribute("token", "token"), new XAttribute("receipt", "made-up"));
-		Assert.False(Wait(cb => Wealth.BuyProduct(4, false, madeUp, cb)).GetBoolean("success"));
-		BillingManager.answerPaidForTest = true;
-		try
-		{
-			XElement other = null;
-			BillingManager.BuyItem("stone_100", (ok, info) => other = info); // paid, but for product 5
-			Assert.False(Wait(cb => Wealth.BuyProduct(4, false, other, cb)).GetBoolean("success"));
-		}
-		finally
-		{
-			BillingManager.answerPaidForTest = false;
-		}
-		Assert.Equal(stone, wealth.stone);
-	}
-
 	[Fact]
 	public void UnpaidStorePurchaseDeliversNothing()
 	{

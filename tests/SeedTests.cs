@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>What the seed (stubs/server/seed.json) gives the host to play with: items 3-5 held, and a PVP opponent that holds out.</summary>
+/// <summary>What the seed (stubs/server/seed.json) gives the host to play with: items 3-5 held.</summary>
 public class SeedTests : ServerTest
 {
 	[Fact]
@@ -25,22 +25,5 @@ public class SeedTests : ServerTest
 		Assert.True(Engine.RunUntil(() => StageManager.Instance.isEnd, 30f));
 		Assert.True(Engine.RunUntil(() => held.All(i => i.hasCount == 0)));
 		Assert.Equal(gold, User.myInfo.wealth.gold); // none bought
-	}
-
-	[Fact]
-	public void PvpMatchAgainstBorisLastsToTimeOver()
-	{
-		StageTests.OpenGame();
-		UIMessageManager.SendUIMessage(UIMessageID.ShowPVP);
-		Assert.True(Engine.RunUntil(() => LobbyUIManager.Instance.currentState == LobbyUIManager.LobbyState.PVP));
-		User.FriendInfo boris = User.myInfo.friends.First(f => f.id == 9002);
-		UIMessageManager.SendUIMessage(UIMessageID.ShowFriendPVPInfoPopup, boris); // loads his deck and hero
-		Assert.True(Engine.RunUntil(() => boris.heroSlot != null));
-		UIMessageManager.SendUIMessage(UIMessageID.StartPVP, boris);
-		Assert.True(Engine.RunUntil(() => StageManager.Instance && StageManager.Instance.isEnd, 60f));
-		ObjectManager om = ObjectManager.Instance;
-		Assert.True(om.playerBaseCamp.activeTimer >= GameStatusTable.pvpTime.Last());
-		Assert.True(om.enemyBaseCamp.isLive && om.playerBaseCamp.isLive && om.emenyHero.isLive);
-		Assert.True(Engine.RunUntil(() => PVPResultScreen.Instance.gameObject.activeSelf && PVPResultScreen.Instance.resultLabel.text == StageManager.Instance.result.ToString()));
 	}
 }

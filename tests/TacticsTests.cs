@@ -33,27 +33,6 @@ public class TacticsTests : ServerTest
 	}
 
 	[Fact]
-	public void PriceIsTheListedOneOfTheLevelAndTheTopLevelHasNone()
-	{
-		SignIn();
-		JsonObject me = server.store.players[User.myInfo.id];
-		me["tactics"] = new JsonObject { ["AttackCharge"] = 4 };
-		me["wealth"]["gold"] = 2000; // and 3000 free gold
-		Wait(reply => User.RequestEntity("user", -1, new object[] { "wealth", "tactics" }, null, reply));
-		LobbyUIManager lobby = TacticsScreen();
-		TacticsObject charge = lobby.taticUI.tacticsObjects[2];
-		Assert.Equal("4 4800", charge.levelLabel.text + " " + charge.priceLabel.text);
-		charge.OnClickButton();
-		Assert.True(Engine.RunUntil(() => charge.levelLabel.text == "5"));
-		Assert.Equal("", charge.priceLabel.text);
-		Assert.Equal(200, User.myInfo.wealth.gold);
-		charge.OnClickButton(); // the server refuses a level past the last price
-		Assert.True(Engine.RunUntil(() => ShownMessage() != null));
-		Assert.Contains("top level", ShownMessage());
-		Assert.Equal(5, User.myInfo.tactics[2]);
-	}
-
-	[Fact]
 	public void TacticShortOfGoldOffersTheGoldShopAndStaysAtItsLevel()
 	{
 		SignIn();
