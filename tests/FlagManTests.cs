@@ -21,23 +21,44 @@ public class FlagManTests : ServerTest
 		return tower;
 	}
 
+	/// <summary>
+	/// PlayUntilHeldBy, then frames until seen; the stage is played again where it ends first (won: its flag-men took
+	/// every tower before an enemy came near this one).
+	/// </summary>
+	static void PlayUntilSeen(int stageId, int flagManId, System.Action<UnitObject> onEnemy, System.Func<TowerObject, bool> seen)
+	{
+		for (int play = 1; ; play++)
+		{
+			TowerObject tower = PlayUntilHeldBy(stageId, flagManId, onEnemy);
+			if (Engine.RunUntil(() => StageManager.Instance.isEnd || seen(tower), 60f) && !StageManager.Instance.isEnd)
+				return;
+			Assert.True(play < 3, "the stage ended first three times");
+		}
+	}
+
 	[Fact]
 	public void TowersHeldByTheFireAndFrostFlagMenHitBurnAndSlow()
 	{
 		// Stage 6 sends the fire flag-man: his tower's waves hit, and the burn it leaves hits once a second.
 		List<int> drops = new List<int>();
-		TowerObject tower = PlayUntilHeldBy(6, 902, u =>
+		int wave = 0, burn = 0;
+		PlayUntilSeen(6, 902, u =>
 		{
 			int hp = u.objectData.currentHitPoint;
 			u.OnHit += () => { drops.Add(hp - u.objectData.currentHitPoint); hp = u.objectData.currentHitPoint; };
+		}, tower =>
+		{
+			if (wave == 0)
+			{
+				wave = tower.rider.unitObjData.attack / 3;
+				burn = Mathf.FloorToInt(tower.rider.unitItem.GetBurnDamage());
+			}
+			return drops.Contains(wave) && drops.Contains(burn);
 		});
-		int wave = tower.rider.unitObjData.attack / 3, burn = Mathf.FloorToInt(tower.rider.unitItem.GetBurnDamage());
 		Assert.True(wave > 0 && burn > wave);
-		Assert.True(Engine.RunUntil(() => drops.Contains(wave) && drops.Contains(burn), 60f));
 
 		// Stage 9 sends the frost flag-man: his tower slows what it hits.
 		Dictionary<UnitObject, float> speeds = new Dictionary<UnitObject, float>();
-		PlayUntilHeldBy(9, 903, u => speeds[u] = u.unitObjData.moveSpeed);
-		Assert.True(Engine.RunUntil(() => speeds.Any(s => s.Key.isLive && s.Key.unitObjData.moveSpeed < s.Value), 60f));
+		PlayUntilSeen(9, 903, u => speeds[u] = u.unitObjData.moveSpeed, tower => speeds.Any(s => s.Key.isLive && s.Key.unitObjData.moveSpeed < s.Value));
 	}
 }
