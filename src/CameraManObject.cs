@@ -294,7 +294,7 @@ public class CameraManObject : MonoBehaviour
 		bool[] touched = new bool[2];
 
 		// Known finger ids keep their slot; a new finger takes a free slot only on Began and only
-		// outside the UI. Extra fingers beyond two stop the scan.
+		// outside the UI. Extra fingers beyond two are skipped.
 		foreach (Touch touch in Input.touches)
 		{
 			if (m_currentTouchInfos[0].fingerId == touch.fingerId)
@@ -325,7 +325,7 @@ public class CameraManObject : MonoBehaviour
 			}
 			else
 			{
-				break;
+				continue;
 			}
 		}
 
@@ -741,6 +741,7 @@ public class CameraManObject : MonoBehaviour
 				cameraSize = ingameCamera.CameraSettings.orthographicPixelsPerMeter;
 			}
 			m_followTarget = null;
+			m_followTimer = 0;
 			m_cameraManPosition = cachedTransform.position;
 			m_moveSpeed = m_defaultMoveSpeed;
 			m_zoomSpeed = m_defaultZoomSpeed;

@@ -47,7 +47,9 @@ public class EKUnitStatus
 		if (false == mAttributeDic.ContainsKey(skillId))
 		{
 			mAttributeDic.Add(skillId, data);
-			_Start();
+			// Only the first entry starts the status; a later skill adds to what is running.
+			if (mAttributeDic.Count == 1)
+				_Start();
 			_Apply(data);
 		}
 		else

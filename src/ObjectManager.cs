@@ -2000,7 +2000,7 @@ public class ObjectManager : MonoBehaviour
             playerWindStorm.HideItem();
             playerWindStorm = null;
         }
-        else if (null != enemyWindStorm)
+        else if (targetType == TObject.CampType.Player && null != enemyWindStorm)
         {
             enemyWindStorm.HideItem();
             enemyWindStorm = null;

@@ -57,6 +57,7 @@ public class StageManager : MonoBehaviour
 	bool tutorialCheck = false;
 	private SGuard.CSecureVar<int>		se_captureCount = new SGuard.CSecureVar<int>();
 	public List<int> useItemId = new List<int>();
+	List<Coroutine> m_subStateTimers = new List<Coroutine>();
 
 	static Action<StageState> oh;
 	public event Action<StageState> onUpdateState = (StageState a) => { };
@@ -138,11 +139,7 @@ public class StageManager : MonoBehaviour
 		_init();
 	}
 
-	/// <summary>
-	/// Unity calls OnDestroy, so a method with this spelling only runs if something calls it by
-	/// name; s_instance is never cleared on destroy.
-	/// </summary>
-	void OnDestory()
+	void OnDestroy()
 	{
 		s_instance = null;
 	}
@@ -246,11 +243,11 @@ public class StageManager : MonoBehaviour
 					break;
 
 				case StageState.Reset:
-					// Reset clears the objects and goes straight on to Result; the recursive call
-					// sets m_currentState to Result, and the outer call then writes Reset over it.
+					// Reset clears the objects and goes straight on to Result, which the recursive
+					// call makes the current state.
 					ObjectManager.Instance.ResetObjectManager();
 					ChangeStageState(StageState.Result);
-					break;
+					return;
 
 				case StageState.Result:
 					// While a synopsis is showing, the result screen and result message are
@@ -460,7 +457,7 @@ public class StageManager : MonoBehaviour
 
 		// Call with a single flag; a combined value matches no case and starts no visual effect,
 		// but is still set and later cleared.
-		StartCoroutine(delayEndSubState(nextState, time));
+		m_subStateTimers.Add(StartCoroutine(delayEndSubState(nextState, time)));
 	}
 
 	IEnumerator delayEndSubState(StageSubState subState, float time)
@@ -527,14 +524,17 @@ public class StageManager : MonoBehaviour
 				}
 				break;
 		}
-		IngameUIManager.Instance.StopScreenEffect();
+		// The snow stays while a blizzard is still on.
+		if (!CheckSubState(StageSubState.PlayerBlizzard | StageSubState.EnemyBlizzard))
+			IngameUIManager.Instance.StopScreenEffect();
 	}
 
 	public void ResetSubState()
 	{
-		// StopCoroutine by name stops only coroutines started by name; these were started from the
-		// IEnumerator, so their timers may still run and clear flags later.
-		StopCoroutine("delayEndSubState");
+		// The boosts' timers are stopped, so none of them clears a later boost's flag.
+		foreach (Coroutine timer in m_subStateTimers)
+			StopCoroutine(timer);
+		m_subStateTimers.Clear();
 		currentSubState = StageSubState.None;
 		IngameUIManager.Instance.StopScreenEffect();
 	}

@@ -122,11 +122,13 @@ public class TargetArea : MonoBehaviour
 		{
 			targetObjectAnimation.Pause();
 			hitAnimation.Pause();
+			spikeAnimation.Pause();
 		}
 		else
 		{
 			targetObjectAnimation.Play(1f);
 			hitAnimation.Play(1f);
+			spikeAnimation.Play(1f);
 		}
 
 		m_isPause  = pause;

@@ -513,6 +513,7 @@ public class UnitData : Entity
         // these values on every Init. An empty string maps to the same default inside each case.
         growthType = Lorneren.GrowthType.Attack_L;
         attackType = Lorneren.AttackType.Nomal;
+        specialAttackType = Lorneren.AttackType.Nomal;
         attackEffect = EffectType.None;
         attackHitEffect = EffectType.None;
         specialAttackEffect = EffectType.None;

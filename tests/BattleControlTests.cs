@@ -238,4 +238,16 @@ public class BattleControlTests : ServerTest
 		Assert.Equal(attack, unit.objectData.attack);
 		Assert.Equal(0, unit.unitObjData.reduceDamage);
 	}
+
+	[Fact]
+	public void AnAuraUsedAgainAfterTheRoundEndedKeepsItsWholeTime()
+	{
+		OpenStage();
+		Send(UIMessageID.OnClickItemUse, new Item(-1, 5, 0)); // 2 s at speed 5
+		Engine.Run(1f);
+		StageManager.Instance.Lose();
+		Send(UIMessageID.OnClickItemUse, new Item(-1, 5, 0));
+		Engine.Run(1.5f); // past the first aura's end
+		Assert.True(StageManager.Instance.CheckSubState(StageManager.StageSubState.PlayerAttackAura));
+	}
 }

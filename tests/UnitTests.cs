@@ -163,6 +163,17 @@ public class UnitTests : EngineTest
 	}
 
 	[Fact]
+	public void ASecondBurnSkillAddsItsDamageToTheRunningBurn()
+	{
+		UnitObject unit = Put(1, 3f);
+		unit.ApplyStatus("tower_fire", Status("debuff_Burn", 0, 3, EKApplyType.Time, 5f));
+		Engine.Run(0.1f);
+		unit.ApplyStatus("skill_fire", Status("debuff_Burn", 0, 3, EKApplyType.Time, 3f));
+		Engine.Run(1f);
+		Assert.Equal(107, HP(unit)); // 5, then 5 + 3 a second later
+	}
+
+	[Fact]
 	public void SlowHalvesTheWalkWithItsMessageUntilItEnds()
 	{
 		UnitObject unit = Put(1, 3f);
