@@ -731,30 +731,31 @@ public class PVPSlot : Entity
 	}
 
 	/// <summary>
-	/// With slotNum set, only that one team is added at index 0, yet the loop indexes
-	/// mEquipTemplate[idx] by team number, which only lines up when slotNum is 0.
+	/// With slotNum set once the teams are loaded, only that team is read again in its place; the
+	/// others keep their state.
 	/// </summary>
 	public void LoadData(int slotNum = -1)
 	{
 		if (mOwner == null)
 			return;
 
-		mEquipTemplate = new List<Dictionary<Entity, PVPSlotInfo>>();
-
 		int tempTeamNum = 3;
 		int idx = 0;
 
-		if (slotNum >= 0 && slotNum < 3) // slotNum값이 있으면 해당 값으로만
+		if (isLoaded && slotNum >= 0 && slotNum < 3) // slotNum값이 있으면 해당 값으로만
 		{
 			idx = slotNum;
 			tempTeamNum = slotNum + 1;
+			mEquipTemplate.RemoveAt(slotNum);
 		}
+		else
+			mEquipTemplate = new List<Dictionary<Entity, PVPSlotInfo>>();
 
 		for (; idx < tempTeamNum; idx++)
 		{
 			if (idx != selectTeam)
 			{
-				mEquipTemplate.Add(new Dictionary<Entity, PVPSlotInfo>());
+				mEquipTemplate.Insert(idx, new Dictionary<Entity, PVPSlotInfo>());
 
 				// Items are looked up in hasItems by the stored number, which SaveData wrote as
 				// itemId.
@@ -816,7 +817,7 @@ public class PVPSlot : Entity
 			}
 			else
 			{
-				mEquipTemplate.Add(new Dictionary<Entity, PVPSlotInfo>(mSlots));
+				mEquipTemplate.Insert(idx, new Dictionary<Entity, PVPSlotInfo>(mSlots));
 			}
 		}
 

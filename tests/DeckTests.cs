@@ -61,4 +61,21 @@ public class DeckTests : ServerTest
 		Assert.Empty(deck.GetEquipSlot(1));
 		Assert.Equal(3, deck.CheckEquip(medic)); // only in the third team
 	}
+
+	[Fact]
+	public void OneTeamIsReadAgainInItsPlace()
+	{
+		SignIn();
+		PVPSlot deck = User.myInfo.pvpSlot;
+		Unit medic = User.myInfo.hasUnits[104];
+		deck.SelectTeam(2);
+		deck.UpdateSlot(medic, 0); // not saved
+		deck.SelectTeam(0);
+		deck.UpdateSlot(medic, 35);
+
+		deck.LoadData(2);
+		Assert.Empty(deck.GetEquipSlot(2));
+		Assert.Equal(5, deck.currentEquipSlot.Count); // the first team's change stays
+		Assert.Empty(deck.GetEquipSlot(1));
+	}
 }
