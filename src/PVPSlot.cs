@@ -359,9 +359,10 @@ public class PVPSlot : Entity
 
 				for (int i = 0; i < slots.Count; i++)
 				{
-					// Init keeps a null slot, and Dictionary.Add with a null key throws, unlike
-					// Update below, which skips nulls.
 					PVPSlotInfo pvpSlotInfo = new PVPSlotInfo(slots[i], user);
+					// As in Update below, an entry whose slot the user does not own (null) is skipped.
+					if (pvpSlotInfo.slot == null)
+						continue;
 					// Duplicate slots are logged and the later one dropped; the first entry wins.
 					if (Slots.ContainsKey(pvpSlotInfo.slot))
 						Debug.LogError("PVPSlot Data Error");

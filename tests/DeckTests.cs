@@ -78,4 +78,13 @@ public class DeckTests : ServerTest
 		Assert.Equal(5, deck.currentEquipSlot.Count); // the first team's change stays
 		Assert.Empty(deck.GetEquipSlot(1));
 	}
+
+	[Fact]
+	public void AnEntryTheUserDoesNotOwnIsSkipped()
+	{
+		SignIn();
+		PVPSlot deck = new PVPSlot(JSONObject.Parse("{\"id\": 1, \"slotInfos\": [{\"slotType\": 0, \"slot\": {\"id\": 999}}, {\"slotType\": 0, \"slot\": {\"id\": 101}}]}"), User.myInfo);
+		Assert.Single(deck.Slots);
+		Assert.True(deck.isEquip(User.myInfo.hasUnits[101]));
+	}
 }
