@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -694,8 +695,8 @@ public class PVPSlot : Entity
 						}
 
 						strBuilder.Append(',');
-						// The time is written with default float formatting, as LoadData reads it.
-						strBuilder.Append(pvpSlotInfo.appearTime);
+						// The time is written in the invariant culture, as LoadData reads it.
+						strBuilder.Append(pvpSlotInfo.appearTime.ToString(CultureInfo.InvariantCulture));
 
 						hasFirst = true;
 					}
@@ -783,7 +784,7 @@ public class PVPSlot : Entity
 							int slotID = int.Parse(slotData[1]);
 
 							// 길이
-							float appearTime = float.Parse(slotData[2]);
+							float appearTime = float.Parse(slotData[2], CultureInfo.InvariantCulture);
 
 							// 슬롯에 표현될 객체
 							Entity obj = null;

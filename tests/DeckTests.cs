@@ -87,4 +87,26 @@ public class DeckTests : ServerTest
 		Assert.Single(deck.Slots);
 		Assert.True(deck.isEquip(User.myInfo.hasUnits[101]));
 	}
+
+	[Fact]
+	public void AFractionalTimeIsKeptUnderACommaLocale()
+	{
+		SignIn();
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		try
+		{
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			PVPSlot deck = User.myInfo.pvpSlot;
+			Unit medic = User.myInfo.hasUnits[104];
+			deck.UpdateSlot(medic, 12.5f); // the first team, not sent
+			deck.SelectTeam(1);
+			deck.SaveData();
+			deck.LoadData(); // as on the next start
+			Assert.Equal(12.5f, deck.GetEquipSlot(0)[medic].appearTime);
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
+	}
 }
