@@ -124,7 +124,7 @@ public class PVPSlot : Entity
 		for (int j = 0; j < data.Count; j++)
 		{
 			// 2구간 이상 넘어가면 체크 완료
-			if (data[j].appearTime >= GameStatusTable.pvpTime[timeIndex])
+			while (timeIndex < GameStatusTable.pvpTime.Length && data[j].appearTime >= GameStatusTable.pvpTime[timeIndex])
 				timeIndex++;
 
 			// Entries at or beyond the last boundary are never charged.
@@ -585,7 +585,7 @@ public class PVPSlot : Entity
 
 	public bool LocalDataCostCheck()
 	{
-		// Unlike CostCheck, each entry finds its own window: with boundaries [30, 60], time 10
+		// As in CostCheck, each entry finds its own window: with boundaries [30, 60], time 10
 		// goes to window 0, 45 to window 1, and 70 stops the loop.
 		List<PVPSlotInfo> data = User.myInfo.pvpSlot.GetLocalSlotList();
 

@@ -109,4 +109,17 @@ public class DeckTests : ServerTest
 			System.Globalization.CultureInfo.CurrentCulture = culture;
 		}
 	}
+
+	[Fact]
+	public void EachEntryIsChargedToTheWindowOfItsTime()
+	{
+		SignIn();
+		PVPSlot deck = User.myInfo.pvpSlot; // 4 before 30 s once the others go after 60 s
+		Entity[] late = { User.myInfo.hasItems[2], User.myInfo.hasUnits[102], User.myInfo.hasUnits[103], User.myInfo.hasUnits[104],
+			User.myInfo.hasItems[1], User.myInfo.hasItems[3], User.myInfo.hasItems[4], User.myInfo.hasItems[5] };
+		for (int i = 0; i < late.Length; i++)
+			deck.UpdateSlot(late[i], 60 + i); // 22 of the third window's 20
+		Send(deck);
+		Assert.False(deck.CostCheck());
+	}
 }
