@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -123,7 +124,7 @@ public class PVPSlot : Entity
 		for (int j = 0; j < data.Count; j++)
 		{
 			// 2구간 이상 넘어가면 체크 완료
-			if (data[j].appearTime >= GameStatusTable.pvpTime[timeIndex])
+			while (timeIndex < GameStatusTable.pvpTime.Length && data[j].appearTime >= GameStatusTable.pvpTime[timeIndex])
 				timeIndex++;
 
 			// Entries at or beyond the last boundary are never charged.
@@ -359,9 +360,10 @@ public class PVPSlot : Entity
 
 				for (int i = 0; i < slots.Count; i++)
 				{
-					// Init keeps a null slot, and Dictionary.Add with a null key throws, unlike
-					// Update below, which skips nulls.
 					PVPSlotInfo pvpSlotInfo = new PVPSlotInfo(slots[i], user);
+					// As in Update below, an entry whose slot the user does not own (null) is skipped.
+					if (pvpSlotInfo.slot == null)
+						continue;
 					// Duplicate slots are logged and the later one dropped; the first entry wins.
 					if (Slots.ContainsKey(pvpSlotInfo.slot))
 						Debug.LogError("PVPSlot Data Error");
@@ -583,7 +585,7 @@ public class PVPSlot : Entity
 
 	public bool LocalDataCostCheck()
 	{
-		// Unlike CostCheck, each entry finds its own window: with boundaries [30, 60], time 10
+		// As in CostCheck, each entry finds its own window: with boundaries [30, 60], time 10
 		// goes to window 0, 45 to window 1, and 70 stops the loop.
 		List<PVPSlotInfo> data = User.myInfo.pvpSlot.GetLocalSlotList();
 
@@ -693,8 +695,8 @@ public class PVPSlot : Entity
 						}
 
 						strBuilder.Append(',');
-						// The time is written with default float formatting, as LoadData reads it.
-						strBuilder.Append(pvpSlotInfo.appearTime);
+						// The time is written in the invariant culture, as LoadData reads it.
+						strBuilder.Append(pvpSlotInfo.appearTime.ToString(CultureInfo.InvariantCulture));
 
 						hasFirst = true;
 					}
@@ -731,30 +733,31 @@ public class PVPSlot : Entity
 	}
 
 	/// <summary>
-	/// With slotNum set, only that one team is added at index 0, yet the loop indexes
-	/// mEquipTemplate[idx] by team number, which only lines up when slotNum is 0.
+	/// With slotNum set once the teams are loaded, only that team is read again in its place; the
+	/// others keep their state.
 	/// </summary>
 	public void LoadData(int slotNum = -1)
 	{
 		if (mOwner == null)
 			return;
 
-		mEquipTemplate = new List<Dictionary<Entity, PVPSlotInfo>>();
-
 		int tempTeamNum = 3;
 		int idx = 0;
 
-		if (slotNum >= 0 && slotNum < 3) // slotNum값이 있으면 해당 값으로만
+		if (isLoaded && slotNum >= 0 && slotNum < 3) // slotNum값이 있으면 해당 값으로만
 		{
 			idx = slotNum;
 			tempTeamNum = slotNum + 1;
+			mEquipTemplate.RemoveAt(slotNum);
 		}
+		else
+			mEquipTemplate = new List<Dictionary<Entity, PVPSlotInfo>>();
 
 		for (; idx < tempTeamNum; idx++)
 		{
 			if (idx != selectTeam)
 			{
-				mEquipTemplate.Add(new Dictionary<Entity, PVPSlotInfo>());
+				mEquipTemplate.Insert(idx, new Dictionary<Entity, PVPSlotInfo>());
 
 				// Items are looked up in hasItems by the stored number, which SaveData wrote as
 				// itemId.
@@ -781,7 +784,7 @@ public class PVPSlot : Entity
 							int slotID = int.Parse(slotData[1]);
 
 							// 길이
-							float appearTime = float.Parse(slotData[2]);
+							float appearTime = float.Parse(slotData[2], CultureInfo.InvariantCulture);
 
 							// 슬롯에 표현될 객체
 							Entity obj = null;
@@ -816,7 +819,7 @@ public class PVPSlot : Entity
 			}
 			else
 			{
-				mEquipTemplate.Add(new Dictionary<Entity, PVPSlotInfo>(mSlots));
+				mEquipTemplate.Insert(idx, new Dictionary<Entity, PVPSlotInfo>(mSlots));
 			}
 		}
 

@@ -61,4 +61,65 @@ public class DeckTests : ServerTest
 		Assert.Empty(deck.GetEquipSlot(1));
 		Assert.Equal(3, deck.CheckEquip(medic)); // only in the third team
 	}
+
+	[Fact]
+	public void OneTeamIsReadAgainInItsPlace()
+	{
+		SignIn();
+		PVPSlot deck = User.myInfo.pvpSlot;
+		Unit medic = User.myInfo.hasUnits[104];
+		deck.SelectTeam(2);
+		deck.UpdateSlot(medic, 0); // not saved
+		deck.SelectTeam(0);
+		deck.UpdateSlot(medic, 35);
+
+		deck.LoadData(2);
+		Assert.Empty(deck.GetEquipSlot(2));
+		Assert.Equal(5, deck.currentEquipSlot.Count); // the first team's change stays
+		Assert.Empty(deck.GetEquipSlot(1));
+	}
+
+	[Fact]
+	public void AnEntryTheUserDoesNotOwnIsSkipped()
+	{
+		SignIn();
+		PVPSlot deck = new PVPSlot(JSONObject.Parse("{\"id\": 1, \"slotInfos\": [{\"slotType\": 0, \"slot\": {\"id\": 999}}, {\"slotType\": 0, \"slot\": {\"id\": 101}}]}"), User.myInfo);
+		Assert.Single(deck.Slots);
+		Assert.True(deck.isEquip(User.myInfo.hasUnits[101]));
+	}
+
+	[Fact]
+	public void AFractionalTimeIsKeptUnderACommaLocale()
+	{
+		SignIn();
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		try
+		{
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			PVPSlot deck = User.myInfo.pvpSlot;
+			Unit medic = User.myInfo.hasUnits[104];
+			deck.UpdateSlot(medic, 12.5f); // the first team, not sent
+			deck.SelectTeam(1);
+			deck.SaveData();
+			deck.LoadData(); // as on the next start
+			Assert.Equal(12.5f, deck.GetEquipSlot(0)[medic].appearTime);
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
+	}
+
+	[Fact]
+	public void EachEntryIsChargedToTheWindowOfItsTime()
+	{
+		SignIn();
+		PVPSlot deck = User.myInfo.pvpSlot; // 4 before 30 s once the others go after 60 s
+		Entity[] late = { User.myInfo.hasItems[2], User.myInfo.hasUnits[102], User.myInfo.hasUnits[103], User.myInfo.hasUnits[104],
+			User.myInfo.hasItems[1], User.myInfo.hasItems[3], User.myInfo.hasItems[4], User.myInfo.hasItems[5] };
+		for (int i = 0; i < late.Length; i++)
+			deck.UpdateSlot(late[i], 60 + i); // 22 of the third window's 20
+		Send(deck);
+		Assert.False(deck.CostCheck());
+	}
 }
