@@ -33,7 +33,7 @@ public class FBManager
 					if (ui != null)
 					{
 						ui.useKeyboard = !value;
-						ui.useMouse = false;
+						ui.useMouse = !value;
 						ui.useController = !value;
 						ui.useTouch = !value;
 					}

@@ -110,4 +110,14 @@ public class SignInTests : ServerTest
 		Assert.True(Engine.RunUntil(() => ShownMessage() != null));
 		Assert.Contains("hours ago", ShownMessage()); // refused: the server's reason
 	}
+
+	[Fact]
+	public void UiTakesTheMouseAgainAfterAFacebookRequest()
+	{
+		UICamera ui = Make<UICamera>();
+		bool? answered = null;
+		FBManager.GetFriends((ok, error) => answered = ok);
+		Assert.NotNull(answered);
+		Assert.True(ui.useMouse && ui.useTouch);
+	}
 }
