@@ -50,8 +50,10 @@ public class WebViewPopup : EarthKeeperPopupUI
 
     public override void HideUI()
     {
-        // Throws if the popup closes before WebViewInit has run, since the view is created there.
-        webViewObject.SetVisibility(false);
+        // Closed before the slide-in finished: no view was built yet, and none is built now.
+        EventDelegate.Remove(movePosition.onFinished, WebViewInit);
+        if (webViewObject != null)
+            webViewObject.SetVisibility(false);
         base.HideUI();
     }
 

@@ -46,6 +46,27 @@ public class LobbyTests : ServerTest
 	}
 
 	[Fact]
+	public void WebViewPopupClosedWhileSlidingInCloses()
+	{
+		SignIn();
+		LobbyUIManager lobby = OpenLobby();
+		EarthKeeperPopupUI.ShowWebViewPopup(lobby.uiCamera.transform, "title_notice", "https://example.com/notice");
+		WebViewPopup popup = (WebViewPopup)EarthKeeperPopupUI.GetPopupUI(EarthKeeperPopupUI.PopupType.WebViewPopup);
+		popup.OnClickCancel(); // before the page's view is built
+		Assert.True(Engine.RunUntil(() => !popup));
+		Assert.DoesNotContain(popup, EarthKeeperPopupUI.popupStack);
+	}
+
+	[Fact]
+	public void LoadedInterstitialIsShownAndCallsBack()
+	{
+		bool closed = false;
+		Manager4Game.Instance.LoadInterstitial();
+		Manager4Game.Instance.ShowInterstitial(() => closed = true);
+		Assert.True(closed);
+	}
+
+	[Fact]
 	public void SpeedButtonCyclesThroughTheSpeedsTheClearedStageOpens()
 	{
 		SignIn(); // stage 12 cleared: up to speed 5
