@@ -160,7 +160,7 @@ public class PlayerPrefsManager {
 	public static void SetShowTimeForCRM(DateTime showTIme)
 	{
 		showTimeForCRM = showTIme;
-		PlayerPrefs.SetString("showTimeForCRM", showTIme.ToString("yyyyMMddHHmmss"));
+		PlayerPrefs.SetString("showTimeForCRM", showTIme.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture));
 	}
 
 	public static int GetEquipItemId(int slotNumber)

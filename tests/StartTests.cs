@@ -50,4 +50,20 @@ public class StartTests : ServerTest
 		Assert.False(PlayerPrefsManager.IsAlreadyLogin());
 		Assert.True(PlayerPrefsManager.IsUnzipUnitAsset);
 	}
+
+	[Fact]
+	public void CrmShowTimeIsSavedInTheYearsItIsReadIn()
+	{
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		try
+		{
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("th-TH"); // Buddhist calendar
+			PlayerPrefsManager.SetShowTimeForCRM(new System.DateTime(2020, 1, 2, 3, 4, 5));
+			Assert.Equal("20200102030405", PlayerPrefs.GetString("showTimeForCRM", "")); // parsed back as Gregorian
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
+	}
 }
