@@ -1114,6 +1114,10 @@ public class UIMessageManager {
                                                                               InfoPopup.ShowWarningPopup(errorString);
                                                                           }
                                                                       }
+                                                                      else
+                                                                      {
+                                                                          ConnectErrorPopup.Show(string.Empty);
+                                                                      }
                                                                   });
                                                                   },
                                                                   null,
@@ -1270,6 +1274,10 @@ public class UIMessageManager {
                                                                               }
                                                                               InfoPopup.ShowWarningPopup(errorString);
                                                                           }
+                                                                      }
+                                                                      else
+                                                                      {
+                                                                          ConnectErrorPopup.Show(string.Empty);
                                                                       }
                                                                   });
                                                                   },
