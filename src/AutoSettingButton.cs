@@ -44,8 +44,8 @@ public class AutoSettingButton : MonoBehaviour {
 
 	public void OnClickButton()
 	{
-		// Unlike the refresh, this reads User.myInfo.stage without a null check.
-		if (User.myInfo.stage.clearStageId < GameStatusTable.OpenStageLv_Auto)
+		// As in the refresh, a player or stage not yet loaded counts as unlocked.
+		if (User.myInfo != null && User.myInfo.stage != null && User.myInfo.stage.clearStageId < GameStatusTable.OpenStageLv_Auto)
 		{
 			return;
 		}
