@@ -89,6 +89,8 @@ public class TimerUI : MonoBehaviour
 		prevValue = currentValue;
 		
 		currentValue = nextValue;
+		// Ends a running ChangeTimer animation, which would overwrite the jump.
+		m_isChangeValue = false;
 		
 		setTimerUI();
 	}
