@@ -45,9 +45,9 @@ public class MissionGrid : ListGridBase
         else
         {
             // An index that falls within the first screenful plus one row is snapped to 0, which
-            // keeps the top of the list in view.
+            // keeps the top of the list in view; -1 keeps the current scroll.
             int viewCount = Mathf.CeilToInt(mPanel.baseClipRegion.w / cellHeight) + 1;
-            if (index <= viewCount)
+            if (index != -1 && index <= viewCount)
             {
                 index = 0;
             }
