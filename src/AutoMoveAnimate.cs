@@ -71,6 +71,8 @@ public class AutoMoveAnimate : MonoBehaviour {
 		// The base position is taken from originalPosition, not the transform, so set it before
 		// Start.
 		m_defaultPosition = originalPosition;
+		// The working position starts at the base, so an axis no curve moves (z) keeps its value.
+		m_position = m_defaultPosition;
 
 		if (m_playMode == PlayMode.Auto) {
 			m_isPlaying = true;
