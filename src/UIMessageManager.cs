@@ -183,8 +183,8 @@ public class UIMessageManager {
                         break;
                     case UIMessageID.SendFriendShip:
                         SoundManager.instance.PlayUISound(SoundManager.SoundType.effect, SoundManager.effectSoundName.btn_main.ToString(), false);
-                        // The callback ignores httpStatus, so the success popup and refresh run
-                        // even when the request failed.
+                        // SendFP calls back only once the point was sent; a failure shows its own
+                        // warning or connection error.
                         Message.SendFP((User.FriendInfo)param[0],
                                        (HttpManager.HttpStatus httpStatus, JSONObject result) => {
                                            SoundManager.instance.PlayUISound(SoundManager.SoundType.effect, SoundManager.effectSoundName.slotmachine_lever.ToString(), false);

@@ -60,6 +60,8 @@ public class WebViewPopup : EarthKeeperPopupUI
     public void OnClickGoBack()
     {
         SoundManager.instance.PlayUISound(SoundManager.SoundType.effect, SoundManager.effectSoundName.btn_main.ToString(), false);
-        webViewObject.GoBack();
+        // No view yet while the popup is still sliding in.
+        if (webViewObject != null)
+            webViewObject.GoBack();
     }
 }
