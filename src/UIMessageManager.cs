@@ -46,7 +46,7 @@ public class UIMessageManager {
     {
         // The 2000 boundary splits the ID space. A lobby ID is never tried against the in-game
         // switch, even if no lobby is loaded.
-        if ((int)messageID < 2000)
+        if (messageID < UIMessageID.IngmaUIMessage)
         {
             if (LobbyUIManager.Instance) // Lobby 전용 메세지
             { 
