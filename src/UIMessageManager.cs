@@ -504,7 +504,7 @@ public class UIMessageManager {
                         // aligned. For example, (2, A, -1, B) gives indexes [2] and units [A].
                         if(param != null && param.Length == 4)
                         {
-                            List<int> equipIndexs = new List<int>();
+                            List<int> equipIndexes = new List<int>();
                             List<Unit> equipItems = new List<Unit>();
                             for(int i = 0; i < 4; i++)
                             {
@@ -512,11 +512,11 @@ public class UIMessageManager {
                                 {
                                     int equipIndex = (int)param[i];
                                     if(equipIndex != -1)
-                                        equipIndexs.Add(equipIndex);
+                                        equipIndexes.Add(equipIndex);
                                 }
                                 else
                                 {
-                                    if(equipIndexs.Count > equipItems.Count)
+                                    if(equipIndexes.Count > equipItems.Count)
                                     {
                                         Unit equipItem = (Unit)param[i];
                                         equipItems.Add(equipItem);
@@ -527,19 +527,19 @@ public class UIMessageManager {
                             // this becomes a swap. The unit's current slot and the unit now in the
                             // target slot are added as the second pair. For example, moving A from
                             // slot 1 to slot 3 gives indexes [3, 1] and units [A, unit in slot 3].
-                            if(equipIndexs.Count == 1 && equipItems[0] != null && User.myInfo.equipSlot.GetUnitEquipSlotIndex(equipItems[0].id) != -1) //교체
+                            if(equipIndexes.Count == 1 && equipItems[0] != null && User.myInfo.equipSlot.GetUnitEquipSlotIndex(equipItems[0].id) != -1) //교체
                             {
-                                equipIndexs.Add(User.myInfo.equipSlot.GetUnitEquipSlotIndex(equipItems[0].id));
-                                equipItems.Add(User.myInfo.equipSlot.GetEquipUnit(equipIndexs[0]));
+                                equipIndexes.Add(User.myInfo.equipSlot.GetUnitEquipSlotIndex(equipItems[0].id));
+                                equipItems.Add(User.myInfo.equipSlot.GetEquipUnit(equipIndexes[0]));
                             }
                             // A target index at or above slotNumber is a slot the player hasn't
                             // unlocked.
-                            if(User.myInfo.equipSlot.slotNumber <= equipIndexs[0])
+                            if(User.myInfo.equipSlot.slotNumber <= equipIndexes[0])
                                 InfoPopup.ShowWarningPopup(LangPack.Get("SlotBlock"));
-                            else if(equipItems.Count == 1 && User.myInfo.equipSlot.CheckSameUnitEquip(equipItems[0]) && (User.myInfo.equipSlot.GetEquipUnitId(equipIndexs[0]) != equipItems[0].unitID))
+                            else if(equipItems.Count == 1 && User.myInfo.equipSlot.CheckSameUnitEquip(equipItems[0]) && (User.myInfo.equipSlot.GetEquipUnitId(equipIndexes[0]) != equipItems[0].unitID))
                                 InfoPopup.ShowWarningPopup(LangPack.Get("SameUnitEquip"));
                             else
-                                EquipSlot.EquipUnit(equipIndexs, equipItems, (httpStatus, result) => {
+                                EquipSlot.EquipUnit(equipIndexes, equipItems, (httpStatus, result) => {
                                     if(httpStatus == HttpManager.HttpStatus.Ok)
                                     {
                                         bool success = result.GetBoolean("success");
@@ -997,19 +997,19 @@ public class UIMessageManager {
                             // A matching rate-up event is checked first. A special slot event for
                             // the same chip is used only when no rate-up event is active.
                             var eventData = User.myInfo != null ? User.myInfo.GetEventData(EventData.EventType.SlotMachineRateUP) : null;
-                            EventData checkingEvnet = null;
+                            EventData checkingEvent = null;
                             if( eventData != null && eventData.Count > 0)
                             {
                                 for(int i = 0; i < eventData.Count; i++)
                                 {
                                     if (eventData[i].value == chip)
                                     {
-                                        checkingEvnet = eventData[i];
+                                        checkingEvent = eventData[i];
                                         break;
                                     }
                                 }
                             }
-                            bool isEvent = checkingEvnet != null && checkingEvnet.isOnEvent();
+                            bool isEvent = checkingEvent != null && checkingEvent.isOnEvent();
 
                             eventData = User.myInfo != null ? User.myInfo.GetEventData(EventData.EventType.specialSlotMachine) : null;
                             if(eventData != null && eventData.Count > 0)
@@ -1018,14 +1018,14 @@ public class UIMessageManager {
                                 {
                                     if (eventData[i].value == chip)
                                     {
-                                        checkingEvnet = eventData[i];
+                                        checkingEvent = eventData[i];
                                         break;
                                     }
                                 }
                             }
                             if (!isEvent)
                             {
-                                isEvent = checkingEvnet != null && checkingEvnet.isOnEvent();
+                                isEvent = checkingEvent != null && checkingEvent.isOnEvent();
                             }
 
                             if(User.myInfo.hasUnits.Count >= GameStatusTable.maxInventory)
@@ -1166,19 +1166,19 @@ public class UIMessageManager {
                             }
                             
                             var eventData = User.myInfo != null ? User.myInfo.GetEventData(EventData.EventType.SlotMachineRateUP) : null;
-                            EventData checkingEvnet = null;
+                            EventData checkingEvent = null;
                             if( eventData != null && eventData.Count > 0)
                             {
                                 for(int i = 0; i < eventData.Count; i++)
                                 {
                                     if (eventData[i].value == chip)
                                     {
-                                        checkingEvnet = eventData[i];
+                                        checkingEvent = eventData[i];
                                         break;
                                     }
                                 }
                             }
-                            bool isEvent = checkingEvnet != null && checkingEvnet.isOnEvent();
+                            bool isEvent = checkingEvent != null && checkingEvent.isOnEvent();
 
                             eventData = User.myInfo != null ? User.myInfo.GetEventData(EventData.EventType.specialSlotMachine) : null;
                             if(eventData != null && eventData.Count > 0)
@@ -1187,14 +1187,14 @@ public class UIMessageManager {
                                 {
                                     if (eventData[i].value == chip)
                                     {
-                                        checkingEvnet = eventData[i];
+                                        checkingEvent = eventData[i];
                                         break;
                                     }
                                 }
                             }
                             if (!isEvent)
                             {
-                                isEvent = checkingEvnet != null && checkingEvnet.isOnEvent();
+                                isEvent = checkingEvent != null && checkingEvent.isOnEvent();
                             }
                             
 
