@@ -1237,9 +1237,9 @@ public class UIMessageManager {
                                                                                   invalidEvent = result.GetBoolean("invalidEvent");
                                                                               if (!invalidEvent)
                                                                               {
-                                                                                  List<JSONObject> newUnits = result.GetJSONList("takeRunes");
+                                                                                  List<JSONObject> newRunes = result.GetJSONList("takeRunes");
                                                                                   List<int> newRuneIDs = new List<int>();
-                                                                                  foreach(JSONObject item in newUnits)
+                                                                                  foreach(JSONObject item in newRunes)
                                                                                   {
                                                                                       // Each drawn rune is added and its runeId collected
                                                                                       // for the popup.
@@ -1529,16 +1529,16 @@ public class UIMessageManager {
                                         }
                                         if(result.Get("takeHero") != null)
                                         {  
-                                            List<JSONObject> rewardUnitJSON = result.GetJSONList("takeHero");
-                                            foreach(JSONObject item in rewardUnitJSON)
+                                            List<JSONObject> rewardHeroJSON = result.GetJSONList("takeHero");
+                                            foreach(JSONObject item in rewardHeroJSON)
                                             {
                                                 Hero newUnit = User.myInfo.TakeHero(item);
                                             }
                                         }
                                         if(result.Get("takeRune") != null)
                                         {
-                                            List<JSONObject> rewardUnitJSON = result.GetJSONList("takeRune");
-                                            foreach(JSONObject item in rewardUnitJSON)
+                                            List<JSONObject> rewardRuneJSON = result.GetJSONList("takeRune");
+                                            foreach(JSONObject item in rewardRuneJSON)
                                             {
                                                 Rune newRune = User.myInfo.TakeRune(item);
                                             }
