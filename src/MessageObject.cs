@@ -176,18 +176,17 @@ public class MessageObject : ListObjectBase
                         if (!isInvalidEvent)
                         {
 
-                            // The rune branch reads takeRunes and runeId but reuses the unit-named
-                            // locals.
-                            List<JSONObject> takeUnits = result.GetJSONList("takeRunes");
+                            // The rune branch reads takeRunes and runeId.
+                            List<JSONObject> takeRunes = result.GetJSONList("takeRunes");
 
-                            List<int> takeUnitIds = new List<int>();
-                            foreach (JSONObject takeUnit in takeUnits)
+                            List<int> takeRuneIds = new List<int>();
+                            foreach (JSONObject takeRune in takeRunes)
                             {
-                                User.myInfo.TakeRune(takeUnit);
-                                takeUnitIds.Add(takeUnit.GetInt("runeId"));
+                                User.myInfo.TakeRune(takeRune);
+                                takeRuneIds.Add(takeRune.GetInt("runeId"));
                             }
                             LobbyUIManager.Instance.Refresh();
-                            LobbyUIManager.Instance.ShowRecruitPopup(slotData, takeUnitIds.ToArray());
+                            LobbyUIManager.Instance.ShowRecruitPopup(slotData, takeRuneIds.ToArray());
                         }
                         else
                         {
