@@ -125,7 +125,6 @@ public class MessageObject : ListObjectBase
                                 takeUnitIds.Add(takeUnit.GetInt("unitId"));
                             }
 
-                            Dictionary<string, string> analyticType = new Dictionary<string, string>();
                             LobbyUIManager.Instance.Refresh();
                             LobbyUIManager.Instance.ShowRecruitPopup(slotData, takeUnitIds.ToArray());
                         }

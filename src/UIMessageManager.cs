@@ -1082,7 +1082,7 @@ public class UIMessageManager {
                                                                                   // server order.
                                                                                   foreach(JSONObject item in newUnits)
                                                                                   {
-                                                                                      Unit newUnit = User.myInfo.TakeUnit(item);
+                                                                                      User.myInfo.TakeUnit(item);
                                                                                       newUnitIDs.Add(item.GetInt("unitId"));
                                                                                   }
 
@@ -1524,7 +1524,7 @@ public class UIMessageManager {
                                             List<JSONObject> rewardUnitJSON = result.GetJSONList("takeUnit");
                                             foreach(JSONObject item in rewardUnitJSON)
                                             {
-                                                Unit newUnit = User.myInfo.TakeUnit(item);
+                                                User.myInfo.TakeUnit(item);
                                             }
                                         }
                                         if(result.Get("takeHero") != null)
@@ -1532,7 +1532,7 @@ public class UIMessageManager {
                                             List<JSONObject> rewardHeroJSON = result.GetJSONList("takeHero");
                                             foreach(JSONObject item in rewardHeroJSON)
                                             {
-                                                Hero newUnit = User.myInfo.TakeHero(item);
+                                                User.myInfo.TakeHero(item);
                                             }
                                         }
                                         if(result.Get("takeRune") != null)
@@ -1540,7 +1540,7 @@ public class UIMessageManager {
                                             List<JSONObject> rewardRuneJSON = result.GetJSONList("takeRune");
                                             foreach(JSONObject item in rewardRuneJSON)
                                             {
-                                                Rune newRune = User.myInfo.TakeRune(item);
+                                                User.myInfo.TakeRune(item);
                                             }
                                         }
                                         // The draw reward only exists on a win and only when the
