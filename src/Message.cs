@@ -234,10 +234,10 @@ public class Message : Entity
 					}
 					else if (data.GetJSONList("error") != null)
 					{
-						List<JSONObject> tempList = data.GetJSONList("error");
-						if (tempList.Count > 0)
+						List<JSONObject> errorList = data.GetJSONList("error");
+						if (errorList.Count > 0)
 						{
-							message = tempList[0].GetString("message");
+							message = errorList[0].GetString("message");
 						}
 					}
 					InfoPopup.ShowWarningPopup(message);
@@ -377,10 +377,10 @@ public class Message : Entity
 					}
 					else if (data.GetJSONList("error") != null)
 					{
-						List<JSONObject> tempList = data.GetJSONList("error");
-						if (tempList.Count > 0)
+						List<JSONObject> errorList = data.GetJSONList("error");
+						if (errorList.Count > 0)
 						{
-							message = tempList[0].GetString("message");
+							message = errorList[0].GetString("message");
 						}
 					}
 					InfoPopup.ShowWarningPopup(message);
@@ -440,10 +440,10 @@ public class Message : Entity
 					}
 					else if (data.GetJSONList("error") != null)
 					{
-						List<JSONObject> tempList = data.GetJSONList("error");
-						if (tempList.Count > 0)
+						List<JSONObject> errorList = data.GetJSONList("error");
+						if (errorList.Count > 0)
 						{
-							message = tempList[0].GetString("message");
+							message = errorList[0].GetString("message");
 						}
 					}
 					InfoPopup.ShowWarningPopup(message);
@@ -509,10 +509,10 @@ public class Message : Entity
 					}
 					else if (data.GetJSONList("error") != null)
 					{
-						List<JSONObject> tempList = data.GetJSONList("error");
-						if (tempList.Count > 0)
+						List<JSONObject> errorList = data.GetJSONList("error");
+						if (errorList.Count > 0)
 						{
-							message = tempList[0].GetString("message");
+							message = errorList[0].GetString("message");
 						}
 					}
 					InfoPopup.ShowWarningPopup(message);
