@@ -503,11 +503,11 @@ public class PVP {
                         ConnectErrorPopup.ShowRetryPopup(() =>
                         {
                             GetPVPShopProduct(callBack);
-                        }, (System.Action)(() =>
+                        }, () =>
                         {
                             if (callBack != null)
                                 callBack(false);
-                        }));
+                        });
                     }
                 }
             });
