@@ -219,9 +219,7 @@ public class PVPSlot : Entity
 
 				sortData.Sort((PVPSlotInfo x, PVPSlotInfo y) =>
 				{
-					int flag = x.appearTime.CompareTo(y.appearTime);
-
-					return flag;
+					return x.appearTime.CompareTo(y.appearTime);
 				});
 
 				break;
@@ -240,13 +238,13 @@ public class PVPSlot : Entity
 							Unit back = (Unit)y.slot;
 
 							// 등급에 따른 우선순위
-							int flag = back.GetGrade().CompareTo(front.GetGrade());
+							int order = back.GetGrade().CompareTo(front.GetGrade());
 
 							// 등급이 같다면 레벨에 따른 우선순위
-							if (flag == 0)
-								flag = back.level.CompareTo(front.level);
+							if (order == 0)
+								order = back.level.CompareTo(front.level);
 
-							return flag;
+							return order;
 						}
 						// 유닛이 위에
 						else if (x.slotType == PVPSlotInfo.PVPSlotType.Unit)
@@ -290,13 +288,13 @@ public class PVPSlot : Entity
 							Unit back = (Unit)y.slot;
 
 							// 레벨에 따른 우선순위
-							int flag = back.level.CompareTo(front.level);
+							int order = back.level.CompareTo(front.level);
 
 							// 레벨이 같다면 등급에 따른 우선순위
-							if (flag == 0)
-								flag = back.GetGrade().CompareTo(front.GetGrade());
+							if (order == 0)
+								order = back.GetGrade().CompareTo(front.GetGrade());
 
-							return flag;
+							return order;
 						}
 						// 유닛이 위에
 						else if (x.slotType == PVPSlotInfo.PVPSlotType.Unit)
@@ -419,15 +417,15 @@ public class PVPSlot : Entity
 
 		while (enumerator.MoveNext())
 		{
-			PVPSlotInfo data = enumerator.Current.Value;
+			PVPSlotInfo slotInfo = enumerator.Current.Value;
 
-			Dictionary<string, object> dic = new Dictionary<string, object>();
+			Dictionary<string, object> slotData = new Dictionary<string, object>();
 
-			dic.Add("slotType", (int)data.slotType);
-			dic.Add("slot", data.slot.id);
-			dic.Add("appearTime", data.appearTime);
+			slotData.Add("slotType", (int)slotInfo.slotType);
+			slotData.Add("slot", slotInfo.slot.id);
+			slotData.Add("appearTime", slotInfo.appearTime);
 
-			slotDataList.Add(dic);
+			slotDataList.Add(slotData);
 		}
 
 		List<Dictionary<string, object>> entities = new List<Dictionary<string, object>>();
@@ -457,9 +455,7 @@ public class PVPSlot : Entity
 
 				sortData.Sort((PVPSlotInfo x, PVPSlotInfo y) =>
 				{
-					int flag = x.appearTime.CompareTo(y.appearTime);
-
-					return flag;
+					return x.appearTime.CompareTo(y.appearTime);
 				});
 
 				break;
@@ -476,13 +472,13 @@ public class PVPSlot : Entity
 							Unit back = (Unit)y.slot;
 
 							// 등급에 따른 우선순위
-							int flag = back.GetGrade().CompareTo(front.GetGrade());
+							int order = back.GetGrade().CompareTo(front.GetGrade());
 
 							// 등급이 같다면 레벨에 따른 우선순위
-							if (flag == 0)
-								flag = back.level.CompareTo(front.level);
+							if (order == 0)
+								order = back.level.CompareTo(front.level);
 
-							return flag;
+							return order;
 						}
 						// 유닛이 위에
 						else if (x.slotType == PVPSlotInfo.PVPSlotType.Unit)
@@ -524,13 +520,13 @@ public class PVPSlot : Entity
 							Unit back = (Unit)y.slot;
 
 							// 레벨에 따른 우선순위
-							int flag = back.level.CompareTo(front.level);
+							int order = back.level.CompareTo(front.level);
 
 							// 레벨이 같다면 등급에 따른 우선순위
-							if (flag == 0)
-								flag = back.GetGrade().CompareTo(front.GetGrade());
+							if (order == 0)
+								order = back.GetGrade().CompareTo(front.GetGrade());
 
-							return flag;
+							return order;
 						}
 						// 유닛이 위에
 						else if (x.slotType == PVPSlotInfo.PVPSlotType.Unit)
@@ -741,19 +737,19 @@ public class PVPSlot : Entity
 		if (mOwner == null)
 			return;
 
-		int tempTeamNum = 3;
+		int endTeam = 3;
 		int idx = 0;
 
 		if (isLoaded && slotNum >= 0 && slotNum < 3) // slotNum값이 있으면 해당 값으로만
 		{
 			idx = slotNum;
-			tempTeamNum = slotNum + 1;
+			endTeam = slotNum + 1;
 			mEquipTemplate.RemoveAt(slotNum);
 		}
 		else
 			mEquipTemplate = new List<Dictionary<Entity, PVPSlotInfo>>();
 
-		for (; idx < tempTeamNum; idx++)
+		for (; idx < endTeam; idx++)
 		{
 			if (idx != selectTeam)
 			{
@@ -787,31 +783,31 @@ public class PVPSlot : Entity
 							float appearTime = float.Parse(slotData[2], CultureInfo.InvariantCulture);
 
 							// 슬롯에 표현될 객체
-							Entity obj = null;
+							Entity slotEntity = null;
 
 							// 슬롯 잠강에 표현될 객체 찾기
 							if (slotType == PVPSlotInfo.PVPSlotType.Unit)
 							{
 								if (mOwner.hasUnits.ContainsKey(slotID))
-									obj = mOwner.hasUnits[slotID];
+									slotEntity = mOwner.hasUnits[slotID];
 							}
 							else if (slotType == PVPSlotInfo.PVPSlotType.Summon)
 							{
 								if (mOwner.hasSummons.ContainsKey(slotID))
-									obj = mOwner.hasSummons[slotID];
+									slotEntity = mOwner.hasSummons[slotID];
 							}
 							else
 							{
 								if (mOwner.hasItems.ContainsKey(slotID))
-									obj = mOwner.hasItems[slotID];
+									slotEntity = mOwner.hasItems[slotID];
 							}
 
 							// 슬롯 잠강에 표현될 객체가 있다면
-							if (obj != null)
+							if (slotEntity != null)
 							{
 								// The new entry's id is its position within the team.
 								int id = mEquipTemplate[idx].Count;
-								mEquipTemplate[idx].Add(obj, new PVPSlotInfo(id, appearTime, obj));
+								mEquipTemplate[idx].Add(slotEntity, new PVPSlotInfo(id, appearTime, slotEntity));
 							}
 						}
 					}
