@@ -88,7 +88,7 @@ public class Mission : Entity
 		takeType = Util.Parse<TakeType>(data.GetString("takeType", TakeType.gold.ToString()));
 		takeValue = data.GetInt("takeValue", 0);
 		acceptReward = data.GetBoolean("acceptReward", false);
-		lastUpdated = lastUpdated = DateTime.ParseExact(data.GetString("lastUpdated", Timef.time.ToString("yyyyMMddHHmmss")), "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture);
+		lastUpdated = DateTime.ParseExact(data.GetString("lastUpdated", Timef.time.ToString("yyyyMMddHHmmss")), "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture);
 		clear = false;
 	}
 	
@@ -173,14 +173,13 @@ public class Mission : Entity
 				{
 					// The log uses the mission's local fields, so it reflects the values held
 					// before the refreshed entities arrive.
-					int logId = (int) SendLog.LogType.MissionReward;
 					Dictionary<string, string> dic = new Dictionary<string, string>();
 
 					dic.Add("missionType", mission.type.ToString());
 					dic.Add("takeType", mission.takeType.ToString());
 					dic.Add("takeValue", mission.takeValue.ToString());
 
-					SendLog.Send((SendLog.LogType) logId, dic);
+					SendLog.Send(SendLog.LogType.MissionReward, dic);
 
 					if (User.myInfo != null)
 					{
@@ -200,10 +199,10 @@ public class Mission : Entity
 					}
 					else if (data.GetJSONList("error") != null)
 					{
-						List<JSONObject> tempList = data.GetJSONList("error");
-						if (tempList.Count > 0)
+						List<JSONObject> errorList = data.GetJSONList("error");
+						if (errorList.Count > 0)
 						{
-							message = tempList[0].GetString("message");
+							message = errorList[0].GetString("message");
 						}
 					}
 					InfoPopup.ShowWarningPopup(message);
