@@ -21,7 +21,7 @@ public class TimeMission : MonoBehaviour
 			}
 			else
 			{
-				descLabel.text = string.Format("{0}:{1:00}", Mathf.FloorToInt(second / 60f), (int)(second % 60));
+				descLabel.text = string.Format("{0}:{1:00}", Mathf.FloorToInt(second / 60f), second % 60);
 			}
 
 			m_prevSecond = second;
