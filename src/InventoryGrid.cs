@@ -29,11 +29,11 @@ public class InventoryGrid : ListGridBase {
 				// Chunks the flat list into rows of rowCount; e.g. 7 items with rowCount 3 give 3
 				// rows, the last padded as [item7, null, null].
 				for (int i = 0; i < inventoryList.Count; i+= rowCount) {
-					var arr = new ListDataBase[rowCount];
+					var row = new ListDataBase[rowCount];
 					for (int j = 0; j < rowCount; j++) {
-						arr [j] = inventoryList.Count > i + j ? inventoryList [i + j] : null;
+						row [j] = inventoryList.Count > i + j ? inventoryList [i + j] : null;
 					}
-					inventoryItems.Add (new InventoryData (inventoryScrollWindow, arr));
+					inventoryItems.Add (new InventoryData (inventoryScrollWindow, row));
 				}
 			}
 			else
@@ -46,8 +46,8 @@ public class InventoryGrid : ListGridBase {
 			{
 				// Rows that fit the clip height plus one; since index is -1 here, it is always
 				// reset to 0.
-				var current = Mathf.CeilToInt(mPanel.baseClipRegion.w / cellHeight)+1;     //리스트 한 줄에 표시되는 갯수
-				if (index <= current)
+				var viewCount = Mathf.CeilToInt(mPanel.baseClipRegion.w / cellHeight)+1;     //리스트 한 줄에 표시되는 갯수
+				if (index <= viewCount)
 					index = 0;
 			}
 
@@ -61,10 +61,10 @@ public class InventoryGrid : ListGridBase {
 
 			setData(inventoryItems, index);
 		} else {
-			var current = Mathf.CeilToInt(mPanel.baseClipRegion.w / cellHeight)+1;     //리스트 한 줄에 표시되는 갯수
+			var viewCount = Mathf.CeilToInt(mPanel.baseClipRegion.w / cellHeight)+1;     //리스트 한 줄에 표시되는 갯수
 			// Any index up to the visible row count plus one is forced to 0, so Refresh then jumps
 			// to the top row.
-			if (index <= current)
+			if (index <= viewCount)
 				index = 0;
 			
 			Refresh (index);
@@ -94,11 +94,11 @@ public class InventoryGrid : ListGridBase {
 		{
 			inventoryItems.Clear();
 			for (int i = 0; i < inventoryList.Count; i+= rowCount) {
-				var arr = new ListDataBase[rowCount];
+				var row = new ListDataBase[rowCount];
 				for (int j = 0; j < rowCount; j++) {
-					arr [j] = inventoryList.Count > i + j ? inventoryList [i + j] : null;
+					row [j] = inventoryList.Count > i + j ? inventoryList [i + j] : null;
 				}
-				inventoryItems.Add (new InventoryData (inventoryScrollWindow, arr));
+				inventoryItems.Add (new InventoryData (inventoryScrollWindow, row));
 			}
 		}
 		else
