@@ -78,7 +78,7 @@ public class EventData : Entity
     /// </summary>
     public long RemainTime()
     {
-        return ((this.endTime.Ticks / 10000) - (Timef.time.Ticks / 10000));
+        return ((this.endTime.Ticks / TimeSpan.TicksPerMillisecond) - (Timef.time.Ticks / TimeSpan.TicksPerMillisecond));
     }
 
     public override void Init(JSONObject data)

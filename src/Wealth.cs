@@ -93,7 +93,7 @@ public class Wealth : Entity
         // remainTimeStar is in milliseconds, and 10000 ticks make one millisecond. The default of
         // 15 * 60 * 1000 is 900000 ms, so a missing field sets the next charge 15 minutes after
         // Timef.time.
-        nextChargeTime = Timef.time.AddTicks(data.GetInt("remainTimeStar", 15 * 60 * 1000) * 10000L);
+        nextChargeTime = Timef.time.AddTicks(data.GetInt("remainTimeStar", 15 * 60 * 1000) * TimeSpan.TicksPerMillisecond);
         // lastUpdated arrives as yyyyMMddHHmmss text and is parsed with the invariant culture.
         // When it is absent, the current Timef.time is formatted and read back, which drops
         // sub-second precision.
@@ -117,7 +117,7 @@ public class Wealth : Entity
         if (data.Get("pvpMaxTicket") != null) pvpMaxTicket = data.GetInt("pvpMaxTicket");
         if (data.Get("guildWarTicket") != null) guildWarTicket = data.GetInt("guildWarTicket");
         if (data.Get("chargeTime") != null) chargeTime = data.GetInt("chargeTime");
-        if (data.Get("remainTimeStar") != null) nextChargeTime = Timef.time.AddTicks(data.GetInt("remainTimeStar") * 10000L);
+        if (data.Get("remainTimeStar") != null) nextChargeTime = Timef.time.AddTicks(data.GetInt("remainTimeStar") * TimeSpan.TicksPerMillisecond);
         lastUpdated = DateTime.ParseExact(data.GetString("lastUpdated", Timef.time.ToString("yyyyMMddHHmmss")), "yyyyMMddHHmmss", CultureInfo.InvariantCulture);
     }
 
@@ -132,7 +132,7 @@ public class Wealth : Entity
 
         // Ticks are 100 ns, so dividing by 10000 gives milliseconds; both sides are truncated
         // before subtracting.
-        return nextChargeTime.Ticks / 10000 - Timef.time.Ticks / 10000;
+        return nextChargeTime.Ticks / TimeSpan.TicksPerMillisecond - Timef.time.Ticks / TimeSpan.TicksPerMillisecond;
     }
 
     /// <summary>
