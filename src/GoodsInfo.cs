@@ -13,7 +13,7 @@ public class GoodsInfo
 		OutOfIndex,
 	}
 
-	public delegate void GoodsChange(int gameMoney, int cash, int trophyPoint);
+	public delegate void GoodsChange(int gameMoney, int cash, int friendPoint);
 	public static event GoodsChange On_ChangeGoods;
 
 	/// <summary>
