@@ -421,13 +421,13 @@ public class EquipSlot : Entity {
 		List<Dictionary<string, object>> slotChangeList = new List<Dictionary<string, object>>();
 		for (int i = 0; i < slotIds.Count; i++)
 		{
-			Dictionary<string, object> JObject = new Dictionary<string, object>();
-			JObject.Add("orderNumber", slotIds[i]);
+			Dictionary<string, object> slotChange = new Dictionary<string, object>();
+			slotChange.Add("orderNumber", slotIds[i]);
 			if (units[i] != null)
 			{
-				JObject.Add("hasUnitId", units[i].id);
+				slotChange.Add("hasUnitId", units[i].id);
 			}
-			slotChangeList.Add(JObject);
+			slotChangeList.Add(slotChange);
 		}
 
 		List<Dictionary<string, object>> entities = new List<Dictionary<string, object>>();
