@@ -140,7 +140,7 @@ public class EarthKeeperPopupUI : MonoBehaviour
         GameObject popupSrc = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, string.Format("UI/Popup/{0}", popupType.ToString()));
         if (popupSrc != null)
         {
-            GameObject popupObj = (GameObject)Instantiate(popupSrc);
+            GameObject popupObj = Instantiate(popupSrc);
             popupObj.transform.parent = parent;
             popupObj.transform.localPosition = localPosition;
             popupObj.transform.localScale = Vector3.one;
