@@ -110,8 +110,8 @@ public class MapManager : MonoBehaviour
                     {
 						// The overlay is parented to the in-game camera, so the dust stays in view
 						// as the camera moves.
-						GameObject stageOberlay = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Particle_ParticleSystem, "ParticleSystem/stage_dust");
-						GameObject stageInstance = GameObject.Instantiate(stageOberlay) as GameObject;
+						GameObject stageOverlay = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Particle_ParticleSystem, "ParticleSystem/stage_dust");
+						GameObject stageInstance = GameObject.Instantiate(stageOverlay);
                         stageInstance.transform.parent = CameraManObject.Instance.ingameCamera.transform;
                         stageInstance.transform.localPosition = new Vector3(0, 1.2f, -0.4f);
 						CameraManObject.Instance.ingameCamera.ScreenCamera.backgroundColor = new Color(134.0f / 255.0f, 165.0f / 255.0f, 168.0f / 255.0f, 1.0f);
@@ -163,8 +163,8 @@ public class MapManager : MonoBehaviour
                     break;
 				case 10:
 					{
-						GameObject stageOberlay = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Particle_ParticleSystem, "ParticleSystem/stage_dust");
-						GameObject stageInstance = GameObject.Instantiate(stageOberlay) as GameObject;
+						GameObject stageOverlay = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Particle_ParticleSystem, "ParticleSystem/stage_dust");
+						GameObject stageInstance = GameObject.Instantiate(stageOverlay);
 						stageInstance.transform.parent = CameraManObject.Instance.ingameCamera.transform;
 						stageInstance.transform.localPosition = new Vector3(0, 1.2f, -0.4f);
 						skyType = 5;
@@ -177,8 +177,8 @@ public class MapManager : MonoBehaviour
 					break;
 					case 11:
 					{
-						GameObject stageOberlay = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Particle_ParticleSystem, "ParticleSystem/stage_dust");
-						GameObject stageInstance = GameObject.Instantiate(stageOberlay) as GameObject;
+						GameObject stageOverlay = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Particle_ParticleSystem, "ParticleSystem/stage_dust");
+						GameObject stageInstance = GameObject.Instantiate(stageOverlay);
 						stageInstance.transform.parent = CameraManObject.Instance.ingameCamera.transform;
 						stageInstance.transform.localPosition = new Vector3(0, 1.2f, -0.4f);
 						CameraManObject.Instance.ingameCamera.ScreenCamera.backgroundColor = new Color(135.0f / 255.0f, 166.0f / 255.0f, 169.0f / 255.0f, 1.0f);
@@ -190,8 +190,8 @@ public class MapManager : MonoBehaviour
 				case 12:
 					{
 						// The snow emitter sits higher (y 3.2) than the dust overlay (y 1.2).
-						GameObject stageOberlay = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Particle_ParticleSystem, "ParticleSystem/effect_snow");
-						GameObject stageInstance = GameObject.Instantiate(stageOberlay) as GameObject;
+						GameObject stageOverlay = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Particle_ParticleSystem, "ParticleSystem/effect_snow");
+						GameObject stageInstance = GameObject.Instantiate(stageOverlay);
 						stageInstance.transform.parent = CameraManObject.Instance.ingameCamera.transform;
 						stageInstance.transform.localPosition = new Vector3(0, 3.2f, -0.4f);
 						CameraManObject.Instance.ingameCamera.ScreenCamera.backgroundColor = new Color(138.0f / 255.0f, 224.0f / 255.0f, 249.0f / 255.0f, 1.0f);
@@ -202,8 +202,8 @@ public class MapManager : MonoBehaviour
 					break;
 				case 13:
 					{
-						GameObject stageOberlay = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Particle_ParticleSystem, "ParticleSystem/effect_snow");
-						GameObject stageInstance = GameObject.Instantiate(stageOberlay) as GameObject;
+						GameObject stageOverlay = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Particle_ParticleSystem, "ParticleSystem/effect_snow");
+						GameObject stageInstance = GameObject.Instantiate(stageOverlay);
 						stageInstance.transform.parent = CameraManObject.Instance.ingameCamera.transform;
 						stageInstance.transform.localPosition = new Vector3(0, 3.2f, -0.4f);
 						CameraManObject.Instance.ingameCamera.ScreenCamera.backgroundColor = new Color(122.0f / 255.0f, 159.0f / 255.0f, 188.0f / 255.0f, 1.0f);
@@ -221,8 +221,8 @@ public class MapManager : MonoBehaviour
 					break;
 					case 15:
 					{
-						GameObject stageOberlay = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Particle_ParticleSystem, "ParticleSystem/effect_snow");
-						GameObject stageInstance = GameObject.Instantiate(stageOberlay) as GameObject;
+						GameObject stageOverlay = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Particle_ParticleSystem, "ParticleSystem/effect_snow");
+						GameObject stageInstance = GameObject.Instantiate(stageOverlay);
 						stageInstance.transform.parent = CameraManObject.Instance.ingameCamera.transform;
 						stageInstance.transform.localPosition = new Vector3(0, 3.2f, -0.4f);
 						CameraManObject.Instance.ingameCamera.ScreenCamera.backgroundColor = new Color(122.0f / 255.0f, 159.0f / 255.0f, 188.0f / 255.0f, 1.0f);
@@ -259,8 +259,8 @@ public class MapManager : MonoBehaviour
 						break;
 					case 20:
 						{
-							GameObject stageOberlay = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Particle_ParticleSystem, "ParticleSystem/effect_snow");
-							GameObject stageInstance = GameObject.Instantiate(stageOberlay) as GameObject;
+							GameObject stageOverlay = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Particle_ParticleSystem, "ParticleSystem/effect_snow");
+							GameObject stageInstance = GameObject.Instantiate(stageOverlay);
 							stageInstance.transform.parent = CameraManObject.Instance.ingameCamera.transform;
 							stageInstance.transform.localPosition = new Vector3(0, 3.2f, -0.4f);
 							CameraManObject.Instance.ingameCamera.ScreenCamera.backgroundColor = new Color(122.0f / 255.0f, 159.0f / 255.0f, 188.0f / 255.0f, 1.0f);
@@ -347,10 +347,10 @@ public class MapManager : MonoBehaviour
             skyObject.GetComponent<Renderer>().material =  ResourcesManager.LoadAsset< Material>(  AssetManager.AssetBundleType.Texture_Stage, string.Format("Stage/stage_sky_{0}",skyType) );
             if(nearMapType != -1)
             {
-                GameObject obj = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab_Stage, string.Format("Stage/nearMap_{0}", nearMapType));
-                if (obj != null)
+                GameObject prefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab_Stage, string.Format("Stage/nearMap_{0}", nearMapType));
+                if (prefab != null)
                 {
-                    GameObject stage = GameObject.Instantiate(obj) as GameObject;
+                    GameObject stage = GameObject.Instantiate(prefab);
                     stage.transform.parent = nearObj;
                     // The prefab is centred between the stage's start and end X and keeps its own
                     // prefab Z depth, so its layering comes from the asset.
@@ -360,10 +360,10 @@ public class MapManager : MonoBehaviour
 
             if (farMapType != -1)
             {
-                GameObject obj = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab_Stage, string.Format("Stage/farMap_{0}", farMapType));
-                if (obj != null)
+                GameObject prefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab_Stage, string.Format("Stage/farMap_{0}", farMapType));
+                if (prefab != null)
                 {
-                    GameObject stage = GameObject.Instantiate(obj) as GameObject;
+                    GameObject stage = GameObject.Instantiate(prefab);
                     stage.transform.parent = farObj;
                     stage.transform.position = new Vector3((stageData.endXPos - stageData.startXPos) / 2 + stageData.startXPos, 0, stage.transform.position.z);
                 }
@@ -372,18 +372,18 @@ public class MapManager : MonoBehaviour
 
             if (sunType != -1)
             {
-                SunObject bg = SunObject.CreateSunObject(sunType);
-                bg.transform.parent = m_sky;
+                SunObject sun = SunObject.CreateSunObject(sunType);
+                sun.transform.parent = m_sky;
                 // The sun is centred over the strips, 1 unit in front of the sky plane.
-                bg.transform.localPosition = new Vector3(xPos / 2, 3.6f, -1);
-                bg.transform.localScale = Vector3.one;
+                sun.transform.localPosition = new Vector3(xPos / 2, 3.6f, -1);
+                sun.transform.localScale = Vector3.one;
             }
             if(mapObjType != -1)
             {
-                GameObject obj = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab_Stage, string.Format("Stage/mapObj_{0}", mapObjType));
-                if (obj != null)
+                GameObject prefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab_Stage, string.Format("Stage/mapObj_{0}", mapObjType));
+                if (prefab != null)
                 {
-                    GameObject stage = GameObject.Instantiate(obj) as GameObject;
+                    GameObject stage = GameObject.Instantiate(prefab);
                     stage.transform.parent = m_backGround;
                     // This object is centred over the strips in background space, 1 unit in front
                     // of the strips.
