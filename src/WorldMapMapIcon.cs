@@ -7,14 +7,14 @@ public class WorldMapMapIcon : MonoBehaviour
 
     public void Refresh()
     {
-        bool isShow = true;
+        bool allStagesFound = true;
         // The icon appears at the position of the first stage id missing from the stage table;
         // positions must line up with stageIds.
         for (int i = 0; i < stageIds.Length; i++)
         {
             if (StageTable.stageDataList.ContainsKey(stageIds[i]) == false)
             {
-                isShow = false;
+                allStagesFound = false;
                 transform.localPosition = positions[i];
                 break;
             }
@@ -22,6 +22,6 @@ public class WorldMapMapIcon : MonoBehaviour
 
         // Shown only when some stage is missing; hidden when every stage is present or stageIds is
         // empty.
-        gameObject.SetActive(!isShow);
+        gameObject.SetActive(!allStagesFound);
     }
 }
