@@ -157,10 +157,10 @@ public class PlayerPrefsManager {
 			return DateTime.ParseExact(PlayerPrefs.GetString("showTimeForCRM", "19700101120000"), "yyyyMMddHHmmss", CultureInfo.InvariantCulture);
 		}
 	}
-	public static void SetShowTimeForCRM(DateTime showTIme)
+	public static void SetShowTimeForCRM(DateTime showTime)
 	{
-		showTimeForCRM = showTIme;
-		PlayerPrefs.SetString("showTimeForCRM", showTIme.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture));
+		showTimeForCRM = showTime;
+		PlayerPrefs.SetString("showTimeForCRM", showTime.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture));
 	}
 
 	public static int GetEquipItemId(int slotNumber)
