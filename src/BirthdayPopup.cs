@@ -185,13 +185,13 @@ public class BirthdayPopup : MonoBehaviour {
 
 		// Input is read as a packed yyyymmdd integer, e.g. 19901231 gives year 1990, month 12, day
 		// 31; shorter or unparsed text leaves year 0 and fails validation.
-		int replaceYear = Mathf.FloorToInt(inputValue / 10000f);	
-		int replaceMonth = Mathf.FloorToInt((inputValue % 10000) / 100f);
-		int replaceDay = Mathf.FloorToInt((inputValue % 100) / 1f);
+		int year = Mathf.FloorToInt(inputValue / 10000f);	
+		int month = Mathf.FloorToInt((inputValue % 10000) / 100f);
+		int day = Mathf.FloorToInt((inputValue % 100) / 1f);
 
 		// The label still showing the placeholder text means nothing was typed, so it is rejected
 		// even if it parsed.
-		if (!ValidCheck (replaceYear, replaceMonth, replaceDay) || inputText.label.text == LangPack.Get ("Purchase_limit_2"))
+		if (!ValidCheck (year, month, day) || inputText.label.text == LangPack.Get ("Purchase_limit_2"))
 		{
 			InfoPopup.ShowWarningPopup (LangPack.Get ("InvalidBirthday"), true, NGUIText.Alignment.Left, UIWidget.Pivot.TopLeft);
 		}
