@@ -147,30 +147,29 @@ public class TimerUI : MonoBehaviour
 	
 	public void setTimerUI()
 	{
-		// currentValue is in seconds despite the name min; 3725.5 shows 01:02:05 with 50
-		// hundredths.
-		int min = Mathf.FloorToInt(currentValue);
+		// currentValue is in seconds; 3725.5 shows 01:02:05 with 50 hundredths.
+		int totalSeconds = Mathf.FloorToInt(currentValue);
 		
 		int hour = 0;
 		int minute = 0;
 		int second = 0;
 		
-		int msecond = (int)(Mathf.FloorToInt(currentValue * 100) % 100);
+		int msecond = Mathf.FloorToInt(currentValue * 100) % 100;
 		if(hourLabel != null )
 		{
-			hour = Mathf.FloorToInt(Mathf.FloorToInt(min / 60) / 60);
+			hour = Mathf.FloorToInt(Mathf.FloorToInt(totalSeconds / 60) / 60);
 			hourLabel.text = string.Format("{0:d2}", hour);
 		}
 		
 		if(minuteLabel != null)
 		{
-			minute = Mathf.FloorToInt(((min - (hour * 60 * 60))/ 60));
+			minute = Mathf.FloorToInt(((totalSeconds - (hour * 60 * 60))/ 60));
 			minuteLabel.text = string.Format("{0:d2}", minute);
 		}
 		
 		if(secondLabel != null)
 		{
-			second = Mathf.FloorToInt((min - (hour * 60 * 60)) - (minute * 60));
+			second = Mathf.FloorToInt((totalSeconds - (hour * 60 * 60)) - (minute * 60));
 			secondLabel.text = string.Format("{0:d2}", second);
 		}
 		
