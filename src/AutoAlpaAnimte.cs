@@ -109,7 +109,7 @@ public class AutoAlpaAnimte : MonoBehaviour {
 			m_isPlaying = true;
 
 			if(isRandomDelay)
-				DelayTime = Util.RandFloat((float)minDelayTime, (float)maxDelayTime);
+				DelayTime = Util.RandFloat(minDelayTime, maxDelayTime);
 
 			// With isNoDelay the delay counter starts already full, so the first pass begins on
 			// the next frame.
@@ -183,7 +183,7 @@ public class AutoAlpaAnimte : MonoBehaviour {
 					{
 						delalyTimer = 0f;
 						if(isRandomDelay)
-							DelayTime = Util.RandFloat((float)minDelayTime,(float)maxDelayTime);
+							DelayTime = Util.RandFloat(minDelayTime,maxDelayTime);
 					}
 
 					if(m_playMode == PlayMode.Once)
