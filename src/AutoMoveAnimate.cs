@@ -40,9 +40,9 @@ public class AutoMoveAnimate : MonoBehaviour {
 		m_transformObject = transform;
 	}
 
-	public void SetOriginalPosition(Vector3 orignalPosition)
+	public void SetOriginalPosition(Vector3 position)
 	{
-		originalPosition = orignalPosition;
+		originalPosition = position;
 	}
 
 	public UISprite targetSprite;
@@ -114,15 +114,15 @@ public class AutoMoveAnimate : MonoBehaviour {
 				{
 					// curveXLength scales how much of the curve one pass covers; at key 0.5 and
 					// length 2, time 1 is sampled.
-					float valeX = curveX.Evaluate(key * curveXLength);
+					float valueX = curveX.Evaluate(key * curveXLength);
 					// A curve value of 0.5 with power 6 moves the object 3 units from the base.
-					m_position.x = m_defaultPosition.x + valeX * power;
+					m_position.x = m_defaultPosition.x + valueX * power;
 				}
 
 				if(curveY != null)
 				{
-					float valeY = curveY.Evaluate(key * curveYLength);
-					m_position.y = m_defaultPosition.y + valeY * power;
+					float valueY = curveY.Evaluate(key * curveYLength);
+					m_position.y = m_defaultPosition.y + valueY * power;
 				}
 
 				m_transformObject.localPosition = m_position;
@@ -144,14 +144,14 @@ public class AutoMoveAnimate : MonoBehaviour {
 					
 					if( curveX != null)
 					{
-						float valeX = curveX.Evaluate(key * curveXLength);
-						m_position.x = m_defaultPosition.x + valeX * power;
+						float valueX = curveX.Evaluate(key * curveXLength);
+						m_position.x = m_defaultPosition.x + valueX * power;
 					}
 					
 					if(curveY != null)
 					{
-						float valeY = curveY.Evaluate(key * curveYLength);
-						m_position.y = m_defaultPosition.y + valeY * power;
+						float valueY = curveY.Evaluate(key * curveYLength);
+						m_position.y = m_defaultPosition.y + valueY * power;
 					}
 					
 					m_transformObject.localPosition = m_position;

@@ -105,15 +105,15 @@ public class AutoScaleAnimator : MonoBehaviour {
 
 				if(isScaleSame)
 				{
-					float valeX = curveX.Evaluate(key * curveXLength);
+					float valueX = curveX.Evaluate(key * curveXLength);
 					// With isScaleSame only curveX is used, for all three axes.
-					m_scale.Set(m_defaultScale.x * valeX, m_defaultScale.y * valeX, m_defaultScale.z * valeX);
+					m_scale.Set(m_defaultScale.x * valueX, m_defaultScale.y * valueX, m_defaultScale.z * valueX);
 				}else
 				{
-					float valeX = curveX.Evaluate(key * curveXLength);
-					float valeY = curveY.Evaluate(key * curveYLength);
-					float valeZ = curveZ.Evaluate(key * curveZLength);
-					m_scale.Set(m_defaultScale.x * valeX, m_defaultScale.y * valeY, m_defaultScale.z * valeZ);
+					float valueX = curveX.Evaluate(key * curveXLength);
+					float valueY = curveY.Evaluate(key * curveYLength);
+					float valueZ = curveZ.Evaluate(key * curveZLength);
+					m_scale.Set(m_defaultScale.x * valueX, m_defaultScale.y * valueY, m_defaultScale.z * valueZ);
 				}
 
 				// Zero results are replaced by 0.0001 so no axis collapses to exactly zero.
