@@ -27,7 +27,7 @@ public class Timef
 	public static long ToTimestamp(System.DateTime time)
 	{
 		// Ticks are 100 ns, so dividing by 10000 gives milliseconds.
-		return time.Ticks / 10000 + timeSyncPrefix;
+		return time.Ticks / System.TimeSpan.TicksPerMillisecond + timeSyncPrefix;
 	}
 
 	/// <summary>
@@ -37,7 +37,7 @@ public class Timef
 	{
 		get
 		{
-			return ToDateTime((System.DateTime.Now.Ticks / 10000 + timeSyncPrefix) / 1000.0);
+			return ToDateTime((System.DateTime.Now.Ticks / System.TimeSpan.TicksPerMillisecond + timeSyncPrefix) / 1000.0);
 		}
 	}
 
@@ -48,13 +48,13 @@ public class Timef
 	{
 		get
 		{
-			return System.DateTime.Now.Ticks / 10000 + timeSyncPrefix;
+			return System.DateTime.Now.Ticks / System.TimeSpan.TicksPerMillisecond + timeSyncPrefix;
 		}
 		set
 		{
 			// After assigning value V, timestamp returns V plus the local time that has passed
 			// since.
-			timeSyncPrefix = -System.DateTime.Now.Ticks / 10000 + value;
+			timeSyncPrefix = -System.DateTime.Now.Ticks / System.TimeSpan.TicksPerMillisecond + value;
 		}
 	}
 }
