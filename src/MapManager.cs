@@ -425,7 +425,7 @@ public class MapManager : MonoBehaviour
                     submarinArray[i].transform.parent = m_sky;
                     submarinArray[i].transform.localPosition = 
                         new Vector3(i * 10 + Util.Rand(-10, 10) / 10.0f - xPos / 2, (1.4f * (i % 3) + 3.0f) + Util.Rand(-5, 2) / 10.0f, -2);
-                    submarinArray[i].transform.localScale = new Vector3(1,1,1);
+                    submarinArray[i].transform.localScale = Vector3.one;
                 }
                 for (int i = 0; i < submarinArray.Length; i++)
                 {
