@@ -25,7 +25,7 @@ public class CameraManObject : MonoBehaviour
 	CustomTouchInfo mCurrentControllerTouchInfo;
 
 	bool m_isMove;
-	float m_camaraSize;
+	float m_cameraSize;
 
 	HeroObject mControllerHero;
 
@@ -33,8 +33,8 @@ public class CameraManObject : MonoBehaviour
 
 	public float cameraSize
 	{
-		get { return m_camaraSize; }
-		set { m_camaraSize = Mathf.Clamp(value, minZoom, maxZoom); }
+		get { return m_cameraSize; }
+		set { m_cameraSize = Mathf.Clamp(value, minZoom, maxZoom); }
 	}
 
 	public void SetControllerHero(HeroObject hero)
@@ -105,29 +105,29 @@ public class CameraManObject : MonoBehaviour
 
 	void Awake()
 	{
-		float xVal = 0, yVal = 0, xVal1 = 1, yVal1 = 1;
+		float rectX = 0, rectY = 0, rectWidth = 1, rectHeight = 1;
 		
-		// Letterboxes to the 1136x640 design aspect. On a 4:3 screen of 1024x768, yVal1 =
+		// Letterboxes to the 1136x640 design aspect. On a 4:3 screen of 1024x768, rectHeight =
 		// 1024*(640/1136)/768 = 0.751, giving bars of 0.1245 top and bottom.
 		if((float)Screen.width / (float)Screen.height < ManualWidth / ManualHeight)
 		{
-			yVal1 = Mathf.RoundToInt((Screen.width * (ManualHeight / ManualWidth)) / Screen.height * 1000) / 1000f;
-			yVal = (1 - yVal1) / 2;
+			rectHeight = Mathf.RoundToInt((Screen.width * (ManualHeight / ManualWidth)) / Screen.height * 1000) / 1000f;
+			rectY = (1 - rectHeight) / 2;
 		}
 		else
 		{
-			xVal1 = Mathf.RoundToInt((Screen.height * (ManualWidth / ManualHeight)) / Screen.width * 1000) / 1000f;
-			xVal = (1 - xVal1) / 2;
+			rectWidth = Mathf.RoundToInt((Screen.height * (ManualWidth / ManualHeight)) / Screen.width * 1000) / 1000f;
+			rectX = (1 - rectWidth) / 2;
 		}
 
-		ingameCamera.CameraSettings.rect = new Rect(xVal, yVal, xVal1, yVal1);
+		ingameCamera.CameraSettings.rect = new Rect(rectX, rectY, rectWidth, rectHeight);
 
 		m_currentTouchInfos = new CustomTouchInfo[2];
 
 		// Converts screen pixels in the viewport to design pixels so drag and pinch speeds match
 		// across resolutions.
-		scaleFactor.x = 1136f / (Screen.width * xVal1);
-		scaleFactor.y = 640f / (Screen.height * yVal1);
+		scaleFactor.x = 1136f / (Screen.width * rectWidth);
+		scaleFactor.y = 640f / (Screen.height * rectHeight);
 
 		for (int i = 0; i < m_currentTouchInfos.Length; i++)
 			m_currentTouchInfos[i] = new CustomTouchInfo();
@@ -711,8 +711,8 @@ public class CameraManObject : MonoBehaviour
 
 			// A non-forced follow is ignored for a target outside the current view or when another
 			// follow is active.
-			Vector3 p = ingameCamera.GetComponent<Camera>().WorldToViewportPoint(followTarget.position);
-			if (p.x < 0 || p.x > 1 || p.y < 0 || p.y > 1)
+			Vector3 viewportPoint = ingameCamera.GetComponent<Camera>().WorldToViewportPoint(followTarget.position);
+			if (viewportPoint.x < 0 || viewportPoint.x > 1 || viewportPoint.y < 0 || viewportPoint.y > 1)
 				return;
 		}
 		m_followTarget = followTarget;
@@ -726,13 +726,13 @@ public class CameraManObject : MonoBehaviour
 		m_zoomSpeed = zoomSpeed < 0 ? m_defaultZoomSpeed : zoomSpeed;
 	}
 
-	public void ReleaseFollowTarget(Transform followTarget, bool restoreCamesize = false)
+	public void ReleaseFollowTarget(Transform followTarget, bool restoreCameraSize = false)
 	{
 		if (m_followTarget == followTarget)
 		{
 			// Restoring uses the pre-follow zoom; otherwise the current zoom is kept to avoid a
 			// jump.
-			if (restoreCamesize && m_followTarget != null)
+			if (restoreCameraSize && m_followTarget != null)
 			{
 				cameraSize = m_prevCameraSize;
 			}
