@@ -33,8 +33,8 @@ public class BackGroundCamera : MonoBehaviour
 		if (s_instance == null)
 		{
 			var prefabAsset = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.None, "UI/BackGroundCamera");
-			var obj = GameObject.Instantiate(prefabAsset) as GameObject;
-			s_instance = obj.GetComponent<BackGroundCamera>();
+			var cameraObject = GameObject.Instantiate(prefabAsset);
+			s_instance = cameraObject.GetComponent<BackGroundCamera>();
 			// s_instance is already set, so Instance returns this copy rather than creating
 			// another.
 			Instance.blackObj.SetActive(false);
@@ -43,9 +43,9 @@ public class BackGroundCamera : MonoBehaviour
 
 	private void Awake()
 	{
-		float h = 0;
+		float offsetH = 0;
 
-		float mH = 0;
+		float offsetV = 0;
 
 		float rateH = 1;
 
@@ -57,12 +57,12 @@ public class BackGroundCamera : MonoBehaviour
 		if (((float)Screen.width / (float)Screen.height) < (ManualWidth / ManualHeight))
 		{
 			rateV = Mathf.RoundToInt(((Screen.width) * (ManualHeight / ManualWidth) / (Screen.height)) * 1000) * 1f / 1000;
-			mH = (1f - rateV) / 2f;
+			offsetV = (1f - rateV) / 2f;
 		}
 		else
 		{
 			rateH = Mathf.RoundToInt(((Screen.height) * (ManualWidth / ManualHeight) / (Screen.width)) * 1000) * 1f / 1000;
-			h = (1f - rateH) / 2f;
+			offsetH = (1f - rateH) / 2f;
 		}
 		
 		DontDestroyOnLoad(gameObject);
