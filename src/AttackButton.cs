@@ -49,7 +49,7 @@ public class AttackButton : MonoBehaviour {
 	{
 		if(m_playerBaseCamp)
 		{
-			_CheckCoolTIme ();
+			_CheckCoolTime ();
 
 			_CheckChargeGauge ();
 
@@ -90,7 +90,7 @@ public class AttackButton : MonoBehaviour {
 		attackPowerGauge.SetValue (m_playerBaseCamp.baseCampObjectData.currentAttackCharge/ 100f);
 	}
 
-	void _CheckCoolTIme()
+	void _CheckCoolTime()
 	{
 		if(m_playerBaseCamp.currentState == BaseCampObject.StateType.Delay)
 		{
