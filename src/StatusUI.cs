@@ -22,15 +22,15 @@ public class StatusUI : MonoBehaviour {
 	/// Indexed by currentLevel; each max value plus its lock value sums to about 1, so the lock
 	/// covers the part of the gauge not yet reachable.
 	/// </summary>
-	private float[] maxSliderValeus = new float[] { 0.524f,0.618f,0.715f,0.811f,0.907f, 1f};
-	private float[] lockSliderValeus = new float[] { 0.476f,0.368f,0.274f,0.178f,0.08f, 0};
+	private float[] maxSliderValues = new float[] { 0.524f,0.618f,0.715f,0.811f,0.907f, 1f};
+	private float[] lockSliderValues = new float[] { 0.476f,0.368f,0.274f,0.178f,0.08f, 0};
 
 	public float GetMaxSliderValue(int level) {
-		if (level >= maxSliderValeus.Length)
+		if (level >= maxSliderValues.Length)
 			return 1f;
 		if (level < 0)
 			return 0f;
-		return maxSliderValeus[level];
+		return maxSliderValues[level];
 	}
 
 	private Vector3[] upgradeButtonPosition = new Vector3[] { 
@@ -71,7 +71,7 @@ public class StatusUI : MonoBehaviour {
 			lockGauge.gameObject.SetActive(true);
 			// Indexes the array directly, so currentLevel must be 0 to 5 here, unlike
 			// GetMaxSliderValue which clamps.
-			lockGauge.fillAmount = 1f - maxSliderValeus[m_playerBaseCampObject.baseCampObjectData.currentLevel];
+			lockGauge.fillAmount = 1f - maxSliderValues[m_playerBaseCampObject.baseCampObjectData.currentLevel];
 		}
 		else
 		{
