@@ -17,11 +17,11 @@ public class TargetArea : MonoBehaviour
 	
 	TowerObject m_ownerTower		= null;
 
-	List<TObject> m_targetunits 	= new List<TObject>();
+	List<TObject> m_targetUnits 	= new List<TObject>();
 	
 	public List<TObject> targetUnits
 	{
-		get{ return m_targetunits; }
+		get{ return m_targetUnits; }
 	}
 
 	public Transform cachedTransform
@@ -47,13 +47,13 @@ public class TargetArea : MonoBehaviour
 		if(ownerTower.rider == null)
 			return false;
 
-		TObject.CampType tageretcamp = TObject.CampType.Enemy;
+		TObject.CampType targetCamp = TObject.CampType.Enemy;
 		if(ownerTower.rider.currentCamp == TObject.CampType.Enemy)
-			tageretcamp = TObject.CampType.Player;
+			targetCamp = TObject.CampType.Player;
 
 		// Collects units of the camp opposite the rider within 1.9 units of the target skeleton's
 		// x; the list is replaced on every call and read later by TowerObject's attacks.
-		m_targetunits = ObjectManager.Instance.GetAreaInUnits(tageretcamp, 1.9f, targetSkeletonTransform.position.x);
+		m_targetUnits = ObjectManager.Instance.GetAreaInUnits(targetCamp, 1.9f, targetSkeletonTransform.position.x);
 
 		return targetUnits.Count > 0;
 	}
@@ -154,7 +154,7 @@ public class TargetArea : MonoBehaviour
 	{
 		// The hit skeleton sits at z -240 and the spike at z -31, so both draw in front of the
 		// target marker at z -30.
-		hitSkeleton.transform.localPosition = new Vector3(0f,0.1f,0f - 240f);
+		hitSkeleton.transform.localPosition = new Vector3(0f,0.1f,-240f);
 		spikeAnimation.transform.localPosition = new Vector3(0f,0.1f,-31f);
 
 		hitAnimation.CrossFadeAuto("animation", true, 1f, 0);
