@@ -632,7 +632,7 @@ public class UnitData : Entity
                     {
                         if (data.GetString(name) != string.Empty)
                         {
-                            attackType = (Lorneren.AttackType)Util.Parse<Lorneren.AttackType>(data.GetString(name));
+                            attackType = Util.Parse<Lorneren.AttackType>(data.GetString(name));
                         }
                         else
                         {
@@ -693,7 +693,7 @@ public class UnitData : Entity
                     {
                         if (data.GetString(name) != string.Empty)
                         {
-                            specialAttackType = (Lorneren.AttackType)Util.Parse<Lorneren.AttackType>(data.GetString(name));
+                            specialAttackType = Util.Parse<Lorneren.AttackType>(data.GetString(name));
                         }
                         else
                         {
@@ -1313,21 +1313,21 @@ public class UnitGrowthData
         private set { se_speedRate.Set(value); }
     }
 
-    private SGuard.CSecureVar<float> se_enegryRate = new SGuard.CSecureVar<float>();
-    public float enegryRate
+    private SGuard.CSecureVar<float> se_energyRate = new SGuard.CSecureVar<float>();
+    public float energyRate
     {
-        get { return se_enegryRate.Get(); }
-        private set { se_enegryRate.Set(value); }
+        get { return se_energyRate.Get(); }
+        private set { se_energyRate.Set(value); }
     }
 
 
-    public UnitGrowthData(int growthType, float hpRate, float attackRate, float speedRate, float enegryRate)
+    public UnitGrowthData(int growthType, float hpRate, float attackRate, float speedRate, float energyRate)
     {
         this.growthType = growthType;
         this.hpRate = hpRate;
         this.attackRate = attackRate;
         this.speedRate = speedRate;
-        this.enegryRate = enegryRate;
+        this.energyRate = energyRate;
     }
 }
 
@@ -1336,8 +1336,7 @@ public class UnitGrowthTable : Lorneren.DataTable
     const string tableName = "unitGrowths";
 
     /// <summary>
-    /// "class" and "id" have no case in InsertData and are skipped. The table column is spelled
-    /// "energyRate", while the field is spelled enegryRate.
+    /// "class" and "id" have no case in InsertData and are skipped.
     /// </summary>
     string[] keyNames = new string[] {
         "class",
@@ -1371,7 +1370,7 @@ public class UnitGrowthTable : Lorneren.DataTable
             var hpRate = 0.0f;
             var attackRate = 0.0f;
             var speedRate = 0.0f;
-            var enegryRate = 0.0f;
+            var energyRate = 0.0f;
 
             foreach (var key in keyNames)
             {
@@ -1405,7 +1404,7 @@ public class UnitGrowthTable : Lorneren.DataTable
                         break;
                     case "energyRate":
                         {
-                            enegryRate = data.GetFloat(key);
+                            energyRate = data.GetFloat(key);
                         }
                         break;
                 }
@@ -1415,7 +1414,7 @@ public class UnitGrowthTable : Lorneren.DataTable
             // cleared here, so only LoadTable empties it.
             if (s_itemDataList.ContainsKey(type) == false)
             {
-                UnitGrowthData itemData = new UnitGrowthData((int)type, hpRate, attackRate, speedRate, enegryRate);
+                UnitGrowthData itemData = new UnitGrowthData((int)type, hpRate, attackRate, speedRate, energyRate);
                 s_itemDataList.Add(type, itemData);
             }
         }
