@@ -106,7 +106,7 @@ public class HeroObject : UnitObject
 	bool _IsBack()
 	{
 		if (m_isAuto)
-			return ObjectManager.Instance.RuneAwayCheck(this);
+			return ObjectManager.Instance.RunAwayCheck(this);
 		return AxisX != 0f && (AxisX < 0f) != (currentCamp == CampType.Enemy);
 	}
 

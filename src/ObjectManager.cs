@@ -188,7 +188,7 @@ public class ObjectManager : MonoBehaviour
     /// </summary>
     public IEnumerator Init(StageData stageData)
     {
-        Claer();
+        Clear();
 
         for (int i = 0; i < User.myInfo.equipSlot.itemSlots.Length; ++i)
         {
@@ -279,7 +279,7 @@ public class ObjectManager : MonoBehaviour
                 // therefore each limited to 0–99.
                 int captureUnitId = Mathf.FloorToInt(stageData.vConditionValue / 10000f);
                 int captureUnitLv = Mathf.FloorToInt(stageData.vConditionValue / 100f) % 100;
-                int captureUnitTime = Mathf.FloorToInt((float)stageData.vConditionValue) % 100;
+                int captureUnitTime = Mathf.FloorToInt(stageData.vConditionValue) % 100;
                 if (UnitTable.GetUnitData(captureUnitId) != null)
                 {
                     _CreateUnitObject(captureUnitId, new Unit(-1, captureUnitId, captureUnitLv, 0, 0), 3);
@@ -440,7 +440,7 @@ public class ObjectManager : MonoBehaviour
     /// </summary>
     public IEnumerator PVPInit(User.FriendInfo enemy, StageData stageData)
     {
-        Claer();
+        Clear();
 
         limitMinXPos = stageData.startXPos + 1;
         limitMaxXPos = stageData.endXPos - 1;
@@ -599,7 +599,7 @@ public class ObjectManager : MonoBehaviour
     /// front opposing unit can reach it, or it is its own side's front unit, in both cases while it
     /// is ahead of its own base camp.
     /// </summary>
-    public bool RuneAwayCheck(HeroObject target)
+    public bool RunAwayCheck(HeroObject target)
     {
         if(target.isDangerous() == false)
         {
@@ -941,7 +941,7 @@ public class ObjectManager : MonoBehaviour
     /// Drops pool and active-list references only. The flag list and the first-unit references stay
     /// unchanged.
     /// </summary>
-    public void Claer()
+    public void Clear()
     {
         m_itemPool.Clear();
         m_unitPool.Clear();
@@ -1105,8 +1105,6 @@ public class ObjectManager : MonoBehaviour
     /// </summary>
     public void DeactiveUnit(UnitObject unit)
     {
-        int i = unit.unitItem.objectID;
-
         if (Instance.npcUnit == unit)
             Instance.npcUnit = null;
 
@@ -1503,23 +1501,23 @@ public class ObjectManager : MonoBehaviour
         }
 
         bool isEnemy = targetInfo.targetGroup == EKTargetGroup.Enemy; 
-        bool inFlagman = false;
+        bool hasDefender = false;
         if (targetInfo.targetType != EKTargetType.All)
         {
             for (int i = 0; i < searchUnitList.Count; ++i)
             {
                 if (searchUnitList[i].isLive && CheckAreaInUnit(searchUnitList[i], targetInfo.area, targetPosition.x))
                 {
-                    results.Add((TObject)searchUnitList[i]);
+                    results.Add(searchUnitList[i]);
                     if (searchUnitList[i].currFSMMsg.m_nInputID == FSM_INPUT.FSM_INPUT_ID_DEFENSE)
                     {
-                        inFlagman = true;
+                        hasDefender = true;
                         break;
                     }
                 }
             }
 
-            if (!inFlagman && searchBaseCamp.isLive && CheckAreaInUnit(searchBaseCamp, targetInfo.area, targetPosition.x))
+            if (!hasDefender && searchBaseCamp.isLive && CheckAreaInUnit(searchBaseCamp, targetInfo.area, targetPosition.x))
             {
                 results.Add(searchBaseCamp);
             }
@@ -1530,7 +1528,7 @@ public class ObjectManager : MonoBehaviour
             // base camp still has to be in range, and only for enemy-group effects.
             for (int i = 0; i < searchUnitList.Count; ++i)
             {
-                results.Add((TObject)searchUnitList[i]);
+                results.Add(searchUnitList[i]);
             }
 
             if (isEnemy && searchBaseCamp.isLive && CheckAreaInUnit(searchBaseCamp, targetInfo.area, targetPosition.x))
@@ -1548,7 +1546,7 @@ public class ObjectManager : MonoBehaviour
 
         List<UnitObject> searchUnitList = campType == TObject.CampType.Player ? m_activePlayerUnitList : m_activeEnemyUnitList;
         TObject searchBaseCamp = campType == TObject.CampType.Player ? m_playerBaseCamp : m_enemyBaseCamp;
-        bool inFlagman = false;
+        bool hasDefender = false;
         for (int i = 0; i < searchUnitList.Count; ++i)
         {
             // A defending summon of the given camp absorbs the whole hit. Results gathered so far
@@ -1557,7 +1555,7 @@ public class ObjectManager : MonoBehaviour
                 searchUnitList[i].currentCamp == campType && 
                 searchUnitList[i].currFSMMsg.m_nInputID == FSM_INPUT.FSM_INPUT_ID_DEFENSE)
             {
-                inFlagman = true;
+                hasDefender = true;
                 results.Clear();
                 break;
             }
@@ -1565,12 +1563,12 @@ public class ObjectManager : MonoBehaviour
             {
                 if (searchUnitList[i].isLive && CheckAreaInUnit(searchUnitList[i], areaRange, hitXPos))
                 {
-                    results.Add((TObject)searchUnitList[i]);
+                    results.Add(searchUnitList[i]);
                 }
             }
         }
 
-        if (!inFlagman && searchBaseCamp.isLive && CheckAreaInUnit(searchBaseCamp, areaRange, hitXPos))
+        if (!hasDefender && searchBaseCamp.isLive && CheckAreaInUnit(searchBaseCamp, areaRange, hitXPos))
         {
             results.Add(searchBaseCamp);
         }
@@ -1690,10 +1688,10 @@ public class ObjectManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Spawns the player's hero. With isControll, the camera and UI follow it under manual control;
+    /// Spawns the player's hero. With isControl, the camera and UI follow it under manual control;
     /// otherwise it runs on auto.
     /// </summary>
-    public UnitObject SummonPlayerHero(bool isControll = true)
+    public UnitObject SummonPlayerHero(bool isControl = true)
     {
         UnitObject result = null;
         if (User.myInfo.heroSlot != null)
@@ -1710,9 +1708,9 @@ public class ObjectManager : MonoBehaviour
             {
                 playerHero = (HeroObject)result;
                 playerHero.ShowHeroEffect();
-                if (isControll)
+                if (isControl)
                 {
-                    CameraManObject.Instance.SetControllerHero(playerHero as HeroObject);
+                    CameraManObject.Instance.SetControllerHero(playerHero);
                     playerHero.SetAuto(false);
 
                     IngameUIManager.Instance.SetHeroHPUI(playerHero);
@@ -2043,8 +2041,8 @@ public class ObjectManager : MonoBehaviour
         Vector3 startPosition = target.transform.position;
         startPosition.y = 2;
 
-        int randomPosOffset = target.currentCamp == TObject.CampType.Player ? -1 : 1;
-        startPosition.x += (-1 * randomPosOffset);
+        int offsetDir = target.currentCamp == TObject.CampType.Player ? -1 : 1;
+        startPosition.x += (-1 * offsetDir);
 
         if (m_itemPool.ContainsKey((int)ItemObject.ItemType.FireBall))
         {
@@ -2060,7 +2058,7 @@ public class ObjectManager : MonoBehaviour
                         {
                             ((FireBallItemObject)m_itemPool[(int)ItemObject.ItemType.FireBall][i]).ShowItem(target, startPosition);
                             showCount++;
-                            startPosition.x += (1.2f * randomPosOffset);
+                            startPosition.x += (1.2f * offsetDir);
                             if (showCount >= 5)
                                 break;
 
@@ -2077,8 +2075,8 @@ public class ObjectManager : MonoBehaviour
         Vector3 startPosition = target.transform.position;
         startPosition.y = 2;
 
-        int randomPosOffset = target.currentCamp == TObject.CampType.Player ? -1 : 1;
-        startPosition.x += (-1 * randomPosOffset);
+        int offsetDir = target.currentCamp == TObject.CampType.Player ? -1 : 1;
+        startPosition.x += (-1 * offsetDir);
 
         if (m_itemPool.ContainsKey((int)ItemObject.ItemType.FireBall))
         {
@@ -2094,7 +2092,7 @@ public class ObjectManager : MonoBehaviour
                         {
                             ((FireBallItemObject)m_itemPool[(int)ItemObject.ItemType.FireBall][i]).ShowItem(target, startPosition);
                             showCount++;
-                            startPosition.x += (1.2f * randomPosOffset);
+                            startPosition.x += (1.2f * offsetDir);
                             if (showCount >= 5)
                                 break;
 
@@ -2111,8 +2109,8 @@ public class ObjectManager : MonoBehaviour
         Vector3 startPosition = target.transform.position;
         startPosition.y = 2;
 
-        int randomPosOffset = target.currentCamp == TObject.CampType.Player ? -1 : 1;
-        startPosition.x += (-1 * randomPosOffset);
+        int offsetDir = target.currentCamp == TObject.CampType.Player ? -1 : 1;
+        startPosition.x += (-1 * offsetDir);
 
         if (m_itemPool.ContainsKey((int)ItemObject.ItemType.FireBall))
         {
@@ -2125,7 +2123,7 @@ public class ObjectManager : MonoBehaviour
                     {
                         ((FireBallItemObject)m_itemPool[(int)ItemObject.ItemType.FireBall][i]).ShowItem(target, startPosition);
                     }
-                    startPosition.x += (1.2f * randomPosOffset);
+                    startPosition.x += (1.2f * offsetDir);
                     yield return new WaitForSeconds(0.2f);
 
                 }
