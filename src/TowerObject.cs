@@ -13,7 +13,7 @@ public class TowerObject : TObject
 
 	TargetArea				m_targetArea 	= null;
 
-	Transform				misileTransform	= null;
+	Transform				missileTransform	= null;
 	MissilePort				missilePort		= null;
 
 	bool					m_isShowLift	= false;
@@ -42,18 +42,18 @@ public class TowerObject : TObject
 		{
 			GameObject liftAsset = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab_Tower, "Tower/lift/lift");
 			
-			GameObject groundModel = GameObject.Instantiate(liftAsset) as GameObject;
-			m_liftTransform =  groundModel.transform;
+			GameObject liftModel = GameObject.Instantiate(liftAsset) as GameObject;
+			m_liftTransform =  liftModel.transform;
 			m_liftTransform.parent = cachedTransform;
 			m_liftTransform.localScale = Vector3.one;
 			m_liftTransform.localRotation = Quaternion.identity;
 			// The lift is parked far out of view at y 99999 until ShowLift moves it.
 			m_liftTransform.localPosition = new Vector3(0,99999f,0);
 			
-			m_liftSkeleton = (Spine.Unity.SkeletonAnimation)groundModel.gameObject.GetComponent<Spine.Unity.SkeletonAnimation>();
+			m_liftSkeleton = liftModel.gameObject.GetComponent<Spine.Unity.SkeletonAnimation>();
 			m_liftSkeleton.AnimationName = "animation";
 			m_liftSkeleton.Initialize(true);
-			m_liftAnimation = groundModel.gameObject.AddComponent<SpineAnimationManager>();
+			m_liftAnimation = liftModel.gameObject.AddComponent<SpineAnimationManager>();
 			
 			m_liftAnimation.SetStop();
 		}
@@ -138,29 +138,29 @@ public class TowerObject : TObject
 	{
 		SetSkeletonModel(ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab_Tower, "Tower/neutral_tower/neutral_tower"));
 
-		modelSkeleton.initialSkinName = "player_gun";
+		modelSkeleton.initialSkinName = StringList.PLAYERGUN;
 		modelSkeleton.Initialize(true);
 
-		if(misileTransform == null)
+		if(missileTransform == null)
 		{	
-			GameObject misileObj = new GameObject("misileTransform");
+			GameObject missileObj = new GameObject("misileTransform");
 			
-			misileTransform = misileObj.transform;
-			misileTransform.parent = modelTransform;
-			misileTransform.localPosition = Vector3.zero;
-			misileTransform.localScale = Vector3.one;
+			missileTransform = missileObj.transform;
+			missileTransform.parent = modelTransform;
+			missileTransform.localPosition = Vector3.zero;
+			missileTransform.localScale = Vector3.one;
 
-			Spine.Bone misileBone = modelSkeleton.skeleton.FindBone("missile");
-			if(misileBone != null)
+			Spine.Bone missileBone = modelSkeleton.skeleton.FindBone("missile");
+			if(missileBone != null)
 			{
-				Spine.Unity.BoneFollower boneFollower = misileObj.AddComponent<Spine.Unity.BoneFollower>();
+				Spine.Unity.BoneFollower boneFollower = missileObj.AddComponent<Spine.Unity.BoneFollower>();
 				boneFollower.skeletonRenderer = modelSkeleton;
 				boneFollower.boneName = "missile";
 
 				missilePort = MissilePort.CreateMissilePort();
 				if(missilePort != null)
 				{
-					missilePort.transform.parent = misileTransform;
+					missilePort.transform.parent = missileTransform;
 					missilePort.transform.localPosition = Vector3.zero;
 					missilePort.transform.localScale = Vector3.one;
 					missilePort.SetOwnerTowerObject(this);
