@@ -262,7 +262,7 @@ public class WeaponObject : baseObject
     private void _Attack_Normal(TObject targetObject, Vector3 hitPosition, int maxhitCnt = 1)
     {
         bool isCritical = false;
-        int ownerateValue = 0;
+        int ownerAttackValue = 0;
 
         // owner
         if (ownerObject != null && ownerObject.objectData != null)
@@ -272,7 +272,7 @@ public class WeaponObject : baseObject
             isCritical = ownerObject.objectData.critical >= Util.Rand(1, 100);
             // Damage is split across hits by integer division, e.g. attack 100 with maxhitCnt 3
             // gives 33 per hit.
-            ownerateValue = (isSpecialWeapon == true) ? ownerObject.objectData.specialAttack : ownerObject.objectData.attack;
+            ownerAttackValue = (isSpecialWeapon == true) ? ownerObject.objectData.specialAttack : ownerObject.objectData.attack;
         }
 
         // attack
@@ -282,12 +282,12 @@ public class WeaponObject : baseObject
             switch (attackType)
             {
                 case Lorneren.AttackType.Nomal:
-                    targetObject.OnDamage(ownerateValue / maxhitCnt, isPowerful, false, isCritical);
+                    targetObject.OnDamage(ownerAttackValue / maxhitCnt, isPowerful, false, isCritical);
                     break;
                 case Lorneren.AttackType.Heal:
                     // For healing the value is a percent of the target's max HP, e.g. 20 with 500
                     // max HP heals 100.
-                    targetObject.OnRecovery(Mathf.RoundToInt(targetObject.objectData.currentMaxHitPoint * (ownerateValue / 100f)));
+                    targetObject.OnRecovery(Mathf.RoundToInt(targetObject.objectData.currentMaxHitPoint * (ownerAttackValue / 100f)));
                     break;
             }
 
@@ -296,7 +296,7 @@ public class WeaponObject : baseObject
                 hitPosition = targetObject.cachedTransform.position;
                 // Offsets a quarter of the model width toward the front, mirrored for the enemy
                 // camp, with up to 0.2 jitter.
-                float posX = ((int)targetObject.currentCamp == (int)TObject.CampType.Player) ? targetObject.modelScale.x / 4f + Util.Rand(-2, 2) / 10f : -(targetObject.modelScale.x / 4f + Util.Rand(-2, 2) / 10f);
+                float posX = (targetObject.currentCamp == TObject.CampType.Player) ? targetObject.modelScale.x / 4f + Util.Rand(-2, 2) / 10f : -(targetObject.modelScale.x / 4f + Util.Rand(-2, 2) / 10f);
                 float posY = Mathf.Min(targetObject.modelScale.y, ownerObject.modelScale.y) / 2f + Util.Rand(-2, 2) / 10f;
                 hitPosition.x += posX;
                 hitPosition.y += posY;
@@ -325,7 +325,7 @@ public class WeaponObject : baseObject
             // Damage hits the opposing camp; healing hits the owner's own camp.
             if (attackType != Lorneren.AttackType.Heal)
             {
-                if ((int)ownerObject.currentCamp == (int)TObject.CampType.Player)
+                if (ownerObject.currentCamp == TObject.CampType.Player)
                     hitCamp = TObject.CampType.Enemy;
                 else
                     hitCamp = TObject.CampType.Player;
@@ -340,10 +340,10 @@ public class WeaponObject : baseObject
                 switch (attackType)
                 {
                     case Lorneren.AttackType.Nomal:
-                        hitObjects[i].OnDamage(ownerateValue / maxhitCnt, isPowerful, false, isCritical);
+                        hitObjects[i].OnDamage(ownerAttackValue / maxhitCnt, isPowerful, false, isCritical);
                         break;
                     case Lorneren.AttackType.Heal:
-                        hitObjects[i].OnRecovery(Mathf.RoundToInt(hitObjects[i].objectData.currentMaxHitPoint * (ownerateValue / 100f)));
+                        hitObjects[i].OnRecovery(Mathf.RoundToInt(hitObjects[i].objectData.currentMaxHitPoint * (ownerAttackValue / 100f)));
                         break;
                 }
             }
@@ -353,7 +353,7 @@ public class WeaponObject : baseObject
                 if (targetObject != null)
                 {
                     hitPosition = targetObject.cachedTransform.position;
-                    float posX = ((int)targetObject.currentCamp == (int)TObject.CampType.Player) ? targetObject.modelScale.x / 4f + Util.Rand(-2, 2) / 10f : -(targetObject.modelScale.x / 4f + Util.Rand(-2, 2) / 10f);
+                    float posX = (targetObject.currentCamp == TObject.CampType.Player) ? targetObject.modelScale.x / 4f + Util.Rand(-2, 2) / 10f : -(targetObject.modelScale.x / 4f + Util.Rand(-2, 2) / 10f);
                     // Vertical jitter here spans -0.2 to 0.5, wider than elsewhere.
                     float posY = Mathf.Min(targetObject.modelScale.y, ownerObject.modelScale.y) / 2f + Util.Rand(-2, 5) / 10f;
                     hitPosition.x += posX;
@@ -364,7 +364,7 @@ public class WeaponObject : baseObject
                 else if( hitObjects.Count > 0)
                 {
                     hitPosition = hitObjects[0].cachedTransform.position;
-                    float posX = ((int)hitObjects[0].currentCamp == (int)TObject.CampType.Player) ? hitObjects[0].modelScale.x / 4f + Util.Rand(-2, 2) / 10f : -(hitObjects[0].modelScale.x / 4f + Util.Rand(-2, 2) / 10f);
+                    float posX = (hitObjects[0].currentCamp == TObject.CampType.Player) ? hitObjects[0].modelScale.x / 4f + Util.Rand(-2, 2) / 10f : -(hitObjects[0].modelScale.x / 4f + Util.Rand(-2, 2) / 10f);
                     float posY = Mathf.Min(hitObjects[0].modelScale.y, ownerObject.modelScale.y) / 2f + Util.Rand(-2, 2) / 10f;
                     hitPosition.x += posX;
                     hitPosition.y += posY;
