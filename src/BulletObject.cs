@@ -325,13 +325,13 @@ public class BulletObject : baseObject {
 		m_targetPosition = targetPosition;
 		
 		// Self-effect weapons stay at the weapon's depth; others draw 100 units nearer on z.
-		float height = m_ownerWeaponObject.weaponType == WeaponObject.WeaponType.Effect_Self ? 
+		float depth = m_ownerWeaponObject.weaponType == WeaponObject.WeaponType.Effect_Self ? 
 			m_ownerWeaponObject.cachedTransform.position.z : 
 				m_ownerWeaponObject.cachedTransform.position.z + (-100f);
 
 		m_startPosition = new Vector3( m_ownerWeaponObject.cachedTransform.position.x,
 		                              m_ownerWeaponObject.cachedTransform.position.y,
-		                              height );
+		                              depth );
 
 
 		cachedTransform.position = m_startPosition;
@@ -351,13 +351,13 @@ public class BulletObject : baseObject {
 		m_targetObject = targetObject;
 		m_targetPosition = targetPosition;
 		
-		float height = m_ownerWeaponObject.weaponType == WeaponObject.WeaponType.Effect_Self ? 
+		float depth = m_ownerWeaponObject.weaponType == WeaponObject.WeaponType.Effect_Self ? 
 			m_ownerWeaponObject.cachedTransform.position.z : 
 				m_ownerWeaponObject.cachedTransform.position.z + (-100f);
 
 		cachedTransform.position = new Vector3( m_targetPosition.x,
 		                                         m_ownerWeaponObject.cachedTransform.position.y,
-		                                         height );
+		                                         depth );
 
 		// For self-effect weapons damage is aimed at the target's current x rather than the
 		// requested position.
