@@ -51,8 +51,7 @@ public class CState_Tower_Hide : CState_Tower_Base
     {
         // Only an idle input leaves this state; every other input is refused.
         nNextStateID = FSM_STATE.FSM_STATE_ID_ATTACK;
-        FSM_INPUT id = FSMMsg.m_nInputID;
-        switch (id)
+        switch (FSMMsg.m_nInputID)
         {
             case FSM_INPUT.FSM_INPUT_ID_IDLE:
                 nNextStateID = FSM_STATE.FSM_STATE_ID_IDLE;

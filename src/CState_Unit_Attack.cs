@@ -254,9 +254,8 @@ public class CState_Unit_Attack : CState_Unit_Base
     public override bool Transition(CFSMMsg FSMMsg, out FSM_STATE nNextStateID)
     {
         nNextStateID = FSM_STATE.FSM_STATE_ID_ATTACK;
-        FSM_INPUT id = FSMMsg.m_nInputID;
         bool transitioned = false;
-        switch (id)
+        switch (FSMMsg.m_nInputID)
         {
             case FSM_INPUT.FSM_INPUT_ID_APPEAR:
                 nNextStateID = FSM_STATE.FSM_STATE_ID_APPEAR;
