@@ -75,12 +75,12 @@ public class StageObject : StageObjectBase {
                 m_labelAlign.margin = 0f;
                 m_labelAlign.defaultAlign = AlignTools.Align.Center;
 
-                int recursiveNum = stageId;
+                int remainNum = stageId;
                 int order = 4;
                 // Splits stageId into digits from the lowest up, for example 125 gives 5, 2, 1;
                 // sortingOrder rises from 4 per digit. A stageId of 0 still yields one digit.
-                while (recursiveNum >= 0) {
-                    int num = recursiveNum % 10;
+                while (remainNum >= 0) {
+                    int num = remainNum % 10;
                     GameObject go = (GameObject)Instantiate(ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.Prefab, "WorldMap/EmptySprite"));
                     go.transform.parent = m_labelAlign.transform;
                     go.transform.localPosition = Vector3.zero;
@@ -97,12 +97,12 @@ public class StageObject : StageObjectBase {
                     spriteRenderer.sprite = Sprite.Create(numTex, new Rect(0f, 0f, numTex.width, numTex.height), new Vector2(0.5f, 0.5f));
                     numList.Add(numInfo);
 
-                    if (recursiveNum >= 10) {
+                    if (remainNum >= 10) {
                         // num is already subtracted, so this is whole division by ten: (125 - 5) /
                         // 10 = 12.
-                        recursiveNum = Mathf.FloorToInt((recursiveNum - num) / 10.0f);
+                        remainNum = Mathf.FloorToInt((remainNum - num) / 10.0f);
                     } else {
-                        recursiveNum = -1;
+                        remainNum = -1;
                     }
                 }
 
@@ -197,7 +197,7 @@ public class StageObject : StageObjectBase {
                 m_stageSpeedReward.transform.localPosition = new Vector3(0f, 1.38f, 0f);
             }
             else {
-                m_stageSpeedReward.transform.transform.localPosition = new Vector3(0f, 0.65f, 0f);
+                m_stageSpeedReward.transform.localPosition = new Vector3(0f, 0.65f, 0f);
                 
             }
             m_stageSpeedReward.SetStageData(stageData);
