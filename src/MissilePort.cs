@@ -139,8 +139,8 @@ public class MissilePort : TObject {
 		// with slot idx.
 		for ( int wIndex = 0; wIndex < 3; wIndex++ )
 		{
-			string weaponCate								= ( wIndex == 0 ) ? "weapon" : string.Format( "weapon{0}", wIndex );
-			GameObject missileObj							= ResourcesManager.LoadAsset<GameObject>( AssetManager.AssetBundleType.Prefab_Tower, string.Format( "Tower/missile/missile_{0}", weaponCate ) ); 
+			string weaponName								= ( wIndex == 0 ) ? "weapon" : string.Format( "weapon{0}", wIndex );
+			GameObject missileObj							= ResourcesManager.LoadAsset<GameObject>( AssetManager.AssetBundleType.Prefab_Tower, string.Format( "Tower/missile/missile_{0}", weaponName ) ); 
 
 			if ( missileObj )
 			{
