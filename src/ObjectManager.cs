@@ -302,7 +302,7 @@ public class ObjectManager : MonoBehaviour
             int npcUnitTime = stageData.appearNpcUnitTime;
             if (UnitTable.GetUnitData(npcUnitId) != null)
             {
-                UnitObject npcUnitObject = _CreateUnitObject(npcUnitId, new Unit(-1, npcUnitId, npcUnitLv,0,0), 1);
+                _CreateUnitObject(npcUnitId, new Unit(-1, npcUnitId, npcUnitLv,0,0), 1);
 
                 playerBaseCamp.SetNpcInfo(npcUnitId, npcUnitLv, stageData.appearNpcUnitHP, npcUnitTime);
             }
@@ -332,7 +332,7 @@ public class ObjectManager : MonoBehaviour
             }
         }
         
-        if((bool)User.myInfo.equipSlot.helperSlot)
+        if(User.myInfo.equipSlot.helperSlot)
         {
             int unitCnt = 0;
             if(User.myInfo.equipSlot.helperSlot is ProductData)
@@ -368,7 +368,7 @@ public class ObjectManager : MonoBehaviour
                 // skipped without using up the cap.
                 for (int i = 0; i < friendInfo.equipSlot.unitSlots.Length && unitCnt < 3; ++i)
                 {
-                    if ((bool)friendInfo.equipSlot.unitSlots[i])
+                    if (friendInfo.equipSlot.unitSlots[i])
                     {
                         _CreateUnitObject(friendInfo.equipSlot.unitSlots[i].objectID, friendInfo.equipSlot.unitSlots[i], 1);
                         unitCnt++;
@@ -1812,7 +1812,7 @@ public class ObjectManager : MonoBehaviour
             User.FriendInfo friendInfo = (User.FriendInfo)User.myInfo.equipSlot.helperSlot;
             for (int i = 0; i < friendInfo.equipSlot.unitSlots.Length && unitCnt < 3; ++i)
             {
-                if ((bool)friendInfo.equipSlot.unitSlots[i])
+                if (friendInfo.equipSlot.unitSlots[i])
                 {
                     float offsetXPos = baseCampObject.cachedTransform.position.x;
                     if (baseCampObject.currentCamp == TObject.CampType.Player)
